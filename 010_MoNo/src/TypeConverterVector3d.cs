@@ -1,0 +1,12 @@
+namespace MoNo {
+
+  internal class TypeConverterVector3d : TypeConverterFromString {
+
+    protected override object Parse(string[] tokens) {
+      // Three tokens are read: x, y, then z.
+      return Vector3d.Parse(tokens[0], tokens[1], tokens[2]);
+    }
+
+  }
+
+}
