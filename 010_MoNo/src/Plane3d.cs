@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MoNo.AlgebraicSystem;
 
 namespace MoNo {
 	/// <summary>

@@ -1,0 +1,6 @@
+namespace MoNo {
+
+  public interface IBoundary2d {
+    Box2d BoundingRect { get; }
+  }
+}

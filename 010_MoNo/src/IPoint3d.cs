@@ -1,0 +1,6 @@
+namespace MoNo {
+
+  public interface IPoint3d {
+    Point3d Position { get; }
+  }
+}

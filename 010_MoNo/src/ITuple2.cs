@@ -1,0 +1,7 @@
+namespace MoNo {
+
+  public interface ITuple2<T> {
+    T X { get; }
+    T Y { get; }
+  }
+}

@@ -1,0 +1,5 @@
+namespace MoNo {
+
+  public interface ITuple2d : ITuple2<double> {
+  }
+}

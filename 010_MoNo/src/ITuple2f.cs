@@ -1,0 +1,5 @@
+namespace MoNo {
+
+  public interface ITuple2f : ITuple2<float> {
+  }
+}

@@ -1,0 +1,5 @@
+namespace MoNo {
+
+  public interface ITuple2i : ITuple2<int> {
+  }
+}

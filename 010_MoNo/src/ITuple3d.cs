@@ -1,0 +1,5 @@
+namespace MoNo {
+
+  public interface ITuple3d : ITuple3<double> {
+  }
+}

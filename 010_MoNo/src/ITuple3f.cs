@@ -1,0 +1,5 @@
+namespace MoNo {
+
+  public interface ITuple3f : ITuple3<float> {
+  }
+}

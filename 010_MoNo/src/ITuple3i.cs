@@ -1,0 +1,5 @@
+namespace MoNo {
+
+  public interface ITuple3i : ITuple3<int> {
+  }
+}
