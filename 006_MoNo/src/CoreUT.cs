@@ -107,7 +107,7 @@ namespace MoNo
             _plugins = container;
         }
 
-        public static Type[] SortInheritanceDAG(Type type)
+        public static Type[] SortInheritanceDAG(this Type type)
         {
             var list = new List<Type>();
             var visit = new HashSet<Type>();

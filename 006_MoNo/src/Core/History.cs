@@ -335,10 +335,10 @@ namespace MoNo.Core
 			{
 				_capacity = value;
 				// Uses the same trim as Commit, leaving room for one more episode, so after
-				// setting capacity 4 on 10 episodes only 3 remain and _now is 3.
+				// setting capacity 4 on 10 episodes only 3 remain and _now, if it was 9, is 2.
 				if (_history.Count >= _capacity) {
+					_now = Math.Max(_now - (_history.Count - _capacity + 1), -1);
 					_history.RemoveRange(0, _history.Count - _capacity + 1);
-					_now = _history.Count;
 				}
 			}
 		}

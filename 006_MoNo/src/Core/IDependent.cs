@@ -9,4 +9,8 @@ namespace MoNo.Core
     {
         IEnumerable<IBreath> Sources { get; }
     }
+
+    public interface IDependent<out T> : IDependent, IBreath<T>
+    {
+    }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace MoNo.Core
 {
-	public class Memorable<T> : BreathObject, IMemorable<T>
+	public class Memorable<T> : BreathObject, IMemorable<T>, IDependent
 	{
 		private class Backup : Backup<Memorable<T>>
 		{

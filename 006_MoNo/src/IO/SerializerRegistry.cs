@@ -14,6 +14,12 @@ namespace MoNo.IO
         private readonly Writing _writing = new Writing();
         private readonly Reading _reading = new Reading();
 
+        public SerializerRegistry()
+        {
+            // Arrays are always known: their serializer is internal, so no plug-in exports it.
+            RegisterSerializer(new ArraySerializer());
+        }
+
         public void RegisterSerializer(ISerializer ser)
         {
             _writing.RegisterSerializer(ser);
