@@ -18,6 +18,10 @@ namespace MoNo
             Point = point;
         }
 
+        public ColoredPointNormal3f(Vector3f normal, ColoredPoint3f point)
+            : this(point.Color, normal, point.Point) {
+        }
+
         public Point3d Position {
             get { return (Point3d) Point; }
         }

@@ -46,6 +46,10 @@ namespace MoNo
             return dir;
         }
 
+        public static Vector3d operator *(double s, Direction3d dir) {
+            return s * dir.ToVector();
+        }
+
         public static implicit operator Vector3d(Direction3d dir) {
             return dir.ToVector();
         }

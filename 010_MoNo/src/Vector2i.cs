@@ -47,6 +47,10 @@ namespace MoNo {
       get { return Math.Sqrt(LengthSquared); }
     }
 
+    public static implicit operator Vector2d(Vector2i v) {
+      return new Vector2d(v.X, v.Y);
+    }
+
     public static Vector2i operator+(Vector2i v1, Vector2i v2) {
       return new Vector2i(v1.X + v2.X, v1.Y + v2.Y);
     }
