@@ -2,12 +2,14 @@ using Microsoft.FSharp.Core;
 using MoNo.CSharpUtils;
 using MoNo.Graphics;
 using MoNo.OpenGL;
-using MoNo.OpenGL.MGL;
-using MoNo.OpenGL.Win32;
+using static MoNo.OpenGL.MGL;
+using static MoNo.OpenGL.Win32;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using Light = MoNo.Graphics.Light;
+using Color = System.Drawing.Color;
 
 namespace MoNo
 {
@@ -417,7 +419,7 @@ namespace MoNo
         /// <returns></returns>
         public static ViewAnimationArg MakeFitAnimationArg(this IView view, Rotation3d rot)
         {
-            (view.FitBoundary as Core.IDependent).Build();
+            CoreUT.Build(view.FitBoundary as Core.IDependent);
             return view.MakeAnimationArg(view.FitBoundary.BoundingSphere, rot);
         }
 

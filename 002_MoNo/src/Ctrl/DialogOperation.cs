@@ -41,6 +41,10 @@ namespace MoNo.Ctrl {
 	/// </summary>
 	public class DialogOperation<T> : DialogOperation 
 	    where T : System.Windows.Forms.Form, new() {
+		public DialogOperation(MoNo.Graphics.IViewContext con)
+			: base(con, new T()) {
+		}
+
 		public new T Dialog {
 			get {
 				return (T)base.Dialog;

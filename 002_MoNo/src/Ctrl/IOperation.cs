@@ -34,6 +34,7 @@ namespace MoNo.Ctrl
         void OnTerminated();
     }
 
+#if MOUSEOPERATIONS_SECOND_COPY // left out of the build: MouseOperation.cs holds the MouseOperations built
     /// <summary>
     /// Bit flags, so they can be combined; All is the OR of the five single events, 0x1f.
     /// </summary>
@@ -47,4 +48,5 @@ namespace MoNo.Ctrl
         MouseWheel = 0x10,
         All = 0x1f
     }
+#endif
 }

@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics.Contracts;
 
 using MoNo.Core;
-using MoNo.Core.tool;
 using MoNo.Graphics;
 using MoNo.OpenGL;
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 
 using MoNo.Core;
-using MoNo.Core.tool;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ namespace MoNo.Ctrl
 using System;
 
 using MoNo.Core;
-using MoNo.Core.tool;
 
 
 public class OperationEventArgs : EventArgs

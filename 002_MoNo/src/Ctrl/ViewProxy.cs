@@ -1,6 +1,6 @@
 using MoNo.Graphics;
 using System.Windows.Forms;
-using MoNo.ComponentModel;
+using MoNo.Core;
 
 
 namespace MoNo.Ctrl

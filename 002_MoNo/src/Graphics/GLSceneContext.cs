@@ -1,6 +1,4 @@
 using MoNo.Core;
-using MoNo.Drawing;
-using MoNo.FSharp;
 using MoNo.OpenGL;
 using System;
 using System.Collections.Generic;
@@ -234,7 +232,7 @@ namespace MoNo.Graphics
 
 		public bool IsSelectionMode
 		{
-			get { return MGL.GetInteger(OpenGL.Native.GLConstant.GL_RENDER_MODE) == (int)OpenGL.Native.GLRenderEnum.Select; }
+			get { return MGL.RenderMode == GLRenderMode.Select; }
 		}
 
 		public float PointSize

@@ -5,14 +5,13 @@ using MoNo.Core;
 using System.Diagnostics;
 using MoNo.OpenGL;
 using  MGL = MoNo.OpenGL.MGL;
-using DraroLio.Geom1;
 
 namespace MoNo.Graphics
 {
 	/// <summary>
 	/// 通常操作を実現したシーングラフ観察用のコントロール
 	/// </summary>
-	public class GLViewControl : GLControl, IView
+	public class GLViewControl : GLControl, IView, IViewEvents
 	{
 		/// <summary>
 		/// Owned by the control; the camera, the fit boundary and every draw all refer to this

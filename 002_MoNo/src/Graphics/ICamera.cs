@@ -1,5 +1,5 @@
 using System.Drawing;
-using MoNo.ComponentModel;
+using MoNo.Core;
 
 namespace MoNo.Graphics
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using MoNo.OpenGL;
-using MoNo.OpenGL.MGL;
+using static MoNo.OpenGL.MGL;
 
 namespace MoNo.Graphics
 {
@@ -28,9 +28,9 @@ namespace MoNo.Graphics
         bool StencilTest { get; set; }
 
         bool ColorMaterial { get; set; }
-        Material FrontMaterial { get; set; }
-        Material BackMaterial { get; set; }
-        void SetMaterial(Material material);
+        MGL.Material FrontMaterial { get; set; }
+        MGL.Material BackMaterial { get; set; }
+        void SetMaterial(MGL.Material material);
         Color Color { get; set; }
         Vector3d Normal { get; set; }
 
@@ -112,9 +112,9 @@ namespace MoNo.Graphics
         LineStipple LineStipple { get; set; }
         float LineWidth { get; set; }
         Color Color { get; set; }
-        Material FrontMaterial { get; set; }
-        Material BackMaterial { get; set; }
-        void SetMaterial(Material material);
+        MGL.Material FrontMaterial { get; set; }
+        MGL.Material BackMaterial { get; set; }
+        void SetMaterial(MGL.Material material);
         HmMatrix3f Matrix { get; set; }
         void MultMatrix(HmMatrix3d mat);
         void MultMatrix(HmMatrix3f mat);

@@ -1,5 +1,5 @@
 using System;
-using MoNo.OpenGL.MGL;
+using static MoNo.OpenGL.MGL;
 
 namespace MoNo.Graphics
 {

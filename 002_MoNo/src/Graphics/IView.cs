@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using MoNo.Graphics;
 using MoNo.Core;
-using MoNo.ComponentModel;
 
 namespace MoNo.Graphics
 {

@@ -42,7 +42,7 @@ namespace MoNo.Graphics
 		public static Light[] CreateLightArray()
 		{
 			// IDs are assigned consecutively from GL_LIGHT0, for 8 lights in all.
-			return MoNo.Core.CoreUT.MakeArray(8, i => new Light { m_id = (UInt32)(GLInfo.GL_LIGHT0 + i) });
+			return MoNo.CoreUT.MakeArray(8, i => new Light { m_id = (UInt32)(GLInfo.GL_LIGHT0 + i) });
 		}
 
 		// deprecated

@@ -3,8 +3,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 using MoNo.OpenGL;
-using MoNo.ComponentModel;
-using MoNo.OpenGL.MGL;
+using MoNo.Core;
+using static MoNo.OpenGL.MGL;
 
 
 namespace MoNo.Graphics

@@ -13,7 +13,7 @@ namespace MoNo.Graphics {
 		Size2i _imageSize;
 		Color4b[] _image;
 
-		static readonly System.IDisposable _nullDispose = MoNo.Core.CoreUT.MakeDisposable(() => { });
+		static readonly System.IDisposable _nullDispose = MoNo.CoreUT.MakeDisposable(() => { });
 		
 		public System.IDisposable PushPickColor(object obj) {
 			if(gl.IsColorMapSelectionMode) {

@@ -1,4 +1,4 @@
-using MoNo.OpenGL.MGL;
+using static MoNo.OpenGL.MGL;
 
 namespace MoNo.Graphics
 {

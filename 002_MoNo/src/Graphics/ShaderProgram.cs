@@ -1,5 +1,5 @@
 using MoNo.OpenGL;
-using MoNo.OpenGL.MGL;
+using static MoNo.OpenGL.MGL;
 using MoNo.Graphics.Scenes;
 
 namespace MoNo.Graphics

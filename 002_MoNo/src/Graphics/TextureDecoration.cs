@@ -1,6 +1,6 @@
 using System.Drawing;
 using MoNo.OpenGL;
-using MoNo.OpenGL.MGL;
+using static MoNo.OpenGL.MGL;
 
 namespace MoNo.Graphics
 {

@@ -200,15 +200,15 @@ namespace MoNo.Graphics
                 // Precedence: all points moving counts as Move; otherwise any new contact counts
                 // as Down, then any lifted contact as Up. A mix of moving and lifted points with
                 // no Down counts as Up.
-                if (e.Items.All(item => item.Flags.HasFlag(TouchEventArgs.Item.Flag.Move)))
+                if (e.Items.All(item => item.Flags.HasFlag(Win32.TOUCHEVENTF.MOVE)))
                 {
                     op = TouchOperation.Move;
                 }
-                else if (e.Items.Any(item => item.Flags.HasFlag(TouchEventArgs.Item.Flag.Down)))
+                else if (e.Items.Any(item => item.Flags.HasFlag(Win32.TOUCHEVENTF.DOWN)))
                 {
                     op = TouchOperation.Down;
                 }
-                else if (e.Items.Any(item => item.Flags.HasFlag(TouchEventArgs.Item.Flag.Up)))
+                else if (e.Items.Any(item => item.Flags.HasFlag(Win32.TOUCHEVENTF.UP)))
                 {
                     op = TouchOperation.Up;
                 }
@@ -561,7 +561,7 @@ namespace MoNo.Graphics
         /// </summary>
         public static HmMatrix3f MakeMatrix(ISceneContext sc)
         {
-            return sc.Camera.ViewingPos.ToLocalizeMatrix().Transpose() * sc.Matrix;
+            return (HmMatrix3f)(sc.Camera.ViewingPos.ToLocalizeMatrix().Transpose() * sc.Matrix);
         }
         public static void Draw(IScene scene, ISceneContext sc, Light[] lights)
         {
