@@ -60,6 +60,8 @@ namespace Adapters
         {
             public AsyncRunner @this;
 
+            internal RunnerEndFunc(AsyncRunner @this) => this.@this = @this;
+
             public override Unit Invoke(Unit unitVar)
             {
                 @this.End();
@@ -135,6 +137,8 @@ namespace Adapters
         internal partial class RunnerEndAction : FSharpFunc<Unit, Unit>
         {
             public AsyncRunner @this;
+
+            internal RunnerEndAction(AsyncRunner @this) => this.@this = @this;
 
             public override Unit Invoke(Unit unitVar)
             {

@@ -24,6 +24,9 @@ namespace Adapters {
         this.callback.OnCancel();
         return;
       }
+      global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> global::MoNo.ISuccessor<global::MoNo.ISession, TSource>.OnContinue(TSource value) {
+        return this.binder.Invoke(value).Item.Invoke(this.callback);
+      }
       /// <summary>
       /// Errors are forwarded unchanged, so the binder never sees a failed source.
       /// </summary>
@@ -45,6 +48,9 @@ namespace Adapters {
         this.binder = binder;
         return;
       }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return this.self.Item.Invoke(new global::Adapters.ContinuationExtensions.BindObserver<TSource, TResult> { binder = this.binder, callback = callback });
+      }
     }
     [global::System.Serializable()]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
@@ -60,6 +66,9 @@ namespace Adapters {
       void global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit>.OnCancel() {
         this.callback.OnCancel();
         return;
+      }
+      global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit>.OnContinue(global::Microsoft.FSharp.Core.Unit unit) {
+        return this.thunk.Invoke().Item.Invoke(this.callback);
       }
       void global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit>.OnError(global::System.Exception error) {
         this.callback.OnError(error);
@@ -78,6 +87,9 @@ namespace Adapters {
         this.self = self;
         this.thunk = thunk;
         return;
+      }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return this.self.Item.Invoke(new global::Adapters.ContinuationExtensions.LazyContObserver<TResult> { thunk = this.thunk, callback = callback });
       }
     }
     [global::System.Serializable()]
@@ -111,6 +123,9 @@ namespace Adapters {
         this.mapper = mapper;
         return;
       }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return this.self.Item.Invoke(new global::Adapters.ContinuationExtensions.MapObserver<TSource, TResult> { mapper = this.mapper, callback = callback });
+      }
     }
     [global::System.Serializable()]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
@@ -142,6 +157,9 @@ namespace Adapters {
         this.self = self;
         this.thunk = thunk;
         return;
+      }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return this.self.Item.Invoke(new global::Adapters.ContinuationExtensions.ThunkObserver<TResult> { thunk = this.thunk, callback = callback });
       }
     }
     [global::System.Serializable()]
@@ -179,6 +197,9 @@ namespace Adapters {
         this.action = action;
         return;
       }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit> callback) {
+        return this.self.Item.Invoke(new global::Adapters.ContinuationExtensions.ActionObserver<TSource> { action = this.action, callback = callback });
+      }
     }
     [global::System.Serializable()]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
@@ -214,6 +235,9 @@ namespace Adapters {
         this.self = self;
         this.action = action;
         return;
+      }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit> callback) {
+        return this.self.Item.Invoke(new global::Adapters.ContinuationExtensions.VoidActionObserver { action = this.action, callback = callback });
       }
     }
     [global::System.Serializable()]
@@ -259,6 +283,9 @@ namespace Adapters {
         this.callback.OnCancel();
         return;
       }
+      global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit>.OnContinue(global::Microsoft.FSharp.Core.Unit unit) {
+        return this.thunk.Invoke().Item.Invoke(this.callback);
+      }
       void global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit>.OnError(global::System.Exception error) {
         this.callback.OnError(error);
         return;
@@ -273,6 +300,9 @@ namespace Adapters {
       internal DeferredBindContinuation(global::System.Func<global::MoNo.Cont<global::MoNo.ISession, TResult>> thunk) : base() {
         this.thunk = thunk;
         return;
+      }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return ((global::MoNo.ISuccessor<global::MoNo.ISession, global::Microsoft.FSharp.Core.Unit>) new global::Adapters.ContinuationExtensions.DeferredBindObserver<TResult> { thunk = this.thunk, callback = callback }).OnContinue((global::Microsoft.FSharp.Core.Unit) null);
       }
     }
     [global::System.Serializable()]
@@ -302,6 +332,12 @@ namespace Adapters {
       public object sender;
       public global::System.Reflection.EventInfo ev;
       public System.Delegate handler;
+      public EventSubscription(object sender, global::System.Reflection.EventInfo ev, System.Delegate handler) : base() {
+        this.sender = sender;
+        this.ev = ev;
+        this.handler = handler;
+        return;
+      }
       void global::System.IDisposable.Dispose() {
         // Disposing twice calls RemoveEventHandler twice, and the second call finds no matching
         // handler.
@@ -316,6 +352,11 @@ namespace Adapters {
     internal sealed class EventObservable<T> : global::System.IObservable<T> {
       public object sender;
       public global::System.Reflection.EventInfo ev;
+      public EventObservable(object sender, global::System.Reflection.EventInfo ev) : base() {
+        this.sender = sender;
+        this.ev = ev;
+        return;
+      }
       global::System.IDisposable global::System.IObservable<T>.Subscribe(global::System.IObserver<T> observer) {
         // ObserverInvoker drops the sender and forwards only the event argument to OnNext. Each
         // subscription gets its own invoker and its own handler delegate.
@@ -365,6 +406,9 @@ namespace Adapters {
         this.mapper = mapper;
         return;
       }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return this.self.Item.Invoke(new global::Adapters.ContinuationExtensions.ProjectObserver<TSource, TResult> { mapper = this.mapper, callback = callback });
+      }
     }
     [global::System.Serializable()]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
@@ -407,6 +451,9 @@ namespace Adapters {
         this.source = source;
         return;
       }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return this.source.Item.Invoke(new global::Adapters.ContinuationExtensions.SelectObserver<TSource, TArgument, TResult> { selector = this.selector, argument = this.argument, callback = callback });
+      }
     }
     [global::System.Serializable()]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
@@ -424,6 +471,9 @@ namespace Adapters {
       void global::MoNo.ISuccessor<global::MoNo.ISession, TSource>.OnCancel() {
         this.callback.OnCancel();
         return;
+      }
+      global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> global::MoNo.ISuccessor<global::MoNo.ISession, TSource>.OnContinue(TSource value) {
+        return global::Adapters.ContinuationExtensions.BindSelect<TSource, TMiddle, TResult>(this.binder, this.selector, value).Item.Invoke(this.callback);
       }
       void global::MoNo.ISuccessor<global::MoNo.ISession, TSource>.OnError(global::System.Exception error) {
         this.callback.OnError(error);
@@ -445,6 +495,9 @@ namespace Adapters {
         this.binder = binder;
         this.selector = selector;
         return;
+      }
+      public override global::Microsoft.FSharp.Core.FSharpOption<global::MoNo.ISession> Invoke(global::MoNo.ISuccessor<global::MoNo.ISession, TResult> callback) {
+        return this.source.Item.Invoke(new global::Adapters.ContinuationExtensions.SelectManyObserver<TSource, TMiddle, TResult> { binder = this.binder, selector = this.selector, callback = callback });
       }
     }
   }
@@ -533,6 +586,9 @@ namespace MoNo {
       internal PinnedFuncWrapper(global::Microsoft.FSharp.Core.FSharpFunc<nint, TResult> func) : base() {
         this.func = func;
         return;
+      }
+      public override TResult Invoke(nint ptr) {
+        return this.func.Invoke(ptr);
       }
     }
   }

@@ -19,6 +19,12 @@ namespace Adapters
 			public IContRunner @this;
 			public Action<CancellationToken> Action;
 
+			internal AsyncActionClosure(IContRunner @this, Action<CancellationToken> action)
+			{
+				this.@this = @this;
+				this.Action = action;
+			}
+
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
 				// The action runs synchronously inside Invoke, before an empty async is returned,
@@ -34,6 +40,12 @@ namespace Adapters
 			public IContRunner @this;
 			public Func<CancellationToken, Task> TaskFunc;
 
+			internal AsyncTaskClosure(IContRunner @this, Func<CancellationToken, Task> taskfunc)
+			{
+				this.@this = @this;
+				this.TaskFunc = taskfunc;
+			}
+
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
 				// The task is created when the closure is invoked, not when it is built; awaiting
@@ -48,6 +60,12 @@ namespace Adapters
 			public IContRunner @this;
 			public Func<CancellationToken, T> ResultFunc;
 
+			internal AsyncResultClosure(IContRunner @this, Func<CancellationToken, T> resultfunc)
+			{
+				this.@this = @this;
+				this.ResultFunc = resultfunc;
+			}
+
 			public override FSharpAsync<T> Invoke(Unit unitVar)
 			{
 				// The result is computed eagerly within Invoke, and Return only wraps the finished
@@ -61,6 +79,12 @@ namespace Adapters
 		{
 			public IContRunner @this;
 			public Func<CancellationToken, Task<T>> TaskResultFunc;
+
+			internal AsyncTaskResultClosure(IContRunner @this, Func<CancellationToken, Task<T>> taskresultfunc)
+			{
+				this.@this = @this;
+				this.TaskResultFunc = taskresultfunc;
+			}
 
 			public override FSharpAsync<T> Invoke(Unit unitVar)
 			{

@@ -21,6 +21,13 @@ namespace MoNo
         public static class SeqModule
         {
             /// <summary>
+            /// Copies the sequence into a new array and wraps it.
+            /// </summary>
+            public static FSharpFunc<System.Collections.Generic.IEnumerable<T>, Immutarray<T>> toImmutarray<T>() =>
+                FSharpFunc<System.Collections.Generic.IEnumerable<T>, Immutarray<T>>.FromConverter(
+                    source => new Immutarray<T>(Microsoft.FSharp.Collections.SeqModule.ToArray(source)));
+
+            /// <summary>
             /// Lazy: nothing runs until the result is enumerated, and each enumeration numbers the
             /// elements from 0 again. Each element is paired with its index, the pairs are
             /// filtered, and the index is then dropped. The index passed to the predicate is the
@@ -1120,7 +1127,7 @@ namespace MoNo
             })]
             public static Immutarray<T> filteri<T>(
                 FSharpFunc<int, FSharpFunc<T, bool>> predicate, Immutarray<T> array) => new Immutarray<T>(
-                Collection.ArrayModule.filteri(predicate, array.data.nt));
+                Collection.ArrayModule.filteri(predicate, array.__RAW_ARRAY__));
 
             /// <summary>
             /// Delegates to ArrayModule.choosei on the inner array and wraps the result.
@@ -1133,7 +1140,7 @@ namespace MoNo
             public static Immutarray<TResult> choosei<T, TResult>(
                 FSharpFunc<int, FSharpFunc<T, FSharpOption<TResult>>> chooser,
                 Immutarray<T> array) => new Immutarray<TResult>(
-                Collection.ArrayModule.choosei(chooser, array.data.nt));
+                Collection.ArrayModule.choosei(chooser, array.__RAW_ARRAY__));
 
             /// <summary>
             /// Delegates to ArrayModule.collecti on the inner array. The per-element arrays are
@@ -1147,7 +1154,7 @@ namespace MoNo
             public static Immutarray<TResult> collecti<T, TResult>(
                 FSharpFunc<int, FSharpFunc<T, TResult[]>> mapping,
                 Immutarray<T> array) => new Immutarray<TResult>(
-                Collection.ArrayModule.collecti(mapping, array.data.nt));
+                Collection.ArrayModule.collecti(mapping, array.__RAW_ARRAY__));
 
             [CompilationMapping(SourceConstructFlags.Module)]
             public static class Tuple2
@@ -1162,7 +1169,7 @@ namespace MoNo
                     Immutarray<Tuple<T1, T2>> source)
                 {
                     // A null inner array throws ArgumentNullException before the mapper is called.
-                    var array = source.data.nt;
+                    var array = source.__RAW_ARRAY__;
                     var FSharpArray = array ??
                                       throw new ArgumentNullException(nameof(array));
                     var length = FSharpArray.Length;
@@ -1190,7 +1197,7 @@ namespace MoNo
                     Immutarray<Tuple<T1, T2>> source)
                 {
                     // A null inner array throws ArgumentNullException before the mapper is called.
-                    var array = source.data.nt;
+                    var array = source.__RAW_ARRAY__;
                     var tupleArray1 = array ??
                                       throw new ArgumentNullException(nameof(array));
                     var length = tupleArray1.Length;
@@ -1219,7 +1226,7 @@ namespace MoNo
                     // MapIndexed calls this two-argument closure with each index and pair.
                     var mapping = new ImmutarrayIndexedFirstMapper<T1, TResult, T2>(mapper);
                     return new Immutarray<Tuple<TResult, T2>>(
-                        Microsoft.FSharp.Collections.ArrayModule.MapIndexed(mapping, source.data.nt));
+                        Microsoft.FSharp.Collections.ArrayModule.MapIndexed(mapping, source.__RAW_ARRAY__));
                 }
 
                 [CompilationArgumentCounts(new[]
@@ -1233,7 +1240,7 @@ namespace MoNo
                 {
                     var mapping = new ImmutarrayIndexedSecondMapper<T2, TResult, T1>(mapper);
                     return new Immutarray<Tuple<T1, TResult>>(
-                        Microsoft.FSharp.Collections.ArrayModule.MapIndexed(mapping, source.data.nt));
+                        Microsoft.FSharp.Collections.ArrayModule.MapIndexed(mapping, source.__RAW_ARRAY__));
                 }
 
                 [CompilationArgumentCounts(new[]
@@ -1248,7 +1255,7 @@ namespace MoNo
                     // A pair is kept only when the chooser returns Some for its first item.
                     var chooser1 = new ImmutarrayFirstChooser<T1, TResult, T2>(chooser);
                     return new Immutarray<Tuple<TResult, T2>>(
-                        Microsoft.FSharp.Collections.ArrayModule.Choose(chooser1, source.data.nt));
+                        Microsoft.FSharp.Collections.ArrayModule.Choose(chooser1, source.__RAW_ARRAY__));
                 }
 
                 [CompilationArgumentCounts(new[]
@@ -1262,7 +1269,7 @@ namespace MoNo
                 {
                     var chooser1 = new ImmutarraySecondChooser<T2, TResult, T1>(chooser);
                     return new Immutarray<Tuple<T1, TResult>>(
-                        Microsoft.FSharp.Collections.ArrayModule.Choose(chooser1, source.data.nt));
+                        Microsoft.FSharp.Collections.ArrayModule.Choose(chooser1, source.__RAW_ARRAY__));
                 }
 
                 [CompilationArgumentCounts(new[]
@@ -1279,7 +1286,7 @@ namespace MoNo
                     var chooser1 =
                         new ImmutarrayIndexedFirstChooser<T1, TResult, T2>(chooser);
                     return new Immutarray<Tuple<TResult, T2>>(
-                        Collection.ArrayModule.choosei<Tuple<T1, T2>, Tuple<TResult, T2>>(chooser1, source.data.nt));
+                        Collection.ArrayModule.choosei<Tuple<T1, T2>, Tuple<TResult, T2>>(chooser1, source.__RAW_ARRAY__));
                 }
 
                 [CompilationArgumentCounts(new[]
@@ -1296,7 +1303,7 @@ namespace MoNo
                     var chooser1 =
                         new ImmutarrayIndexedSecondChooser<T2, TResult, T1>(chooser);
                     return new Immutarray<Tuple<T1, TResult>>(
-                        Collection.ArrayModule.choosei<Tuple<T1, T2>, Tuple<T1, TResult>>(chooser1, source.data.nt));
+                        Collection.ArrayModule.choosei<Tuple<T1, T2>, Tuple<T1, TResult>>(chooser1, source.__RAW_ARRAY__));
                 }
 
                 [Serializable]
@@ -1492,6 +1499,12 @@ namespace MoNo
         [CompilationMapping(SourceConstructFlags.Module)]
         public static class ArrayModule
         {
+            /// <summary>
+            /// Wraps the array itself, not a copy: the caller hands it over.
+            /// </summary>
+            public static FSharpFunc<T[], Immutarray<T>> toImmutarray<T>() =>
+                FSharpFunc<T[], Immutarray<T>>.FromConverter(array => new Immutarray<T>(array));
+
             /// <summary>
             /// Returns a new array holding the elements whose (index, element) pair satisfies the
             /// predicate, in source order.

@@ -36,6 +36,14 @@ namespace MoNo
             return new Command<b, Tuple<c, a>>(canExecute, new ComposedContinuation<a, b, c>(cmd.executeFunc, pairWithArg));
         }
 
+        /// <summary>
+        /// The command runs only while canExecute and cmd's own condition both hold.
+        /// </summary>
+        public static Command<a, b> guardBy<a, b>(IReactive<bool> canExecute, Command<a, b> cmd)
+        {
+            return new Command<a, b>(ReactiveBool.andR(canExecute, cmd.canExecuteSource), cmd.executeFunc);
+        }
+
         internal static Cont<ISession, b> BindCont<a, b>(FSharpFunc<a, Cont<ISession, b>> f, Cont<ISession, a> source)
         {
             return Cont<ISession, b>.NewCont(new BindContinuation<b, a>(f, source));
@@ -56,6 +64,11 @@ namespace MoNo
             internal ConstantCont(Cont<ISession, a> cont)
             {
                 this.cont = cont;
+            }
+
+            public override Cont<ISession, a> Invoke(Unit unitVar)
+            {
+                return cont;
             }
         }
 
@@ -82,6 +95,11 @@ namespace MoNo
         {
             internal IdentityCont()
             {
+            }
+
+            public override Cont<ISession, a> Invoke(a x)
+            {
+                return Cont<ISession, a>.NewCont(new ContinueWithValue<a>(x));
             }
         }
 
@@ -129,6 +147,11 @@ namespace MoNo
             internal ReactiveSourceCont(IReactive<FSharpOption<a>> arg)
             {
                 this.arg = arg;
+            }
+
+            public override Cont<ISession, a> Invoke(Unit unitVar)
+            {
+                return Cont<ISession, a>.NewCont(new OptionalContinuation<a>(((IRef<FSharpOption<a>>)arg).Val));
             }
         }
 
@@ -202,6 +225,15 @@ namespace MoNo
                 callback.OnCancel();
             }
 
+            /// <summary>
+            /// Pairs the value with arg's value at this moment; with arg None the pair is cancelled.
+            /// </summary>
+            FSharpOption<ISession> ISuccessor<ISession, c>.OnContinue(c x)
+            {
+                FSharpOption<Tuple<c, a>> pair = OptionModule.Map(new PairWith<c, a>(x), ((IRef<FSharpOption<a>>)arg).Val);
+                return new OptionalPairContinuation<c, a>(pair).Invoke(callback);
+            }
+
             void ISuccessor<ISession, c>.OnError(Exception error)
             {
                 callback.OnError(error);
@@ -217,6 +249,11 @@ namespace MoNo
             {
                 this.arg = arg;
                 this.source = source;
+            }
+
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, Tuple<c, a>> callback)
+            {
+                return source.Item.Invoke(new PairCallbackAdapter<c, a> { arg = arg, callback = callback });
             }
         }
 
@@ -276,6 +313,11 @@ namespace MoNo
             {
                 callback.OnError(error);
             }
+
+            FSharpOption<ISession> ISuccessor<ISession, a>.OnContinue(a x)
+            {
+                return Mapper.Invoke(x).Item.Invoke(callback);
+            }
         }
 
         internal partial class BindContinuation<b, a> : FSharpFunc<ISuccessor<ISession, b>, FSharpOption<ISession>>
@@ -288,6 +330,11 @@ namespace MoNo
                 this.Mapper = mapper;
                 this.source = source;
             }
+
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, b> callback)
+            {
+                return source.Item.Invoke(new MappingSuccessor<a, b> { Mapper = Mapper, callback = callback });
+            }
         }
 
         internal partial class ComposeFunctions<b, c, a> : FSharpFunc<c, Cont<ISession, b>>
@@ -299,6 +346,11 @@ namespace MoNo
             {
                 this.FirstFunc = firstFunc;
                 this.SecondFunc = secondFunc;
+            }
+
+            public override Cont<ISession, b> Invoke(c x)
+            {
+                return BindCont(FirstFunc, SecondFunc.Invoke(x));
             }
         }
 
@@ -320,6 +372,11 @@ namespace MoNo
             {
                 callback.OnError(error);
             }
+
+            FSharpOption<ISession> ISuccessor<ISession, a>.OnContinue(a x)
+            {
+                return Mapper.Invoke(x).Item.Invoke(callback);
+            }
         }
 
         internal partial class ContinueWithSource<b, a> : FSharpFunc<ISuccessor<ISession, b>, FSharpOption<ISession>>
@@ -331,6 +388,11 @@ namespace MoNo
             {
                 this.cont = cont;
                 this.Mapper = mapper;
+            }
+
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, b> callback)
+            {
+                return cont.Item.Invoke(new ForwardSuccessor<a, b> { Mapper = Mapper, callback = callback });
             }
         }
 

@@ -89,6 +89,11 @@ namespace MoNo
             {
                 this.Value = x;
             }
+
+            public override a Invoke(IProgressToken token)
+            {
+                return this.Value;
+            }
         }
 
         #endregion

@@ -41,6 +41,35 @@ namespace MoNo
         }
 
 
+        /// <summary>
+        /// A constant reactive value.
+        /// </summary>
+        public static IReactive<a> ofValue<a>(a value)
+        {
+            return new Reactive.OfValue<a>(value);
+        }
+
+
+        /// <summary>
+        /// Follows the property that the quotation reads (its last property get) on source.
+        /// </summary>
+        [CompilationArgumentCounts(new int[]{ 1, 1 })]
+        public static IDisposableReactive<a> ofProperty<a>(Microsoft.FSharp.Quotations.FSharpExpr<a> expr, INotifyPropertyChanged source)
+        {
+            return new Reactive.OfProperty<a>(source, Notification.propnames(expr).Head);
+        }
+
+
+        /// <summary>
+        /// Reads follow source; writes go to setter.
+        /// </summary>
+        [CompilationArgumentCounts(new int[]{ 1, 1 })]
+        public static IDisposableReactiveW<a> toTwoWay<a>(FSharpFunc<a, Unit> setter, IReactive<a> source)
+        {
+            return new Reactive.TwoWayReactive<a>(source, setter);
+        }
+
+
         [CompilationArgumentCounts(new int[]{ 1, 1 })]
         public static IReactive<a> ofObservable<a>(a init, IObservable<a> o)
         {
@@ -103,6 +132,11 @@ namespace MoNo
         {
             internal a constantValue;
 
+            internal OfValue(a constantValue)
+            {
+                this.constantValue = constantValue;
+            }
+
             public override a Val
             {
                 get
@@ -161,6 +195,35 @@ namespace MoNo
             internal a value;
             internal IDisposable subscription;
             internal int initState;
+
+            /// <summary>
+            /// Holds init until o pushes; o is subscribed at once, so a source that pushes its
+            /// current value on subscription replaces init here.
+            /// </summary>
+            internal OfObservable(IObservable<a> o, a init, FSharpFunc<a, Unit> dispose)
+            {
+                this._this = new FSharpRef<Reactive.OfObservable<a>>(null);
+                this._this.contents = this;
+                this.dispose = dispose;
+                this.changed = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+                this.value = init;
+                this.initState = 1;
+                this.subscription = ObservableModule.Subscribe(new ObservableValueUpdater<a> { _this = this }, o);
+            }
+
+            /// <summary>
+            /// The subscriber gets the current value at once, then each new one.
+            /// </summary>
+            IDisposable IObservable<a>.Subscribe(IObserver<a> observer)
+            {
+                if(initState < 1)
+                    LanguagePrimitives.IntrinsicFunctions.FailInit();
+
+                PropertyChangedEventHandler handler = new PropertyChangedEventHandler(new ObservableForwarder<a>(this, observer).Invoke);
+                observer.OnNext(this.value);
+                this.changed.Publish.AddHandler(handler);
+                return new TupleSubscription(handler, this.changed.Publish);
+            }
 
             public override a Val
             {
@@ -279,6 +342,39 @@ namespace MoNo
             internal IDisposable subscription;
             internal int initState;
 
+            /// <summary>
+            /// Follows the property called name on source: PropertyChanged for that name is
+            /// raised again here as "Val".
+            /// </summary>
+            internal OfProperty(INotifyPropertyChanged source, string name)
+            {
+                FSharpRef<Reactive.OfProperty<a>> self = new FSharpRef<Reactive.OfProperty<a>>(null);
+                self.contents = this;
+                this.source = source;
+                this.name = name;
+                this.changed = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+                this.property = source.GetType().GetProperty(name);
+                this.initState = 1;
+                IEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> sourceChanged = RuntimeHelpers.CreateEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>(new PropertyChangedAttacher(source), new PropertyChangedDetacher(source), new HandlerFactory());
+                IObservable<PropertyChangedEventArgs> named = ObservableModule.Filter(new PropertyNameFilter<a> { _this = this }, sourceChanged);
+                this.subscription = ObservableModule.Subscribe(new PropertyChangeRelay<a> { _this = this, _this0 = self }, named);
+            }
+
+            /// <summary>
+            /// The subscriber gets the current value at once, then the value read at each change
+            /// of the property on the source.
+            /// </summary>
+            IDisposable IObservable<a>.Subscribe(IObserver<a> observer)
+            {
+                if(initState < 1)
+                    LanguagePrimitives.IntrinsicFunctions.FailInit();
+
+                PropertyChangedEventHandler handler = new PropertyChangedEventHandler(new PropertyNameObserver<a> { _this = this, observer = observer }.Invoke);
+                observer.OnNext(this.Val);
+                Reactive.addSourceHandler<a>(this, handler, null);
+                return new SourceHandlerSubscription<a>(this, handler);
+            }
+
             public override a Val
             {
                 get
@@ -320,6 +416,26 @@ namespace MoNo
                     LanguagePrimitives.IntrinsicFunctions.FailInit();
 
                 this.subscription.Dispose();
+            }
+
+        }
+
+        [Serializable]
+        [CompilationMapping(SourceConstructFlags.Closure)]
+        internal sealed class SourceHandlerSubscription<a> : IDisposable
+        {
+            public Reactive.OfProperty<a> _this;
+            public PropertyChangedEventHandler handler;
+
+            internal SourceHandlerSubscription(Reactive.OfProperty<a> _this, PropertyChangedEventHandler handler)
+            {
+                this._this = _this;
+                this.handler = handler;
+            }
+
+            void System.IDisposable.Dispose()
+            {
+                Reactive.removeSourceHandler<a>(this._this, this.handler, null);
             }
 
         }
@@ -714,6 +830,12 @@ namespace MoNo
             public Reactive.Tuple<a, b> _this;
             public IObserver<System.Tuple<a, b>> observer;
 
+            public TupleObserverForwarder(Reactive.Tuple<a, b> _this, IObserver<System.Tuple<a, b>> observer)
+            {
+                this._this = _this;
+                this.observer = observer;
+            }
+
             internal void Invoke(object sender, PropertyChangedEventArgs e)
             {
                 this.observer.OnNext(this._this.Val);
@@ -801,6 +923,12 @@ namespace MoNo
             public PropertyChangedEventHandler handler;
             public IEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> changed;
 
+            internal TupleSubscription(PropertyChangedEventHandler handler, IEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> changed)
+            {
+                this.handler = handler;
+                this.changed = changed;
+            }
+
             void System.IDisposable.Dispose()
             {
                 ((IDelegateEvent<PropertyChangedEventHandler>)this.changed).RemoveHandler(this.handler);
@@ -817,6 +945,18 @@ namespace MoNo
             internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> changed;
             internal IDisposable subscription;
             internal int initState;
+
+            internal TwoWayReactive(IReactive<a> source, FSharpFunc<a, Unit> setter)
+            {
+                FSharpRef<Reactive.TwoWayReactive<a>> self = new FSharpRef<Reactive.TwoWayReactive<a>>(null);
+                self.contents = this;
+                this.source = source;
+                this.setter = setter;
+                this.changed = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+                this.initState = 1;
+                IEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> sourceChanged = RuntimeHelpers.CreateEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>(new TwoWayHandlerAttacher(source), new TwoWayHandlerDetacher(source), new TwoWayHandlerFactory());
+                this.subscription = ObservableModule.Subscribe(new TwoWayChangeRelay<a> { _this = this, _this0 = self }, sourceChanged);
+            }
 
             public override a Val
             {
@@ -975,6 +1115,11 @@ namespace MoNo
             {
             }
 
+            public override Unit Invoke(a _arg1)
+            {
+                return null;
+            }
+
         }
 
         [Serializable]
@@ -1014,6 +1159,37 @@ namespace MoNo
             internal IDisposable subscription_b;
             internal IDisposable subscription_a;
             internal int initState;
+
+            /// <summary>
+            /// Subscribing to source builds the first inner reactive through the binder, as every
+            /// later value of source does.
+            /// </summary>
+            internal Bind(IReactive<a> source, FSharpFunc<a, IReactive<b>> binder)
+            {
+                this._this = new FSharpRef<Reactive.Bind<a, b>>(null);
+                this._this.contents = this;
+                this.changed = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+                IReactive<b> placeholder = new Reactive.OfValue<b>(default(b));
+                this.current = placeholder;
+                this.subscription_b = new EmptyDisposable();
+                this.initState = 1;
+                BindUpdater<a, b> update = new BindUpdater<a, b> { _this = this, binder = binder };
+                this.subscription_a = ObservableModule.Subscribe(update, source);
+                // A source that does not push its value on subscription is read here.
+                if(ReferenceEquals(this.current, placeholder))
+                    update.Invoke(((IRef<a>)source).Val);
+            }
+
+            IDisposable IObservable<b>.Subscribe(IObserver<b> observer)
+            {
+                if(initState < 1)
+                    LanguagePrimitives.IntrinsicFunctions.FailInit();
+
+                PropertyChangedEventHandler handler = new PropertyChangedEventHandler(new BindObserverForwarder<a, b>(this, observer).Invoke);
+                observer.OnNext(this.current.Val);
+                this.changed.Publish.AddHandler(handler);
+                return new TupleSubscription(handler, this.changed.Publish);
+            }
 
             public override b Val
             {
@@ -1140,6 +1316,11 @@ namespace MoNo
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Reactive.Bind<a, b> _this;
 
+            internal BindChangeNotifier(Reactive.Bind<a, b> _this)
+            {
+                this._this = _this;
+            }
+
             public override Unit Invoke(c d)
             {
                 this._this.changed.Trigger(LanguagePrimitives.IntrinsicFunctions.CheckThis<Reactive.Bind<a, b>>(this._this._this.contents), new PropertyChangedEventArgs("Val"));
@@ -1156,6 +1337,11 @@ namespace MoNo
             internal BinderWrapper(FSharpFunc<a, b> binder)
             {
                 this.binder = binder;
+            }
+
+            public override IReactive<c> Invoke(a x)
+            {
+                return this.binder.Invoke(x);
             }
 
         }

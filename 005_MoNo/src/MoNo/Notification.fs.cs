@@ -21,6 +21,22 @@ namespace MoNo
             /// </summary>
             internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> propertyChanged;
 
+            public Object()
+            {
+                this.propertyChanged = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+            }
+
+            event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
+            {
+                add { this.propertyChanged.Publish.AddHandler(value); }
+                remove { this.propertyChanged.Publish.RemoveHandler(value); }
+            }
+
+            internal void raise(object sender, string name)
+            {
+                this.propertyChanged.Trigger(sender, new PropertyChangedEventArgs(name));
+            }
+
             /// <summary>Raise PropertyChanged event for the provided names</summary>
             /// <param name="names">The prop names to report as changed</param>
             public void RaisePropertyChanged(System.Collections.Generic.IEnumerable<string> names)
@@ -48,10 +64,30 @@ namespace MoNo
             }
         }
 
+        /// <summary>
+        /// Names of the properties a quotation reads: one property get, or a tuple of them,
+        /// under any lambdas.
+        /// </summary>
+        internal static FSharpList<string> propnames(FSharpExpr expr)
+        {
+            var lambda = Microsoft.FSharp.Quotations.PatternsModule.LambdaPattern(expr);
+            if (lambda != null)
+                return propnames(lambda.Value.Item2);
+            var tuple = Microsoft.FSharp.Quotations.PatternsModule.NewTuplePattern(expr);
+            if (tuple != null)
+                return ListModule.Map(new ExpressionNameConverter(), tuple.Value);
+            return FSharpList<string>.Cons(new ExpressionNameConverter().Invoke(expr), FSharpList<string>.Empty);
+        }
+
         [Serializable]
         internal partial class RaiseNameAction : FSharpFunc<string, Unit>
         {
             public Object @this;
+
+            internal RaiseNameAction(Object @this)
+            {
+                this.@this = @this;
+            }
 
             public override Unit Invoke(string name)
             {
@@ -66,6 +102,11 @@ namespace MoNo
         {
             public Object @this;
 
+            internal RaiseNameFromExprAction(Object @this)
+            {
+                this.@this = @this;
+            }
+
             public override Unit Invoke(string name)
             {
                 @this.raise(@this, name);
@@ -78,6 +119,14 @@ namespace MoNo
         internal partial class ExpressionNameConverter : FSharpFunc<FSharpExpr, string>
         {
             internal ExpressionNameConverter() { }
+
+            public override string Invoke(FSharpExpr expr)
+            {
+                var get = Microsoft.FSharp.Quotations.PatternsModule.PropertyGetPattern(expr);
+                if (get == null)
+                    throw new ArgumentException("not a property expression: " + expr);
+                return get.Value.Item2.Name;
+            }
         }
     }
 }

@@ -22,6 +22,10 @@ internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> chan
   /// When true, every assignment notifies, even if the new value equals the current one.
   /// </summary>
   internal bool notifyEquivalent;
+    public Reactive(a init) {
+        this.changed = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
+        this.currentValue = init;
+    }
     public bool NotifyEquivalent {
         get {
             return this.notifyEquivalent;
@@ -95,10 +99,23 @@ internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> chan
             this.changed.Publish.RemoveHandler(value);
         }
     }
+    /// <summary>
+    /// The subscriber gets the current value at once, then each new value of "Val".
+    /// </summary>
+    IDisposable IObservable<a>.Subscribe(IObserver<a> observer) {
+        PropertyChangedEventHandler handler = (sender, e) => {
+            if (e.PropertyName == "Val") observer.OnNext(this.currentValue);
+        };
+        observer.OnNext(this.currentValue);
+        this.changed.Publish.AddHandler(handler);
+        return new Reactive.TupleSubscription(handler, this.changed.Publish);
+    }
 }
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public class DisposableReactive<a> : Reactive<a>, IDisposableReactive<a> where a : IDisposable {
+    public DisposableReactive(a init) : base(init) {
+    }
 /// <summary>
 /// Runs only when Val actually changes, unless NotifyEquivalent is set. Assigning the same instance
 /// while NotifyEquivalent is true disposes that instance even though it is kept.
@@ -119,6 +136,10 @@ public override void OnPropertyChanging(a oldval, a _arg1) {
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public class ReactiveOption<a> : Reactive<FSharpOption<a>> where a : class {
+    public ReactiveOption() : base(null) {
+    }
+    public ReactiveOption(FSharpOption<a> init) : base(init) {
+    }
     public override FSharpList<string> NotifyingPropertyNames {
         get {
             // The "Obj" event is raised before the "Val" event, because the list order is the
@@ -147,6 +168,29 @@ public class ReactiveOption<a> : Reactive<FSharpOption<a>> where a : class {
 public partial class PriorityQueue<a> : IEnumerable, IEnumerable<a> {
 internal FSharpFunc<a, FSharpFunc<a, int>> comparison;
 internal List<a> _buffer;
+    /// <summary>
+    /// comparison orders the elements; the smallest is kept first.
+    /// </summary>
+    public PriorityQueue(FSharpFunc<a, FSharpFunc<a, int>> comparison) {
+        this.comparison = comparison;
+        this._buffer = new List<a>();
+    }
+    public int Count {
+        get {
+            return this._buffer.Count;
+        }
+    }
+    /// <summary>
+    /// Reports a move of elem from oldIndex to newIndex in the heap; -1 stands for outside it.
+    /// </summary>
+    public virtual void OnRearranged(a elem, int oldIndex, int newIndex) {
+    }
+    public IEnumerator<a> GetEnumerator() {
+        return this._buffer.GetEnumerator();
+    }
+    IEnumerator IEnumerable.GetEnumerator() {
+        return this._buffer.GetEnumerator();
+    }
 public void Enqueue(a elem) {
         this._buffer.Add(elem);
         int i = this._buffer.Count - 1;
@@ -233,6 +277,8 @@ public void Enqueue(a elem) {
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public class PriorityQueue<priority, value> : PriorityQueue<Tuple<priority, value>> {
+    public PriorityQueue() : base(new PriorityQueueHelpers.PairComparer<priority, value>()) {
+    }
     public void Enqueue(priority a, value b) {
         this.Enqueue(new Tuple<priority, value>(a, b));
     }
@@ -241,6 +287,9 @@ public class PriorityQueue<priority, value> : PriorityQueue<Tuple<priority, valu
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public class PriorityMapQueue<priority, value> : PriorityQueue<Tuple<priority, value>> {
 internal Dictionary<value, int> _value2index;
+    public PriorityMapQueue() : base(new PriorityQueueHelpers.PairCurryComparerFunc<priority, value>()) {
+        this._value2index = new Dictionary<value, int>();
+    }
     /// <summary>
     /// Keeps _value2index in step with every move the heap reports. An index of -1 means the value
     /// has left the queue.
@@ -328,6 +377,14 @@ public class ToFSharpFunc {
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public class Progress<a> {
 internal FSharpFunc<IProgressToken, a> computation;
+  internal Progress() {
+    }
+  public Progress(FSharpFunc<IProgressToken, a> computation) {
+        this.computation = computation;
+    }
+  public a Run(IProgressToken token) {
+        return this.computation.Invoke(token);
+    }
   public a Run() {
         // Runs the computation without any progress reporting by handing it a token of type
         // NullProgressToken.
@@ -344,6 +401,14 @@ public static class Progress {
     }
     public static Progress<b> ByFunc<b>(Func<IProgressToken, b> computation) {
         return new Progress<b> { computation = new ProgressBridge.ProgressFuncWrapper<b>(computation) };
+    }
+    /// <summary>
+    /// Runs p as a sub-step covering weight of the token's span; the step ends with p.
+    /// </summary>
+    public static b Run<b>(IProgressToken token, double weight, Progress<b> p) {
+        using (IProgressToken sub = token.Push(weight, null)) {
+            return p.Run(sub);
+        }
     }
 }
 }

@@ -22,11 +22,21 @@ namespace MoNo
       return Reactive.bind<bool, IReactive<bool>, bool, IReactive<bool>>((FSharpFunc<bool, IReactive<bool>>) new ReactiveBool.BoolOrBinder(condition2), condition1);
     }
 
+    public static IReactive<bool> notR(IReactive<bool> condition)
+    {
+      return Reactive.map<bool, bool, IReactive<bool>>(FSharpFunc<bool, bool>.FromConverter(x => !x), condition);
+    }
+
     [Serializable]
     internal partial class BoolIdentityFunc : FSharpFunc<bool, bool>
     {
       internal BoolIdentityFunc()
       {
+      }
+
+      public override bool Invoke(bool x)
+      {
+        return x;
       }
     }
 

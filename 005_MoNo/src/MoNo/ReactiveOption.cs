@@ -17,6 +17,13 @@ namespace MoNo
     }
 
     [CompilationArgumentCounts(new int[] {1, 1})]
+    public static IReactive<FSharpOption<b>> map<a, b>(FSharpFunc<a, b> f, IReactive<FSharpOption<a>> x)
+    {
+      // Some values go through f; None stays None.
+      return Reactive.map<FSharpOption<a>, FSharpOption<b>, IReactive<FSharpOption<a>>>((FSharpFunc<FSharpOption<a>, FSharpOption<b>>) new ReactiveOption.OptionMapFunc<a, b>(f), x);
+    }
+
+    [CompilationArgumentCounts(new int[] {1, 1})]
     public static IReactive<FSharpOption<Tuple<a, b>>> tuple2<a, b>(IReactive<FSharpOption<a>> c, IReactive<FSharpOption<b>> d)
     {
       // Binding on c first means d is only mapped once c holds Some. The result is None while
@@ -97,6 +104,11 @@ namespace MoNo
       internal OptionMapFunc(FSharpFunc<a, b> mapper)
       {
         this.Mapper = mapper;
+      }
+
+      public override FSharpOption<b> Invoke(FSharpOption<a> option)
+      {
+        return OptionModule.Map<a, b>(this.Mapper, option);
       }
     }
 
@@ -395,6 +407,11 @@ namespace MoNo
       internal OptionMapToDisposableFunc(FSharpFunc<a, T1> mapper)
       {
         this.Mapper = mapper;
+      }
+
+      public override FSharpOption<T1> Invoke(FSharpOption<a> option)
+      {
+        return OptionModule.Map<a, T1>(this.Mapper, option);
       }
     }
   }
