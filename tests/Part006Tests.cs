@@ -8,6 +8,9 @@ using Xunit;
 
 namespace MoNo.Tests
 {
+    // MoNo.Progress (MoNo.FSharp) would hide MoNo.Core.Progress inside namespace MoNo.
+    using Progress = MoNo.Core.Progress;
+
     // History, Builder, Progress and ErrorReport are static: these tests run one after another.
     [Collection("MoNo.Core statics")]
     public class Part006Tests
