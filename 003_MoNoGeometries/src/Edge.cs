@@ -8,7 +8,7 @@ namespace MoNo.Geometries {
   /// Undirected edge between two vertex indices, kept with the smaller index first so both
   /// directions give the same value.
   /// </summary>
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   public struct Edge : IEquatable<Edge>, System.Collections.IStructuralEquatable, IComparable<Edge>, IComparable, System.Collections.IStructuralComparable {
     internal int vertex1;
     internal int vertex2;

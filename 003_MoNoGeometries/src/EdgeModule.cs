@@ -7,14 +7,14 @@ namespace MoNo.Geometries
   public static class EdgeModule
   {
     /// <summary>
-    /// Builds a segment from the edge's jb and jc indices; both must be valid positions in points.
+    /// Builds a segment from the edge's Vertex1 and Vertex2 indices; both must be valid positions in points.
     /// </summary>
     public static Segment<TPoint> toSegment<TPoint>(Immutarray<TPoint> points, Edge e)
       where TPoint : IPoint3d
     {
       return new Segment<TPoint>(
-        points[e.jb],
-        points[e.jc]);
+        points[e.Vertex1],
+        points[e.Vertex2]);
     }
 
     /// <summary>
@@ -24,8 +24,8 @@ namespace MoNo.Geometries
       where TPoint : IPoint3d
     {
       return new Segment3d(
-        points[e.jb].Position,
-        points[e.jc].Position);
+        points[e.Vertex1].Position,
+        points[e.Vertex2].Position);
     }
   }
 }

@@ -80,6 +80,31 @@ namespace MoNo.Geometries
         }
 
         /// <summary>
+        /// Gives each half edge its mate, the half edge of another facet that runs the same side
+        /// the other way; a side with no such half edge gets FacetEdge(-1).
+        /// </summary>
+        public static FSharpFunc<FacetEdge, FacetEdge> generateGetFacetEdgeMateFunc(Immutarray<Facet> facets)
+        {
+            // Keyed by (start, end) vertex; a side that stands twice in the same direction keeps
+            // the last half edge.
+            var sides = new Dictionary<Tuple<int, int>, FacetEdge>();
+            foreach (FacetEdge fe in collectFacetEdges(facets.Length))
+            {
+                sides[Tuple.Create(FacetEdgeModule.getVertex(facets, fe), FacetEdgeModule.getVertex(facets, fe.Next))] = fe;
+            }
+            var connectivity = ArrayModule.Create(4 * facets.Length, new FacetEdge(-1));
+            foreach (KeyValuePair<Tuple<int, int>, FacetEdge> side in sides)
+            {
+                FacetEdge mate;
+                if (sides.TryGetValue(Tuple.Create(side.Key.Item2, side.Key.Item1), out mate))
+                {
+                    connectivity[side.Value.data] = mate;
+                }
+            }
+            return new EdgeConnectivityLookup(connectivity);
+        }
+
+        /// <summary>
         /// A mate equal to FacetEdge(-1) means the edge has no partner, and the returned function
         /// gives None for it.
         /// </summary>

@@ -22,6 +22,11 @@ namespace MoNo.Geometries
 
     // Implementation detail
     internal TValue _value;
+
+    public HalfedgeVertex(TValue value)
+    {
+      this._value = value;
+    }
   }
 
   #endregion
@@ -76,6 +81,11 @@ namespace MoNo.Geometries
   public class Shell<TValue>
   {
     internal Halfedge<TValue> _head;
+
+    public Shell(Halfedge<TValue> head)
+    {
+      this._head = head;
+    }
   }
 }
 

@@ -7,9 +7,6 @@ using Microsoft.FSharp.Core.CompilerServices;
 using MoNo;
 using MoNo.Geometries;
 using MoNo.Geometries.CG;
-using MoNo.Geometries.Evaluations;
-using MoNo.Misc;
-using c.o.FSharp;
 using c.o.Geometries;
 namespace MoNo.Geometries
 {
@@ -156,6 +153,19 @@ namespace MoNo.Geometries
     internal static Facet remapFacet(Immutarray<int> indexmap, Facet f)
     {
       return new Facet(indexmap[f.vtx1], indexmap[f.vtx2], indexmap[f.vtx3]);
+    }
+
+    /// <summary>
+    /// Gives a vertex that passes the filter the next new index from num, and -1 to one that does
+    /// not.
+    /// </summary>
+    internal static int mk<aV>(FSharpFunc<aV, bool> filter, FSharpRef<int> num, aV v) where aV : IPoint3d
+    {
+      if (!filter.Invoke(v))
+        return -1;
+      int index = num.contents;
+      num.contents = index + 1;
+      return index;
     }
 
     [System.Serializable]
@@ -348,6 +358,14 @@ namespace MoNo.Geometries
       }
     }
 
+    /// <summary>
+    /// One triangle per facet, in facet order, with each corner's position only.
+    /// </summary>
+    public static Soup<Triangle<Point3d>> toTris3d<aV>(IMesh<aV> mesh) where aV : IPoint3d
+    {
+      return new Soup<Triangle<Point3d>>(ArrayModule.Map<Facet, Triangle<Point3d>>(new Mesh.FacetToTriangle3d<aV>(mesh.Vertices), mesh.Facets.__RAW_ARRAY__));
+    }
+
     [System.Serializable]
     internal class GetVertexIndex : FSharpFunc<Point3d, int>
     {
@@ -433,6 +451,20 @@ namespace MoNo.Geometries
         return mesh1.Facets[i];
       Facet facet = mesh2.Facets[i - mesh1.Facets.Length];
       return new Facet(vtxmap[facet.vtx1], vtxmap[facet.vtx2], vtxmap[facet.vtx3]);
+    }
+
+    /// <summary>
+    /// A mesh2 vertex the merge map sends to a mesh1 vertex takes that index; any other takes the
+    /// next index after the vertices already placed.
+    /// </summary>
+    internal static int mo(FSharpFunc<int, FSharpOption<int>> vtxMergeMap, FSharpRef<int> index, int i)
+    {
+      FSharpOption<int> merged = vtxMergeMap.Invoke(i);
+      if (merged != null)
+        return merged.Value;
+      int next = index.contents;
+      index.contents = next + 1;
+      return next;
     }
 
     [CompilationArgumentCounts(new int[] {1, 1, 1})]
@@ -575,6 +607,27 @@ namespace MoNo.Geometries
         this.vertexNormals[i] = nrm.Normalize();
         return (Unit) null;
       }
+    }
+
+    /// <summary>
+    /// Gives every vertex the normalized sum of the cross products of the facets around it, so a
+    /// larger facet weighs more; the facets are kept.
+    /// </summary>
+    public static Mesh<PointNormal3d> toSmooth<aV>(IMesh<aV> mesh) where aV : IPoint3d
+    {
+      Vector3d[] sums = new Vector3d[mesh.Vertices.Length];
+      foreach (Facet f in mesh.Facets)
+      {
+        Triangle<Point3d> tri = FacetModule.toTriangle3d<aV>(mesh.Vertices, f);
+        Vector3d n = (tri.p2 - tri.p1) * (tri.p3 - tri.p1);
+        sums[f.vtx1] = sums[f.vtx1] + n;
+        sums[f.vtx2] = sums[f.vtx2] + n;
+        sums[f.vtx3] = sums[f.vtx3] + n;
+      }
+      Vector3d[] normals = new Vector3d[sums.Length];
+      ArrayModule.IterateIndexed<Vector3d>(new Mesh.SetNormalizedNormal(normals), sums);
+      PointNormal3d[] points = ArrayModule.MapIndexed<aV, PointNormal3d>(new Mesh.ToPointNormal<aV>(normals), mesh.Vertices.__RAW_ARRAY__);
+      return new Mesh<PointNormal3d>(new Immutarray<PointNormal3d>(points), mesh.Facets);
     }
 
     [System.Serializable]

@@ -305,6 +305,23 @@ namespace MoNo.Geometries
     /// </summary>
     internal System.Lazy<Box3d> box;
 
+    public Mesh(Immutarray<TVertex> vertices, Immutarray<Facet> facets)
+    {
+      this.vertices = vertices;
+      this.facets = facets;
+      this.box = Microsoft.FSharp.Control.LazyExtensions.Create(new Closures.GeometryClosures.MeshBoundingBox<TVertex> { @this = this });
+    }
+
+    public Mesh(TVertex[] vertices, Facet[] facets)
+      : this(new Immutarray<TVertex>(vertices), new Immutarray<Facet>(facets))
+    {
+    }
+
+    public Mesh(Microsoft.FSharp.Collections.FSharpList<TVertex> vertices, Microsoft.FSharp.Collections.FSharpList<Facet> facets)
+      : this(Microsoft.FSharp.Collections.ListModule.ToArray(vertices), Microsoft.FSharp.Collections.ListModule.ToArray(facets))
+    {
+    }
+
     public Immutarray<TVertex> Vertices => this.vertices;
 
     public Immutarray<Facet> Facets => this.facets;
@@ -339,6 +356,13 @@ namespace MoNo.Geometries
     internal bool isHole;
     internal Halfedge<T> _head;
 
+    public HalfedgeFace(bool isHole) => this.isHole = isHole;
+
+    public HalfedgeFace()
+      : this(false)
+    {
+    }
+
     public bool IsHole => this.isHole;
 
     public Halfedge<T> Head
@@ -361,6 +385,12 @@ namespace MoNo.Geometries
     internal Halfedge<T> _next;
     internal Halfedge<T> _prev;
     internal Halfedge<T> _pair;
+
+    public Halfedge(HalfedgeVertex<T> vertex, HalfedgeFace<T> face)
+    {
+      this.vertex = vertex;
+      this.face = face;
+    }
 
     /// <summary>
     /// Crosses to the paired half-edge and takes its successor, so _pair and its _next must be set

@@ -27,6 +27,15 @@ if (b) { return parsed; } else { return 0; } }
 
     internal static IEnumerable<string> toLines(TextReader reader) { return new LineSequence(reader, null, 0, null); }
 
+    /// <summary>
+    /// Reads a material library into a map from material name to material; a name declared twice
+    /// keeps its last declaration.
+    /// </summary>
+    internal static FSharpMap<string,Material> readMTL(string filename) { var mats = new FSharpRef<FSharpList<Tuple<string,Material>>>(FSharpList<Tuple<string,Material>>.Empty);
+using (var reader = new StreamReader(filename)) {
+Microsoft.FSharp.Collections.SeqModule.Iterate<string[]>(new MtlLineHandler(filename, mats), Microsoft.FSharp.Collections.SeqModule.Filter<string[]>(new MtlHasTokens(), Microsoft.FSharp.Collections.SeqModule.Map<string,string[]>(new MtlSplitLine(), toLines(reader)))); }
+return Microsoft.FSharp.Collections.MapModule.OfList<string,Material>(Microsoft.FSharp.Collections.ListModule.Reverse<Tuple<string,Material>>(mats.contents)); }
+
     internal static Color3f parseColor(string[] tokens) { return new Color3f(float.Parse(tokens[1]), float.Parse(tokens[2]), float.Parse(tokens[3])); }
 
     /// <summary>
@@ -179,7 +188,7 @@ return new Material(ka, kd, ks, 0.0F, 0.0F, null, CG.TexImage.TexNoImage);} }
         [System.Runtime.CompilerServices.SpecialName()]
         [DebuggerNonUserCode()]
         internal object __DebugDisplay() {
-return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<Vertex,string>,Unit,string,string,string>("%+0.8A")).Invoke(this);
+return PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<Vertex,string>,Unit,string,string,string>("%+0.8A")).Invoke(this);
 }
         public int CompareTo(Vertex obj) {
 // Ordering is lexicographic by position, then texture, then normal index.
@@ -383,6 +392,24 @@ return new OBJFormat.NormalFormatArg2(rest); }
         internal List<CG.Quad> quads;
         internal List<CG.Polygon> polygons;
         internal FSharpFunc<string,int> getVertexIndex;
+        internal MeshPartBuilder(string name, FSharpOption<Material> material) {
+            this.name = name;
+            this.material = material;
+            this.vertices = new List<Vertex>();
+            this.tris = new List<CG.Triangle>();
+            this.quads = new List<CG.Quad>();
+            this.polygons = new List<CG.Polygon>();
+            var indices = new Dictionary<Vertex,int>();
+            var partVertices = this.vertices;
+            // A face token such as "3/1/2" names one part vertex; the same token again gives the
+            // same index, so the part holds each distinct combination once.
+            this.getVertexIndex = FSharpFunc<string,int>.FromConverter(token => { var vertex = Vertex.Parse(token);
+int index;
+if (!indices.TryGetValue(vertex, out index)) { index = partVertices.Count;
+partVertices.Add(vertex);
+indices.Add(vertex, index); }
+return index; });
+        }
         internal string Name { get { return this.name;} }
         internal FSharpOption<Material> Material { get { return this.material;} }
         internal bool IsEmpty { get { return (this.vertices.Count == 0);} }
@@ -404,7 +431,7 @@ this.quads.Add(new CG.Quad(v1, v2, v3, v4)); } else { this.polygons.Add(new CG.P
 }
         internal CG.MeshPart Build(FSharpOption<FSharpFunc<int,Vector3f>> getNormal, FSharpOption<FSharpFunc<int,Point2f>> getTexCoord) { string partName = this.name;
 IEnumerable<int> positionIndices = Microsoft.FSharp.Collections.SeqModule.Map<Vertex,int>(new VertexPositionIndex(), this.vertices);
-Immutarray<int> positions = SeqModule.toImmutarray<int>().Invoke(positionIndices);
+Immutarray<int> positions = Collection.SeqModule.toImmutarray<int>().Invoke(positionIndices);
 FSharpOption<Immutarray<Vector3f>> normals = OptionModule.Map<FSharpFunc<int,Vector3f>,Immutarray<Vector3f>>(new MapNormals(this), OptionModule.Filter<FSharpFunc<int,Vector3f>>(new AllHaveNormals(this), getNormal));
 FSharpOption<CG.TexMap> texMap = OptionModule.Map<FSharpFunc<int,Point2f>,CG.TexMap>(new MapTexCoords(this), OptionModule.Filter<FSharpFunc<int,Point2f>>(new AllHaveTexCoords(this), getTexCoord));
 FSharpOption<CG.Material> cgMaterial = OptionModule.Map<OBJFormat.Material,CG.Material>(new MaterialToCG(), this.material);
@@ -444,8 +471,11 @@ return new CG.MeshPart(partName, positions, normals, texMap, cgMaterial, triangl
 [Serializable]
     internal partial class MapNormals : FSharpFunc<FSharpFunc<int,Vector3f>,Immutarray<Vector3f>> {
         public MeshPartBuilder owner;
+        internal MapNormals (MeshPartBuilder owner) {
+            this.owner = owner;
+        }
         public override Immutarray<Vector3f> Invoke(FSharpFunc<int,Vector3f> getNormal) { IEnumerable<Vector3f> normals = Microsoft.FSharp.Collections.SeqModule.Map<Vertex,Vector3f>(new VertexNormal(getNormal), this.owner.vertices);
-return SeqModule.toImmutarray<Vector3f>().Invoke(normals); }
+return Collection.SeqModule.toImmutarray<Vector3f>().Invoke(normals); }
     }
 [Serializable]
     internal class HasNormalIndex : FSharpFunc<Vertex,bool> {
@@ -459,6 +489,9 @@ return SeqModule.toImmutarray<Vector3f>().Invoke(normals); }
 [Serializable]
     internal partial class AllHaveNormals : FSharpFunc<FSharpFunc<int,Vector3f>,bool> {
         public MeshPartBuilder owner;
+        internal AllHaveNormals (MeshPartBuilder owner) {
+            this.owner = owner;
+        }
         /// <summary>
         /// Normals are kept only if every vertex of the part has one; a single vertex without a
         /// normal index drops them for the whole part.
@@ -482,8 +515,11 @@ return SeqModule.toImmutarray<Vector3f>().Invoke(normals); }
 [Serializable]
     internal partial class MapTexCoords : FSharpFunc<FSharpFunc<int,Point2f>,CG.TexMap> {
         public MeshPartBuilder owner;
+        internal MapTexCoords (MeshPartBuilder owner) {
+            this.owner = owner;
+        }
         public override CG.TexMap Invoke(FSharpFunc<int,Point2f> getTexCoord) { IEnumerable<Point2f> texcoords = Microsoft.FSharp.Collections.SeqModule.Map<Vertex,Point2f>(new VertexTexCoord(getTexCoord), this.owner.vertices);
-Immutarray<Point2f> texcoordArray = SeqModule.toImmutarray<Point2f>().Invoke(texcoords);
+Immutarray<Point2f> texcoordArray = Collection.SeqModule.toImmutarray<Point2f>().Invoke(texcoords);
 CG.TexImage noImage = CG.TexImage.TexNoImage;
 // When the part has no material, the texture map uses the no-image texture.
 return new CG.TexMap(Operators.DefaultArg<CG.TexImage>(OptionModule.Map<Material,CG.TexImage>(new MaterialTexImage(), this.owner.material), noImage), texcoordArray); }
@@ -497,6 +533,9 @@ return new CG.TexMap(Operators.DefaultArg<CG.TexImage>(OptionModule.Map<Material
 [Serializable]
     internal partial class AllHaveTexCoords : FSharpFunc<FSharpFunc<int,Point2f>,bool> {
         public MeshPartBuilder owner;
+        internal AllHaveTexCoords (MeshPartBuilder owner) {
+            this.owner = owner;
+        }
         /// <summary>
         /// The same all-or-nothing rule applies to texture coordinates.
         /// </summary>
@@ -517,6 +556,18 @@ return new CG.TexMap(Operators.DefaultArg<CG.TexImage>(OptionModule.Map<Material
         internal string groupName;
         internal Dictionary<string,MeshPartBuilder> partMap;
         internal MeshPartBuilder current;
+        internal MeshGroupBuilder(string groupName, FSharpOption<Material> material) {
+            this.groupName = groupName;
+            this.partMap = new Dictionary<string,MeshPartBuilder>();
+            this.current = new MeshPartBuilder(groupName, material);
+        }
+        /// <summary>
+        /// Faces after "usemtl name" go to the part of that material name, made on first use.
+        /// </summary>
+        internal void OnMaterial(string name, FSharpOption<Material> material) { MeshPartBuilder part;
+if (!this.partMap.TryGetValue(name, out part)) { part = new MeshPartBuilder(name, material);
+this.partMap.Add(name, part); }
+this.current = part; }
         internal FSharpList<CG.MeshPart> Build(FSharpOption<FSharpFunc<int,Vector3f>> getNormal, FSharpOption<FSharpFunc<int,Point2f>> getTexCoord) { FSharpFunc<string,FSharpFunc<int,Unit>> log = PrintfModule.PrintFormatLineToTextWriter<FSharpFunc<string,FSharpFunc<int,Unit>>>(Console.Out, (new PrintfFormat<FSharpFunc<string,FSharpFunc<int,Unit>>,TextWriter,Unit,Unit,Tuple<string,int>>("group \'%s\': total part count = %d")));
 FSharpFunc<string,int>.InvokeFast<Unit>(new GroupLogArg1(log), this.groupName, this.partMap.Count);
 // With no named parts, the group's current builder is used. With exactly one part, that part is
@@ -525,7 +576,7 @@ switch (this.partMap.Count) { case 0:
 return FSharpList<CG.MeshPart>.Cons(this.current.Build(getNormal, getTexCoord), FSharpList<CG.MeshPart>.Empty);
  case 1:
  {CG.MeshPart x = Microsoft.FSharp.Collections.SeqModule.Head<MeshPartBuilder>(this.partMap.Values).Build(getNormal, getTexCoord);
-return FSharpList<CG.MeshPart>.Cons(new CG.MeshPart(this.groupName, x.lg, x.lh, x.li, x.lj, x.lk, x.ll, x.lm), FSharpList<CG.MeshPart>.Empty);
+return FSharpList<CG.MeshPart>.Cons(new CG.MeshPart(this.groupName, x.Vertices, x.Normals, x.TexMap, x.Material, x.Triangles, x.Quads, x.Polygons), FSharpList<CG.MeshPart>.Empty);
 }
  default:
 return Microsoft.FSharp.Collections.SeqModule.ToList<CG.MeshPart>(Microsoft.FSharp.Collections.SeqModule.Map<MeshPartBuilder,CG.MeshPart>(new BuildPart(getNormal, getTexCoord), this.partMap.Values));
@@ -581,6 +632,18 @@ return new OBJFormat.GroupLogArg2(rest); }
         internal List<Vector3f> normals;
         internal List<Point2f> texcods;
         internal Stack<MeshGroupBuilder> groups;
+        internal MeshObjBuilder(string name) {
+            this.name = name;
+            this.points = new List<Point3f>();
+            this.normals = new List<Vector3f>();
+            this.texcods = new List<Point2f>();
+            this.groups = new Stack<MeshGroupBuilder>();
+        }
+        /// <summary>
+        /// Faces before any "g" line go to a group named after the object.
+        /// </summary>
+        internal MeshGroupBuilder currentGroup() { if (this.groups.Count == 0) { this.OnGroup(this.name); }
+return this.groups.Peek(); }
         internal void OnFacet(string[] tokens) { var self = this;
 self.currentGroup().current.AddFacet(tokens); }
         internal void OnGroup(string name) { var stack = this.groups;
@@ -599,6 +662,10 @@ stack.Push(new MeshGroupBuilder(groupName, material)); }
         internal BuilderGetNormal (MeshObjBuilder builder) {
             this.builder = builder;
         }
+        /// <summary>
+        /// File indices are 1-based.
+        /// </summary>
+        public override Vector3f Invoke(int i) { return this.builder.normals[i - 1]; }
     }
 [Serializable]
     internal partial class BuilderGetTexCoord : FSharpFunc<int,Point2f> {
@@ -606,12 +673,17 @@ stack.Push(new MeshGroupBuilder(groupName, material)); }
         internal BuilderGetTexCoord (MeshObjBuilder builder) {
             this.builder = builder;
         }
+        public override Point2f Invoke(int i) { return this.builder.texcods[i - 1]; }
     }
 [Serializable]
     internal partial class PartPredicate : FSharpFunc<CG.MeshPart,bool> {
         
         internal PartPredicate () {
         }
+        /// <summary>
+        /// A part that no face used is left out.
+        /// </summary>
+        public override bool Invoke(CG.MeshPart part) { return part.Vertices.Length != 0; }
     }
 [Serializable]
     internal partial class BuildGroup : FSharpFunc<MeshGroupBuilder,FSharpList<CG.MeshPart>> {
@@ -621,6 +693,7 @@ stack.Push(new MeshGroupBuilder(groupName, material)); }
             this.getNormal = getNormal;
             this.getTexCod = getTexCod;
         }
+        public override FSharpList<CG.MeshPart> Invoke(MeshGroupBuilder group) { return group.Build(this.getNormal, this.getTexCod); }
     }
 [Serializable]
     internal partial class CollectGroup : FSharpFunc<MeshGroupBuilder,FSharpList<CG.MeshPart>> {
@@ -630,6 +703,7 @@ stack.Push(new MeshGroupBuilder(groupName, material)); }
             this.getNormal = getNormal;
             this.getTexCod = getTexCod;
         }
+        public override FSharpList<CG.MeshPart> Invoke(MeshGroupBuilder group) { return Microsoft.FSharp.Collections.ListModule.Filter<CG.MeshPart>(new PartPredicate(), new BuildGroup(this.getNormal, this.getTexCod).Invoke(group)); }
     }
 [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
@@ -848,6 +922,17 @@ return null;
         internal ReadObj (string filename) {
             this.filename = filename;
         }
+        public override CG.MeshObj Invoke(IProgressToken token) { using (var reader = new StreamReader(this.filename)) {
+var builder = new MeshObjBuilder(System.IO.Path.GetFileNameWithoutExtension(this.filename));
+var materials = new FSharpRef<FSharpMap<string,Material>>(Microsoft.FSharp.Collections.MapModule.Empty<string,Material>());
+var notify = new ReadProgressNotifier(token, reader, (double)reader.BaseStream.Length, new FSharpRef<double>(0.0));
+Microsoft.FSharp.Collections.SeqModule.Iterate<string[]>(new ObjLineHandler(this.filename, builder, materials, notify), Microsoft.FSharp.Collections.SeqModule.Filter<string[]>(new ObjHasTokens(), Microsoft.FSharp.Collections.SeqModule.Map<string,string[]>(new ObjSplitLine(), toLines(reader))));
+// Normals and texture coordinates are looked up only when the file has any.
+FSharpOption<FSharpFunc<int,Vector3f>> getNormal = builder.normals.Count == 0 ? null : FSharpOption<FSharpFunc<int,Vector3f>>.Some(new BuilderGetNormal(builder));
+FSharpOption<FSharpFunc<int,Point2f>> getTexCod = builder.texcods.Count == 0 ? null : FSharpOption<FSharpFunc<int,Point2f>>.Some(new BuilderGetTexCoord(builder));
+// The stack holds the newest group on top; the parts are given in file order.
+IEnumerable<CG.MeshPart> parts = Microsoft.FSharp.Collections.SeqModule.Collect<MeshGroupBuilder,FSharpList<CG.MeshPart>,CG.MeshPart>(new CollectGroup(getNormal, getTexCod), System.Linq.Enumerable.Reverse(builder.groups));
+return new CG.MeshObj(builder.name, new Immutarray<Point3f>(builder.points.ToArray()), new Immutarray<CG.MeshPart>(Microsoft.FSharp.Collections.SeqModule.ToArray<CG.MeshPart>(parts))); } }
     }
 [Serializable]
     internal class FaceVertex : FSharpFunc<int,Vertex> {
@@ -863,14 +948,14 @@ return null;
         /// <summary>
         /// Positions are stored 0-based, but face indices in the file are 1-based, so one is added.
         /// </summary>
-        public override Vertex Invoke(int i) { int position = this.part.lg[i] + 1;
+        public override Vertex Invoke(int i) { int position = this.part.Vertices[i] + 1;
 int normal;
 // Normals and texture coordinates are written one per vertex, so the file index is the running
 // offset of earlier parts plus the vertex index plus one. With normalN 10 and i 2, the index is
 // 13. When a part has none, 0 means absent.
-if (this.part.lh != null) { normal = this.normalN + i + 1; } else { normal = 0; }
+if (this.part.Normals != null) { normal = this.normalN + i + 1; } else { normal = 0; }
 int texcod;
-if (this.part.li != null) { texcod = this.texcodN + i + 1; } else { texcod = 0; }
+if (this.part.TexMap != null) { texcod = this.texcodN + i + 1; } else { texcod = 0; }
 return Vertex.NewVertex(position, texcod, normal); }
     }
 [Serializable]
@@ -933,7 +1018,7 @@ return null; }
         internal TexCoordsWriter (StreamWriter writer) {
             this.writer = writer;
         }
-        public override Unit Invoke(CG.TexMap tex) { Immutarray<Point2f> texcoords = tex.kz;
+        public override Unit Invoke(CG.TexMap tex) { Immutarray<Point2f> texcoords = tex.TexCoords;
 Point2f[] points = texcoords.__RAW_ARRAY__;
 if (points == null) { throw new ArgumentNullException("array"); }
 for (int n = 0; n <= points.Length - 1; n = n + 1) {
@@ -976,12 +1061,32 @@ return null; }
             this.filename = filename;
             this.target = target;
         }
+        /// <summary>
+        /// All positions come first; then each part as a group with its own normals and texture
+        /// coordinates, which its faces index from the running counts normalN and texcodN.
+        /// </summary>
+        public override Unit Invoke(IProgressToken token) { using (var writer = new StreamWriter(this.filename)) {
+foreach (Point3f p in this.target.Points) { writePoint(token, writer, p); }
+int normalN = 0;
+int texcodN = 0;
+foreach (CG.MeshPart part in this.target.Parts) { writer.WriteLine("g {0}", part.Name);
+OptionModule.Iterate<Immutarray<Vector3f>>(new NormalsWriter(writer), part.Normals);
+OptionModule.Iterate<CG.TexMap>(new TexCoordsWriter(writer), part.TexMap);
+FSharpFunc<CG.Facet,Unit> g = facetWriter(token, writer, part, normalN, texcodN);
+Microsoft.FSharp.Collections.SeqModule.Iterate<CG.Triangle>(new TriangleFacet(g), part.Triangles);
+Microsoft.FSharp.Collections.SeqModule.Iterate<CG.Quad>(new QuadFacet(g), part.Quads);
+Microsoft.FSharp.Collections.SeqModule.Iterate<CG.Polygon>(new PolygonFacet(g), part.Polygons);
+if (part.Normals != null) { normalN = normalN + part.Normals.Value.Length; }
+if (part.TexMap != null) { texcodN = texcodN + part.TexMap.Value.TexCoords.Length; } } }
+return null; }
     }
 
     #region - Type TexImage -
 
         [CompilationMapping(SourceConstructFlags.Module)]
         public static partial class TexImage {
+
+            public static CG.TexImage ofFile(string filename) { using (var bmp = new Bitmap(filename)) { return ofBitmap(bmp); } }
            
             [CompilationArgumentCounts(new int[] {1, 1})]
             internal static TResult fix<TTarget,TElement,TResult>(TTarget target, FSharpFunc<IntPtr,TResult> action) { var handle = System.Runtime.InteropServices.GCHandle.Alloc(target, System.Runtime.InteropServices.GCHandleType.Pinned);

@@ -35,12 +35,10 @@ namespace MoNo.Geometries
                     var faceCount = int.Parse(counts[1]);
 
                     const double finishedVertexPartProgressStepWeight = 0.5;
-                    // A zero point is put in front of the vertex list, so the file's first vertex
-                    // sits at index 1.
-                    var vertices = FSharpList<Point3d>.Cons(Point3d.Parse("0", "0", "0"),
-                            ListModule.Initialize(
+                    // The file's first vertex sits at index 0, as OFF face indices count from 0.
+                    var vertices = ListModule.Initialize(
                                 vertexCount, 
-                                FSharpFunc<int, Point3d>.FromConverter(i => readPoint3d(token, reader, finishedVertexPartProgressStepWeight, i))));
+                                FSharpFunc<int, Point3d>.FromConverter(i => readPoint3d(token, reader, finishedVertexPartProgressStepWeight, i)));
                     
                     const double finishedFacePartProgressStepWeight = 0.5;
                     // Face lines are read lazily, so they are read only when ListModule.OfSeq

@@ -2,17 +2,28 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Control;
+using MoNo.Geometries.Closures;
 
 namespace MoNo.Geometries {
   /// <summary>
   /// Ordered points, open or closed; the bounding box is lazy, so it is worked out on first use
   /// only.
   /// </summary>
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   public class Polyline<TPoint> : IPolyline<TPoint>, IBoundary3d where TPoint : IPoint3d {
     internal Immutarray<TPoint> points;
     internal bool isLoop;
     internal Lazy<Box3d> box;
+
+    public Polyline(bool isLoop, Immutarray<TPoint> points) {
+      this.points = points;
+      this.isLoop = isLoop;
+      this.box = LazyExtensions.Create(new GeometryClosures.PolylineBoundingBox<TPoint> { @this = this });
+    }
+
+    public Polyline(bool isLoop, TPoint[] points) : this(isLoop, new Immutarray<TPoint>(points)) {
+    }
 
     public bool IsLoop {
       get {
@@ -47,13 +58,13 @@ namespace MoNo.Geometries {
       }
     }
 
-    global::MoNo.Geometries.Box3d MoNo.Geometries.IBoundary3d.BoundingBox {
+    global::MoNo.Box3d MoNo.IBoundary3d.BoundingBox {
       get {
         return this.box.Value;
       }
     }
 
-    MoNo.Geometries.Sphere3d MoNo.Geometries.IBoundary3d.BoundingSphere {
+    MoNo.Sphere3d MoNo.IBoundary3d.BoundingSphere {
       get {
         return (this.box.Value).BoundingSphere;
       }
@@ -65,7 +76,7 @@ namespace MoNo.Geometries {
       }
     }
 
-    MoNo.Geometries.Immutarray<TPoint> MoNo.Geometries.IPolyline<TPoint>.Points {
+    MoNo.Immutarray<TPoint> MoNo.Geometries.IPolyline<TPoint>.Points {
       get {
         return this.points;
       }
@@ -79,9 +90,14 @@ namespace MoNo.Geometries {
     }
   }
 
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   internal partial class PolylineSegmentCollection<TPoint> : IReadOnlyList<Segment<TPoint>>, IEnumerable where TPoint : IPoint3d {
     internal Polyline<TPoint> self;
+
+    internal PolylineSegmentCollection(Polyline<TPoint> self) {
+      this.self = self;
+    }
+
     /// <summary>
     /// A closed loop of n points has n segments and an open line has n - 1, for example 4 points
     /// give 4 or 3; an empty open polyline gives -1.
@@ -166,10 +182,15 @@ namespace MoNo.Geometries {
   /// <summary>
   /// Unordered points whose bounding box is built lazily on first request.
   /// </summary>
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   public class Cloud<TPoint> : IBoundary3d where TPoint : IPoint3d {
     internal Immutarray<TPoint> points;
     internal Lazy<Box3d> box;
+
+    public Cloud(Immutarray<TPoint> points) {
+      this.points = points;
+      this.box = LazyExtensions.Create(new GeometryClosures.CloudBoundingBox<TPoint> { @this = this });
+    }
 
     public Immutarray<TPoint> Points {
       get {
@@ -189,13 +210,13 @@ namespace MoNo.Geometries {
       }
     }
 
-    global::MoNo.Geometries.Box3d MoNo.Geometries.IBoundary3d.BoundingBox {
+    global::MoNo.Box3d MoNo.IBoundary3d.BoundingBox {
       get {
         return this.box.Value;
       }
     }
 
-    MoNo.Geometries.Sphere3d MoNo.Geometries.IBoundary3d.BoundingSphere {
+    MoNo.Sphere3d MoNo.IBoundary3d.BoundingSphere {
       get {
         return (this.box.Value).BoundingSphere;
       }
@@ -205,10 +226,18 @@ namespace MoNo.Geometries {
   /// <summary>
   /// Group of bounded items whose box, built lazily, covers all of them.
   /// </summary>
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   public class Soup<T> : IBoundary3d where T : IBoundary3d {
     internal Immutarray<T> items;
     internal Lazy<Box3d> box;
+
+    public Soup(Immutarray<T> items) {
+      this.items = items;
+      this.box = LazyExtensions.Create(new GeometryClosures.SoupBoundingBox<T> { @this = this });
+    }
+
+    public Soup(T[] items) : this(new Immutarray<T>(items)) {
+    }
 
     public Immutarray<T> Items {
       get {
@@ -228,13 +257,13 @@ namespace MoNo.Geometries {
       }
     }
 
-    global::MoNo.Geometries.Box3d MoNo.Geometries.IBoundary3d.BoundingBox {
+    global::MoNo.Box3d MoNo.IBoundary3d.BoundingBox {
       get {
         return this.box.Value;
       }
     }
 
-    MoNo.Geometries.Sphere3d MoNo.Geometries.IBoundary3d.BoundingSphere {
+    MoNo.Sphere3d MoNo.IBoundary3d.BoundingSphere {
       get {
         return (this.box.Value).BoundingSphere;
       }

@@ -209,11 +209,11 @@ namespace MoNo.Geometries
                     {
                         // The default ToString uses the current culture, so the decimal separator
                         // follows thread culture.
-                        stream.WriteLine("facet normal " + tri.n.x.ToString() + " " + tri.n.y.ToString() + " " + tri.n.z.ToString()); // n1 n2 n3 normal vector of the facet
+                        stream.WriteLine("facet normal " + tri.n.X.ToString() + " " + tri.n.Y.ToString() + " " + tri.n.Z.ToString()); // n1 n2 n3 normal vector of the facet
                         stream.WriteLine("  outer loop");
-                        stream.WriteLine("    vertex " + tri.p1.x.ToString() + " " + tri.p1.y.ToString() + " " + tri.p1.z.ToString()); // p1.x p1.y p1.z vertex of the facet (3 each)
-                        stream.WriteLine("    vertex " + tri.p2.x.ToString() + " " + tri.p2.y.ToString() + " " + tri.p2.z.ToString()); // p2.x p2.y p2.z
-                        stream.WriteLine("    vertex " + tri.p3.x.ToString() + " " + tri.p3.y.ToString() + " " + tri.p3.z.ToString()); // p3.x p3.y p3.z
+                        stream.WriteLine("    vertex " + tri.p1.X.ToString() + " " + tri.p1.Y.ToString() + " " + tri.p1.Z.ToString()); // p1.x p1.y p1.z vertex of the facet (3 each)
+                        stream.WriteLine("    vertex " + tri.p2.X.ToString() + " " + tri.p2.Y.ToString() + " " + tri.p2.Z.ToString()); // p2.x p2.y p2.z
+                        stream.WriteLine("    vertex " + tri.p3.X.ToString() + " " + tri.p3.Y.ToString() + " " + tri.p3.Z.ToString()); // p3.x p3.y p3.z
                         stream.WriteLine("  endloop");
                         stream.WriteLine("endfacet");
                         token.Notify(step);

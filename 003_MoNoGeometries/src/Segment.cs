@@ -8,7 +8,7 @@ namespace MoNo.Geometries {
   /// Value pair of two points ordered P1 then P2, so a segment and its reverse are different values
   /// for equality, hashing and ordering.
   /// </summary>
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   public struct Segment<TPoint> : IEquatable<Segment<TPoint>>, System.Collections.IStructuralEquatable, IComparable<Segment<TPoint>>, IComparable, System.Collections.IStructuralComparable where TPoint : IPoint3d {
     internal TPoint p1;
     internal TPoint p2;
@@ -113,7 +113,7 @@ namespace MoNo.Geometries {
     /// <summary>
     /// Points from P1 to P2; its length is zero when both points share a position.
     /// </summary>
-    public global::MoNo.Geometries.Vector3d Vector {
+    public global::MoNo.Vector3d Vector {
       get {
         return (this.p2).Position - (this.p1).Position;
       }
@@ -131,12 +131,12 @@ namespace MoNo.Geometries {
       }
     }
 
-    public global::MoNo.Geometries.Segment3d ToSegment3d() {
-      return new global::MoNo.Geometries.Segment3d((this.p1).Position, (this.p2).Position);
+    public global::MoNo.Segment3d ToSegment3d() {
+      return new global::MoNo.Segment3d((this.p1).Position, (this.p2).Position);
     }
 
-    public global::MoNo.Geometries.Line3d ToLine3d() {
-      return new global::MoNo.Geometries.Line3d((this.p1).Position, (this.p2).Position);
+    public global::MoNo.Line3d ToLine3d() {
+      return new global::MoNo.Line3d((this.p1).Position, (this.p2).Position);
     }
 
     /// <summary>

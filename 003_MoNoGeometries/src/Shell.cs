@@ -512,6 +512,12 @@ namespace MoNo.Geometries
             {
                 this.vertexMap = vertexMap;
             }
+            public override FSharpOption<int> Invoke(HalfedgeVertex<T> vertex)
+            {
+                // None for a vertex that no facet corner created, such as one added by a split.
+                int index;
+                return this.vertexMap.TryGetValue(vertex, out index) ? FSharpOption<int>.Some(index) : null;
+            }
         }
         [Serializable]
         internal class ConvertFacets<T> : FSharpFunc<IProgressToken, Shell.ConversionResult<T>>

@@ -8,7 +8,7 @@ namespace MoNo.Geometries {
   /// Value triple of three points whose order fixes the winding, the edges and the normal
   /// direction.
   /// </summary>
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   public struct Triangle<TPoint> : IEquatable<Triangle<TPoint>>, System.Collections.IStructuralEquatable, IComparable<Triangle<TPoint>>, IComparable, System.Collections.IStructuralComparable, IBoundary3d where TPoint : IPoint3d {
     internal TPoint p1;
     internal TPoint p2;
@@ -198,12 +198,12 @@ namespace MoNo.Geometries {
       }
     }
 
-    public Triangle<global::MoNo.Geometries.Point3d> To3d() {
-      return new Triangle<global::MoNo.Geometries.Point3d>((this.p1).Position, (this.p2).Position, (this.p3).Position);
+    public Triangle<global::MoNo.Point3d> To3d() {
+      return new Triangle<global::MoNo.Point3d>((this.p1).Position, (this.p2).Position, (this.p3).Position);
     }
 
-    public Triangle<global::MoNo.Geometries.Point3f> To3f() {
-      return new Triangle<global::MoNo.Geometries.Point3f>(Extensions.To3f((this.p1).Position), Extensions.To3f((this.p2).Position), Extensions.To3f((this.p3).Position));
+    public Triangle<global::MoNo.Point3f> To3f() {
+      return new Triangle<global::MoNo.Point3f>(Extensions.To3f((this.p1).Position), Extensions.To3f((this.p2).Position), Extensions.To3f((this.p3).Position));
     }
 
     public global::MoNo.Geometries.Triangle2d To2d() {
@@ -221,13 +221,13 @@ namespace MoNo.Geometries {
     /// <summary>
     /// Rebuilt on every call from the three positions, with no caching.
     /// </summary>
-    public global::MoNo.Geometries.Box3d BoundingBox {
+    public global::MoNo.Box3d BoundingBox {
       get {
         TPoint[] pts = new TPoint[3];
         pts[0] = this.p1;
         pts[1] = this.p2;
         pts[2] = this.p3;
-        return new global::MoNo.Geometries.Box3d(Array.ConvertAll(pts, _arg1 => _arg1.Position));
+        return new global::MoNo.Box3d(Array.ConvertAll(pts, _arg1 => _arg1.Position));
       }
     }
 
@@ -238,13 +238,13 @@ namespace MoNo.Geometries {
       }
     }
 
-    global::MoNo.Geometries.Box3d MoNo.Geometries.IBoundary3d.BoundingBox {
+    global::MoNo.Box3d MoNo.IBoundary3d.BoundingBox {
       get {
         return (this).BoundingBox;
       }
     }
 
-    MoNo.Geometries.Sphere3d MoNo.Geometries.IBoundary3d.BoundingSphere {
+    MoNo.Sphere3d MoNo.IBoundary3d.BoundingSphere {
       get {
         return (this).BoundingBox.BoundingSphere;
       }
@@ -280,7 +280,7 @@ namespace MoNo.Geometries {
   /// <summary>
   /// Flat triangle with equality and hashing but no ordering, unlike the generic Triangle.
   /// </summary>
-  [Serializable][CompilationMapping(SourceConstructFlags.Object)]
+  [Serializable][CompilationMapping(SourceConstructFlags.ObjectType)]
   public struct Triangle2d : IEquatable<Triangle2d>, System.Collections.IStructuralEquatable, IBoundary2d {
     internal Point2d p1;
     internal Point2d p2;
@@ -395,7 +395,7 @@ namespace MoNo.Geometries {
         pts[0] = this.p1;
         pts[1] = this.p2;
         pts[2] = this.p3;
-        return new global::MoNo.Geometries.Box2d(pts);
+        return new global::MoNo.Box2d(pts);
       }
     }
 
@@ -403,13 +403,13 @@ namespace MoNo.Geometries {
     /// Gives the same box as BoundingRect but builds it separately, so both getters must change
     /// together.
     /// </summary>
-    global::MoNo.Geometries.Box2d MoNo.Geometries.IBoundary2d.BoundingRect {
+    global::MoNo.Box2d MoNo.IBoundary2d.BoundingRect {
       get {
         Point2d[] pts = new Point2d[3];
         pts[0] = this.p1;
         pts[1] = this.p2;
         pts[2] = this.p3;
-        return new global::MoNo.Geometries.Box2d(pts);
+        return new global::MoNo.Box2d(pts);
       }
     }
 

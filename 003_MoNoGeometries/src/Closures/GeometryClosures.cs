@@ -63,6 +63,15 @@ namespace MoNo.Geometries.Closures
       public int pc;
       public Segment<TPoint> current;
 
+      public SegmentSequence(PolylineSegmentCollection<TPoint> @this, int i, IEnumerator<int> @enum, int pc, Segment<TPoint> current)
+      {
+        this.@this = @this;
+        this.i = i;
+        this.@enum = @enum;
+        this.pc = pc;
+        this.current = current;
+      }
+
       public override int GenerateNext(ref IEnumerable<Segment<TPoint>> next)
       {
         // Once finished, every later call yields nothing.
@@ -167,6 +176,15 @@ namespace MoNo.Geometries.Closures
       public IEnumerator<int> @enum;
       public int pc;
       public Segment<TPoint> current;
+
+      public SegmentItemsSequence(PolylineSegmentCollection<TPoint> @this, int i, IEnumerator<int> @enum, int pc, Segment<TPoint> current)
+      {
+        this.@this = @this;
+        this.i = i;
+        this.@enum = @enum;
+        this.pc = pc;
+        this.current = current;
+      }
 
       public override int GenerateNext(ref IEnumerable<Segment<TPoint>> next)
       {
