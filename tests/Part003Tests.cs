@@ -150,6 +150,24 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void MeshEditsRenumberVertices()
+        {
+            // Dropping vertex 1 drops the facet that uses it; the others move down one.
+            var kept = Mesh.filterByVertex(FSharpFunc<Point3d, bool>.FromConverter(p => p != new Point3d(1, 0, 0)), Square());
+            Assert.Equal(3, kept.Vertices.Length);
+            Assert.Equal(new[] { new Facet(0, 1, 2) }, kept.Facets.ToArray());
+
+            // Mesh2's vertices 0 and 2 are welded onto mesh1's 0 and 2; its vertex 1 is appended.
+            var tri = new Mesh<Point3d>(new[] { new Point3d(0, 0, 0), new Point3d(0, -1, 0), new Point3d(1, 0, 0) }, new[] { new Facet(0, 1, 2) });
+            var merged = Mesh.merge(FSharpFunc<int, FSharpOption<int>>.FromConverter(i => i == 1 ? null : FSharpOption<int>.Some(i == 0 ? 0 : 1)), Square(), tri);
+            Assert.Equal(5, merged.Vertices.Length);
+            Assert.Equal(new Facet(0, 4, 1), merged.Facets[2]);
+
+            var smooth = Mesh.toSmooth(Square());
+            Assert.All(smooth.Vertices, v => Assert.Equal(Vector3d.Ez, v.Normal));
+        }
+
+        [Fact]
         public void ShellRoundTripKeepsFacetsAndFindsTheBoundaryLoop()
         {
             foreach (var mesh in new[] { Square(), Octahedron() })
