@@ -130,6 +130,10 @@ namespace MoNo.Tests
             Assert.Equal("box", backPart.Name);
             Assert.Equal(4, backPart.Normals.Value.Length);
             Assert.Equal(Keys(CG.MeshObjModule.toMesh3d(mobj)), Keys(CG.MeshObjModule.toMesh3d(back)));
+
+            // Faces before a group's first usemtl keep a part of their own.
+            File.WriteAllText(path, "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\ng g\nf 1 2 3\nusemtl x\nf 1 3 4\n");
+            Assert.Equal(new[] { "g", "x" }, OBJFormat.read(path).Run().Parts.Select(p => p.Name).OrderBy(n => n).ToArray());
         }
 
         [Fact]

@@ -562,9 +562,11 @@ return new CG.TexMap(Operators.DefaultArg<CG.TexImage>(OptionModule.Map<Material
             this.current = new MeshPartBuilder(groupName, material);
         }
         /// <summary>
-        /// Faces after "usemtl name" go to the part of that material name, made on first use.
+        /// Faces after "usemtl name" go to the part of that material name, made on first use; faces
+        /// the group had before its first "usemtl" stay in a part of their own.
         /// </summary>
         internal void OnMaterial(string name, FSharpOption<Material> material) { MeshPartBuilder part;
+if (!this.current.IsEmpty && !this.partMap.ContainsValue(this.current)) { this.partMap[this.current.Name] = this.current; }
 if (!this.partMap.TryGetValue(name, out part)) { part = new MeshPartBuilder(name, material);
 this.partMap.Add(name, part); }
 this.current = part; }
