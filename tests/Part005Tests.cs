@@ -172,7 +172,10 @@ namespace MoNo.Tests
             var done = new ManualResetEventSlim();
             var log = new Log();
             ISession session = null;
-            Cont<ISession, Unit> work = cont.Bind(Cont.ofAsync(runner, ExtraTopLevelOperators.DefaultAsyncBuilder.Return(42)), F<int, Cont<ISession, Unit>>(x =>
+            var gate = new ManualResetEvent(false);
+            var async = ExtraTopLevelOperators.DefaultAsyncBuilder;
+            FSharpAsync<int> answer = async.Bind(FSharpAsync.AwaitWaitHandle(gate, null), F<bool, FSharpAsync<int>>(_ => async.Return(42)));
+            Cont<ISession, Unit> work = cont.Bind(Cont.ofAsync(runner, answer), F<int, Cont<ISession, Unit>>(x =>
             {
                 log.Events.Add("got " + x);
                 return cont.Zero();
@@ -184,8 +187,10 @@ namespace MoNo.Tests
                 F<ISession, Unit>(s => { session = s; return null; }),
                 F<ISession, Unit>(s => { log.Events.Add("finish"); return null; }),
                 work);
-            Assert.True(done.Wait(5000));
             Assert.NotNull(session);
+            Assert.True(runner.IsBusy);
+            gate.Set();
+            Assert.True(done.Wait(5000));
             Assert.Equal(new[] { "got 42", "finish", "completed" }, log.Events);
             Assert.False(runner.IsBusy);
 
