@@ -11,6 +11,8 @@ namespace MoNo.Wpf
     /// </summary>
     public static class Api
     {
+        public const int WM_MOUSEWHEEL = 0x020A;
+
         public static System.Drawing.Color ToDrawingColor(this System.Windows.Media.Color src)
         {
             return System.Drawing.Color.FromArgb(src.A, src.R, src.G, src.B);

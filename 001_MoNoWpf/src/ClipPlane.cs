@@ -10,7 +10,7 @@ using MoNo.Wpf.Sub;
 namespace MoNo.Wpf
 {
     /// <summary>
-    /// Clips geometry drawn in the Normal scene location with this plane, optionally filling the
+    /// Clips geometry drawn in the World scene location with this plane, optionally filling the
     /// cut with a capping face in CappingMaterial.
     /// </summary>
     public class ClipPlane : Decoration
@@ -65,7 +65,7 @@ namespace MoNo.Wpf
 
         public override void PreDraw(ISceneContext sc)
         {
-            if ((IsEnabled) && (sc.Location == SceneLocation.Normal))
+            if ((IsEnabled) && (sc.Location == SceneLocation.World))
             {
                 // Takes the lowest slot not already enabled, so nested clip planes each get their
                 // own. When all MGL.MaxClipPlanes slots are busy, nothing is clipped.

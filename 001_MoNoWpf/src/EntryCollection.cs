@@ -4,12 +4,13 @@ using System.Collections.Specialized;
 using System.Linq;
 using MoNo.Core;
 using MoNo.CSharpUtils;
+using MoNo.Graphics;
 
 namespace MoNo.Wpf
 {
     /// <summary>
     /// Child list of a node. Keeps each entry's Parent pointing at the owner and, after Build,
-    /// caches the bounding sphere of its enabled entries in the Normal location.
+    /// caches the bounding sphere of its enabled entries in the World location.
     /// </summary>
     public class EntryCollection : FreezableCollectionEx<Entry>, IBuild, IBoundary3d
     {
@@ -68,10 +69,10 @@ namespace MoNo.Wpf
             }
 
             var sphere = Sphere3d.Null;
-            // Only enabled entries in the Normal location with valid spheres count. With none, the
+            // Only enabled entries in the World location with valid spheres count. With none, the
             // result stays Sphere3d.Null.
             this.Where(entry => entry.IsEnabled && 
-                entry.SceneLocation == SceneLocation.Normal)
+                entry.SceneLocation == SceneLocation.World)
                 .Select(entry => entry.BoundingSphere)
                 .Where(sph => !sph.IsInvalid)
                 .ForEach(sph => sphere.Add(sph));

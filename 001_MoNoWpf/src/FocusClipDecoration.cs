@@ -80,7 +80,7 @@ namespace MoNo.Wpf
 
 		public override void PreDraw(ISceneContext sc)
 		{
-			if (IsEnabled && sc.Location == SceneLocation.Front)
+			if (IsEnabled && sc.Location == SceneLocation.World)
 			{
 				var o = sc.Camera.ViewingPos.O;
 				// Half edge of the cube: with a viewing scale of 10 the cube spans 14 units, from
@@ -106,7 +106,7 @@ namespace MoNo.Wpf
 		public override void PostDraw(ISceneContext sc)
 		{
 			// Must mirror the condition in PreDraw, or the clip planes stay on for later drawing.
-			if (IsEnabled && sc.Location == SceneLocation.Front)
+			if (IsEnabled && sc.Location == SceneLocation.World)
 			{
 				for (int i = 0; i < 6; i++)
 				{

@@ -19,7 +19,7 @@ namespace MoNo.Wpf
 
 		public FreezableCollectionEx()
 		{
-			this.CollectionChanged += (sender, e) =>
+			((INotifyCollectionChanged)this).CollectionChanged += (sender, e) =>
 			{
 				// While the collection is held by history, items entering or leaving it gain or
 				// lose a reference to match.

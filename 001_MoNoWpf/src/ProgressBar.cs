@@ -31,7 +31,7 @@ namespace MoNo.Wpf
 		{
 			// The general Progress feed drives the bar only while no token source is set or the
 			// token source is not busy.
-			Loaded += (sender1, e1) => Progress.Changed += (sender, e) => {
+			Loaded += (sender1, e1) => MoNo.Core.Progress.Changed += (sender, e) => {
 				if (ProgressTokenSource == null || !ProgressTokenSource.IsBusy) UpdateProgress(e.Value);
 			};
 		}

@@ -3,7 +3,6 @@ namespace MoNo.Wpf.Controls
 	using System;
 	using System.Windows;
 	using MoNo.Graphics;
-	using MoNo.Wpf.Graphics;
 
 	[System.Windows.Markup.ContentProperty("Children")]
 	public class RootContainer : UIElement

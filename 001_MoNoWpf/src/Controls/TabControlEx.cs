@@ -10,9 +10,9 @@ namespace MoNo.Wpf.Controls
 		/// expected to show.
 		/// </summary>
 		public static readonly DependencyProperty ToolPanelLeftProperty =
-			DependencyProperty.Register("ToolPanelLeft", typeof(Panel), typeof(TabControlEx));
+			DependencyProperty.Register("ToolPanelLeft", typeof(System.Windows.Controls.Panel), typeof(TabControlEx));
 		public static readonly DependencyProperty ToolPanelRightProperty =
-			DependencyProperty.Register("ToolPanelRight", typeof(Panel), typeof(TabControlEx));
+			DependencyProperty.Register("ToolPanelRight", typeof(System.Windows.Controls.Panel), typeof(TabControlEx));
 
 		static TabControlEx()
 		{
@@ -21,15 +21,15 @@ namespace MoNo.Wpf.Controls
 				new FrameworkPropertyMetadata(typeof(TabControlEx)));
 		}
 
-		public Panel ToolPanelLeft
+		public System.Windows.Controls.Panel ToolPanelLeft
 		{
-			get { return (Panel)GetValue(ToolPanelLeftProperty); }
+			get { return (System.Windows.Controls.Panel)GetValue(ToolPanelLeftProperty); }
 			set { SetValue(ToolPanelLeftProperty, value); }
 		}
 
-		public Panel ToolPanelRight
+		public System.Windows.Controls.Panel ToolPanelRight
 		{
-			get { return (Panel)GetValue(ToolPanelRightProperty); }
+			get { return (System.Windows.Controls.Panel)GetValue(ToolPanelRightProperty); }
 			set { SetValue(ToolPanelRightProperty, value); }
 		}
 	}
