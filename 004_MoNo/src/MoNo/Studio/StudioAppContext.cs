@@ -599,7 +599,7 @@ namespace MoNo.Studio
             Cont<ISession, Unit> variable0 = Computations.cont.Run<Unit>(new StudioCallbacks.ClosingConfirmStep<T0>(this, e));
             // The false option is passed on every run from this class; the same value is used for
             // file drops.
-            ContRunnerExtension.__nbafe7f54badd6281c6325847<ISession>(this, variable0, FSharpOption<bool>.Some(false));
+            ContRunnerExtension.RunContinuation<ISession>(this, variable0, FSharpOption<bool>.Some(false));
         }
 
         /// <summary>
@@ -609,7 +609,7 @@ namespace MoNo.Studio
         public override void OnFileDrop(string[] files)
         {
             Cont<ISession, Unit> variable0 = Computations.cont.Run<Unit>(new StudioCallbacks.DropFileCountValidator<T0>(this, files));
-            ContRunnerExtension.__nbafe7f54badd6281c6325847<ISession>(this, variable0, FSharpOption<bool>.Some(false));
+            ContRunnerExtension.RunContinuation<ISession>(this, variable0, FSharpOption<bool>.Some(false));
         }
 
         public Cont<ISession, Unit> ConfirmModificationAction

@@ -350,7 +350,7 @@ namespace MoNo.Wpf
       MoNo.Core.History.CancelActiveHistory();
       Cont<ISession, Unit> cont = Messenger.Send<Unit>(new ErrorMessage(ex.ToString(), FSharpOption<string>.Some(ex.GetType().Name)));
       // The error continuation is run by this same runner rather than returned to the caller.
-      ContRunnerExtension.Run<ISession>(this, cont, null);
+      ContRunnerExtension.RunContinuation<ISession>(this, cont, null);
     }
 
     public ICommand CancelCommand

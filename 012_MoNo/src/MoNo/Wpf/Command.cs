@@ -192,7 +192,7 @@ namespace MoNo.Wpf
             }
             public override Unit Invoke(Cont<ISession, Unit> cont)
             {
-                MoNo.ContRunnerExtension.__nbafe7f54badd6281c6325847<ISession>(con, cont, FSharpOption<bool>.Some(repeat));
+                MoNo.ContRunnerExtension.RunContinuation<ISession>(con, cont, FSharpOption<bool>.Some(repeat));
                 return null;
             }
         }
