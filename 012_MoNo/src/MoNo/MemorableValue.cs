@@ -12,6 +12,10 @@ namespace MoNo
   public class ReactiveMemorable<a> : Reactive<a>, IMemorable
   {
     internal HistoryRefCount<MementoByBackup<ReactiveBackup<a>>> refcount;
+
+    public ReactiveMemorable(a init) : base(init)
+    {
+    }
     #region Reactive<a>
     public override void OnPropertyChanging(a oldval, a newval)
     {
@@ -50,12 +54,12 @@ namespace MoNo
   public class ReactiveBackup<a> : Backup<ReactiveMemorable<a>>
   {
     internal a value;
-    public override void BackupFrom(ReactiveMemorable<a> src)
+    protected override void BackupFrom(ReactiveMemorable<a> src)
     {
       value = src.Val;
     }
 
-    public override void RecoveryTo(ReactiveMemorable<a> dst)
+    protected override void RecoveryTo(ReactiveMemorable<a> dst)
     {
       dst.Val = value;
     }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MoNo.Core;
-using MoNo.Quantities;
-using MoNo.Framework;
 using MoNo.Wpf;
 using System.Windows.Input;
 using System.Windows.Controls;
@@ -50,6 +48,11 @@ namespace App.Interop
       
       public bool busy;
 
+      internal BusyCursorUpdater(ApplicationContext @this, bool busy) {
+        this.@this = @this;
+        this.busy = busy;
+      }
+
       /// <summary>
       /// Sets the cursor only when both the scene graph and its view context are non-null. With
       /// either one missing it does nothing, so a busy flag raised before a scene is loaded is
@@ -87,11 +90,15 @@ namespace App.Interop
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public ApplicationContext @this;
 
+      internal CursorSelector(ApplicationContext @this) {
+        this.@this = @this;
+      }
+
       public override Cursor Invoke(bool busy) {
         // Runs on the caller's thread and returns a WPF cursor at once, while the WinForms cursor
         // of the view context is set later by a post to the UI thread. The two cursors can briefly
         // disagree until that post runs.
-        LanguagePrimitives.IntrinsicFunctions.CheckThis<ApplicationContext>(this.@this.@this.contents).AsyncRunner.PostToUIThread(new BusyCursorUpdater(this.@this, busy));
+        this.@this.AsyncRunner.PostToUIThread(new BusyCursorUpdater(this.@this, busy));
 
         if (busy) {
           return Cursors.Wait;

@@ -1,8 +1,6 @@
 using System;
 
 using MoNo.Core;
-using MoNo.Quantities;
-using MoNo.Framework;
 using MoNo.Wpf;
 using System.Windows.Input;
 using System.Windows.Controls;

@@ -69,11 +69,11 @@ namespace App.Interop
             System.Drawing.Point point1 = view.PointToScreen(new System.Drawing.Point(view.Width, view.Height));
             System.Drawing.Point point2 = view.PointToScreen(new System.Drawing.Point(0, 0));
             System.Windows.Point point3 = MessagingHelpers.GetDpiScale(System.Windows.Application.Current.MainWindow);
-            if ((location & DialogLocations.Right) != DialogLocations.None)
+            if ((location & DialogLocations.Right) != 0)
             {
                 dialog.Left = (double)point1.X / point3.X - dialog.Width;
             }
-            else if ((location & DialogLocations.Left) != DialogLocations.None)
+            else if ((location & DialogLocations.Left) != 0)
             {
                 dialog.Left = (double)point2.X / point3.X;
             }
@@ -83,11 +83,11 @@ namespace App.Interop
                 System.Drawing.Point point4 = point2;
                 dialog.Left = num + (double)point4.X / point3.X;
             }
-            if ((location & DialogLocations.Bottom) != DialogLocations.None)
+            if ((location & DialogLocations.Bottom) != 0)
             {
                 dialog.Top = (double)point1.Y / point3.Y - dialog.Height;
             }
-            else if ((location & DialogLocations.Top) != DialogLocations.None)
+            else if ((location & DialogLocations.Top) != 0)
             {
                 dialog.Top = (double)point2.Y / point3.Y;
             }
@@ -143,6 +143,11 @@ namespace App.Interop
             {
                 this.Continuation = x;
             }
+
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, object> callback)
+            {
+                return this.Continuation.Item.Invoke(new UnitCallbackAdapter { callback = callback });
+            }
         }
 
         [CompilationMapping(SourceConstructFlags.Closure)]
@@ -180,6 +185,11 @@ namespace App.Interop
             {
                 this.Continuation = x;
             }
+
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, object> callback)
+            {
+                return this.Continuation.Item.Invoke(new TypedSuccessorAdapter<TResponse> { callback = callback });
+            }
         }
 
         [CompilationMapping(SourceConstructFlags.Closure)]
@@ -187,6 +197,11 @@ namespace App.Interop
         internal sealed class DelegateMessageHandler<TMessage, T> : MessageHandler<TMessage, T> where TMessage : IMessage<T>
         {
             public FSharpFunc<TMessage, Cont<ISession, T>> handler;
+
+            public DelegateMessageHandler(FSharpFunc<TMessage, Cont<ISession, T>> handler)
+            {
+                this.handler = handler;
+            }
 
             public override Cont<ISession, T> Handle(TMessage message)
             {
@@ -273,6 +288,15 @@ namespace App.Interop
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public ISuccessor<ISession, TResponse> callback;
 
+            /// <summary>
+            /// The message is routed only when the continuation runs, so the receiver is looked up
+            /// then.
+            /// </summary>
+            FSharpOption<ISession> ISuccessor<ISession, Microsoft.FSharp.Core.Unit>.OnContinue(Microsoft.FSharp.Core.Unit a)
+            {
+                return MessagingHelpers.RouteMessage<TResponse>(this.sourceMessenger, this.message, null).Item.Invoke(this.callback);
+            }
+
             void ISuccessor<ISession, Microsoft.FSharp.Core.Unit>.OnCancel()
             {
                 this.callback.OnCancel();
@@ -294,6 +318,12 @@ namespace App.Interop
             {
                 this.sourceMessenger = sourceMessenger;
                 this.message = message;
+            }
+
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, TResponse> callback)
+            {
+                ISuccessor<ISession, Microsoft.FSharp.Core.Unit> routing = new MessengerCallbackAdapter<TResponse> { sourceMessenger = this.sourceMessenger, message = this.message, callback = callback };
+                return routing.OnContinue(null);
             }
         }
 
@@ -366,6 +396,11 @@ namespace App.Interop
             {
                 this.Continuation = x;
             }
+
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, TResponse> callback)
+            {
+                return this.Continuation.Item.Invoke(new ObjectSuccessorAdapter<TResponse> { callback = callback });
+            }
         }
 
         [Serializable]
@@ -395,7 +430,7 @@ namespace App.Interop
 
             public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Forms.Control parent)
             {
-                MessagingHelpers.PlaceDialog(parent, this.message.param.lg, this.dialog);
+                MessagingHelpers.PlaceDialog(parent, this.message.param.LocationValue, this.dialog);
                 return (Microsoft.FSharp.Core.Unit)null;
             }
         }
@@ -502,6 +537,12 @@ namespace App.Interop
             public Window dialog;
             public FSharpRef<FSharpOption<ISession>> session;
 
+            public DialogSession(Window dialog, FSharpRef<FSharpOption<ISession>> session)
+            {
+                this.dialog = dialog;
+                this.session = session;
+            }
+
             void ISession.Abort()
             {
                 FSharpOption<ISession> fsharpOption = this.session.contents;
@@ -533,7 +574,7 @@ namespace App.Interop
 
             public override FSharpOption<ISession> Invoke(ISuccessor<ISession, TResult> callback)
             {
-                if (this.message.param.le)
+                if (this.message.param.IsModalFlag)
                     return MessagingHelpers.CompleteDialog<TResult>(this.dialog, callback, this.dialog.ShowDialog());
                 FSharpRef<FSharpOption<ISession>> session = new FSharpRef<FSharpOption<ISession>>((FSharpOption<ISession>)null);
                 Microsoft.FSharp.Control.CommonExtensions.AddToObservable<System.EventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler, System.EventArgs>(new DialogClosedAddFunc(this.dialog), new DialogClosedRemoveFunc(this.dialog), new EventHandlerFactoryFunc()), new DialogSessionCloseFunc<TResult>(this.dialog, callback, session));

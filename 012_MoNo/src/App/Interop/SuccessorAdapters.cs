@@ -60,6 +60,13 @@ namespace App.Interop {
       public System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public MoNo.ISuccessor<MoNo.ISession, Unit> callback;
+      /// <summary>
+      /// The factory is called only when the continuation runs, and its continuation goes on to
+      /// the callback.
+      /// </summary>
+      FSharpOption<MoNo.ISession> MoNo.ISuccessor<MoNo.ISession, Unit>.OnContinue(Unit x) {
+        return this.continuationFactory.Invoke().Item.Invoke(this.callback);
+      }
       void MoNo.ISuccessor<MoNo.ISession, Unit>.OnCancel() {
         this.callback.OnCancel();
       }
@@ -77,6 +84,11 @@ namespace App.Interop {
       internal FuncContinuation(System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory) {
         this.continuationFactory = continuationFactory;
       }
+      public override FSharpOption<MoNo.ISession> Invoke(
+        MoNo.ISuccessor<MoNo.ISession, Unit> callback) {
+        MoNo.ISuccessor<MoNo.ISession, Unit> delayed = new ContinuationForwarder { continuationFactory = this.continuationFactory, callback = callback };
+        return delayed.OnContinue(null);
+      }
     }
     /// <summary>
     /// Forwards cancel and error exactly like ContinuationForwarder.
@@ -88,6 +100,13 @@ namespace App.Interop {
       public System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public MoNo.ISuccessor<MoNo.ISession, Unit> callback;
+      /// <summary>
+      /// The factory is called only when the continuation runs, and its continuation goes on to
+      /// the callback.
+      /// </summary>
+      FSharpOption<MoNo.ISession> MoNo.ISuccessor<MoNo.ISession, Unit>.OnContinue(Unit x) {
+        return this.continuationFactory.Invoke().Item.Invoke(this.callback);
+      }
       void MoNo.ISuccessor<MoNo.ISession, Unit>.OnCancel() {
         this.callback.OnCancel();
       }
@@ -104,6 +123,11 @@ namespace App.Interop {
       public System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory;
       internal FuncStarter(System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory) {
         this.continuationFactory = continuationFactory;
+      }
+      public override FSharpOption<MoNo.ISession> Invoke(
+        MoNo.ISuccessor<MoNo.ISession, Unit> callback) {
+        MoNo.ISuccessor<MoNo.ISession, Unit> delayed = new CallbackForwarder { continuationFactory = this.continuationFactory, callback = callback };
+        return delayed.OnContinue(null);
       }
     }
     [Serializable]
@@ -153,6 +177,13 @@ namespace App.Interop {
       public System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public MoNo.ISuccessor<MoNo.ISession, Unit> callback;
+      /// <summary>
+      /// The factory is called only when the continuation runs, and its continuation goes on to
+      /// the callback.
+      /// </summary>
+      FSharpOption<MoNo.ISession> MoNo.ISuccessor<MoNo.ISession, Unit>.OnContinue(Unit x) {
+        return this.continuationFactory.Invoke().Item.Invoke(this.callback);
+      }
       void MoNo.ISuccessor<MoNo.ISession, Unit>.OnCancel() {
         this.callback.OnCancel();
       }
@@ -167,6 +198,11 @@ namespace App.Interop {
       internal FuncSuccessorBinder(System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory) {
         this.continuationFactory = continuationFactory;
       }
+      public override FSharpOption<MoNo.ISession> Invoke(
+        MoNo.ISuccessor<MoNo.ISession, Unit> callback) {
+        MoNo.ISuccessor<MoNo.ISession, Unit> delayed = new SuccessorForwarder { continuationFactory = this.continuationFactory, callback = callback };
+        return delayed.OnContinue(null);
+      }
     }
     /// <summary>
     /// Forwards cancel and error the same way; the callback must be set first.
@@ -178,6 +214,13 @@ namespace App.Interop {
       public System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public MoNo.ISuccessor<MoNo.ISession, Unit> callback;
+      /// <summary>
+      /// The factory is called only when the continuation runs, and its continuation goes on to
+      /// the callback.
+      /// </summary>
+      FSharpOption<MoNo.ISession> MoNo.ISuccessor<MoNo.ISession, Unit>.OnContinue(Unit x) {
+        return this.continuationFactory.Invoke().Item.Invoke(this.callback);
+      }
       void MoNo.ISuccessor<MoNo.ISession, Unit>.OnCancel() {
         this.callback.OnCancel();
       }
@@ -191,6 +234,11 @@ namespace App.Interop {
       public System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory;
       internal FuncChainBinder(System.Func<MoNo.Cont<MoNo.ISession, Unit>> continuationFactory) {
         this.continuationFactory = continuationFactory;
+      }
+      public override FSharpOption<MoNo.ISession> Invoke(
+        MoNo.ISuccessor<MoNo.ISession, Unit> callback) {
+        MoNo.ISuccessor<MoNo.ISession, Unit> delayed = new ChainForwarder { continuationFactory = this.continuationFactory, callback = callback };
+        return delayed.OnContinue(null);
       }
     }
     /// <summary>

@@ -103,6 +103,14 @@ namespace MoNo.CSharpUtils
       public ISuccessor<ISession, ViewMouseEventArgs> callback;
 
       /// <summary>
+      /// The mouse operation is made only when the continuation runs.
+      /// </summary>
+      FSharpOption<ISession> ISuccessor<ISession, Unit>.OnContinue(Unit unit)
+      {
+        return CreateMouseCommand(setup, filter, button, @this, null).Item.Invoke(callback);
+      }
+
+      /// <summary>
       /// Errors and cancellation pass straight through to the outer callback with no handling of
       /// their own.
       /// </summary>
@@ -130,6 +138,20 @@ namespace MoNo.CSharpUtils
       public FSharpOption<Action<MouseOp>> setup;
 
       public ICommandContext @this;
+
+      internal MouseOperationStarter(MouseOps filter, MouseButtons button, FSharpOption<Action<MouseOp>> setup, ICommandContext @this)
+      {
+        this.filter = filter;
+        this.button = button;
+        this.setup = setup;
+        this.@this = @this;
+      }
+
+      public override FSharpOption<ISession> Invoke(ISuccessor<ISession, ViewMouseEventArgs> callback)
+      {
+        ISuccessor<ISession, Unit> delayed = new MouseOperationSuccessor { filter = filter, button = button, setup = setup, @this = @this, callback = callback };
+        return delayed.OnContinue(null);
+      }
     }
     #endregion
   }

@@ -212,6 +212,11 @@ namespace MoNo.Ctrl
         {
             public TOperation operation;
             public Microsoft.FSharp.Core.FSharpRef<result> session;
+            public OperationSession(TOperation operation, Microsoft.FSharp.Core.FSharpRef<result> session)
+            {
+                this.operation = operation;
+                this.session = session;
+            }
             void MoNo.ISession.Abort()
             {
                 // After a success, aborting the session aborts the continuation's next session,
@@ -281,6 +286,10 @@ namespace MoNo.Ctrl
         {
             
             internal MouseOperationConverter() { }
+            public override MoNo.Graphics.ViewMouseEventArgs Invoke(TOperation operation)
+            {
+                return operation.EventArgs;
+            }
         }
         /// <summary>
         /// Wraps an operation as a continuation. Nothing runs until the continuation is invoked
@@ -380,6 +389,10 @@ namespace App.Interop
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public MoNo.Graphics.CharRenderObject @this;
+            internal CharListBuilder(MoNo.Graphics.CharRenderObject @this)
+            {
+                this.@this = @this;
+            }
             public override bool Invoke(uint id)
             {
                 return @this.newList(id);
@@ -534,6 +547,14 @@ namespace App.Interop
             public Microsoft.FSharp.Core.FSharpRef<MoNo.Range> rangeX;
             public Microsoft.FSharp.Core.FSharpRef<MoNo.Range> rangeY;
             public Microsoft.FSharp.Core.FSharpRef<MoNo.Range> rangeZ;
+            internal CharRangeUpdater(MoNo.Graphics.StringRenderObject @this, Microsoft.FSharp.Core.FSharpRef<MoNo.Point2d> pos, Microsoft.FSharp.Core.FSharpRef<MoNo.Range> rangeX, Microsoft.FSharp.Core.FSharpRef<MoNo.Range> rangeY, Microsoft.FSharp.Core.FSharpRef<MoNo.Range> rangeZ)
+            {
+                this.@this = @this;
+                this.pos = pos;
+                this.rangeX = rangeX;
+                this.rangeY = rangeY;
+                this.rangeZ = rangeZ;
+            }
             public override Microsoft.FSharp.Core.Unit Invoke(MoNo.Graphics.CharRenderObject ch)
             {
                 var _rangeX = rangeX;
@@ -663,6 +684,24 @@ namespace App.Interop
                 this.firstY = firstY;
                 this.hor = hor;
             }
+
+            /// <summary>
+            /// Draws the lines in the text's own frame, the first at firstY and each next one a
+            /// font size below.
+            /// </summary>
+            internal void Invoke(MoNo.Graphics.ISceneContext sc)
+            {
+                using (MoNo.Graphics.IScope scope = sc.Push())
+                {
+                    scope.MultMatrix(target.CodSys3d);
+                    MoNo.OpenGL.GL.glTranslated(0.0, firstY, 0.0);
+                    Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.Unit> draw = new StringRenderDrawer(target, render, hor);
+                    for (int i = 0; i < render.Length; i++)
+                    {
+                        draw.Invoke(i);
+                    }
+                }
+            }
         }
         
         
@@ -693,13 +732,13 @@ namespace App.Interop
             int num2 = render.Length - 1;
             switch (target.Vertical)
             {
-                case MoNo.Text.VerticalAlignment.top:
+                case MoNo.Text.VerticalAlignment.VTop:
                     return -num + descent;
-                case MoNo.Text.VerticalAlignment.middle:
+                case MoNo.Text.VerticalAlignment.VCenter:
                     return ((double)num * (double)num2 - (double)target.Font.Size) / 2.0 + descent;
-                case MoNo.Text.VerticalAlignment.baseline:
+                case MoNo.Text.VerticalAlignment.VBaseline:
                     return (double)num * (double)num2;
-                case MoNo.Text.VerticalAlignment.bottom:
+                case MoNo.Text.VerticalAlignment.VBottom:
                     return (double)num * (double)num2 + descent;
                 default:
                     return ((double)num * (double)num2 - (double)target.Font.Size) / 2.0 + descent;
@@ -714,11 +753,11 @@ namespace App.Interop
         {
             switch (target.Horizontal)
             {
-                case MoNo.Text.HorizontalAlignment.left:
+                case MoNo.Text.HorizontalAlignment.HLeft:
                     return 0.0;
-                case MoNo.Text.HorizontalAlignment.center:
+                case MoNo.Text.HorizontalAlignment.HCenter:
                     return -width / 2.0;
-                case MoNo.Text.HorizontalAlignment.right:
+                case MoNo.Text.HorizontalAlignment.HRight:
                     return -width;
                 default:
                     return 0.0;
@@ -755,6 +794,11 @@ namespace MoNo.Graphics
         public partial class Container: System.Collections.Generic.Dictionary<string, IViewOperationPlugin>
         {
             internal IViewOperationPlugin defaultValue;
+
+            public Container(IViewOperationPlugin defaultValue)
+            {
+                this.defaultValue = defaultValue;
+            }
             
             public IViewOperationPlugin DefaultValue{get{return this.defaultValue;}}
             /// <summary>

@@ -44,10 +44,29 @@ namespace MoNo.Graphics
         }
     }
 
+    /// <summary>
+    /// The standard view operation, under the key "Default".
+    /// </summary>
     [Serializable]
+    [System.ComponentModel.Composition.Export(typeof(IViewOperationPlugin))]
     public class DefaultViewOperationPlugin : AbstractViewOperationPlugin<StandardViewOperation>
     {
-        internal StandardViewOperation viewOpt;
+        internal StandardViewOperation viewOpt = new StandardViewOperation();
+
+        public override StandardViewOperation ViewOperation
+        {
+            get { return viewOpt; }
+        }
+
+        public override string Key
+        {
+            get { return "Default"; }
+        }
+
+        public override string Name
+        {
+            get { return "Standard"; }
+        }
     }
 
     [Serializable]
@@ -58,20 +77,34 @@ namespace MoNo.Graphics
         /// </summary>
         public FbContext(IView view, MoNo.OpenGL.MGL.IFramebuffer fb)
         {
-            this.scope = view.Scope;
-            this.scope.Enter();
+            this.scope = view.SceneContext.Push();
 
             this.fb = fb;
             // The returned IDisposable keeps the framebuffer bound until Dispose.
-            this.fbbind = this.fb.Invoke(() => { });
+            this.fbbind = this.fb.Bind();
         }
 
         public void Dispose()
         {
             // Unbind first, then leave the scope, the reverse of the constructor.
             fbbind.Dispose();
-            scope.Exit();
+            scope.Dispose();
         }
+        /// <summary>
+        /// Takes over a framebuffer already bound (fbbind) with a scene begun in it (scope).
+        /// </summary>
+        public FbContext(MoNo.OpenGL.MGL.IFramebuffer fb, IDisposable fbbind, IScope scope)
+        {
+            this.fb = fb;
+            this.fbbind = fbbind;
+            this.scope = scope;
+        }
+
+        public ISceneContext SceneContext
+        {
+            get { return scope.SceneContext; }
+        }
+
         internal IScope scope;
         internal IDisposable fbbind;
         internal MoNo.OpenGL.MGL.IFramebuffer fb;

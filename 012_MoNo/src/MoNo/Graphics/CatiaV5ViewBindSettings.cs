@@ -17,6 +17,45 @@ namespace MoNo.Graphics
         internal MouseButtons lastMouseButton;
         internal FSharpList<MouseButtons> buttons;
         internal int rotationSign;
+
+        /// <summary>
+        /// Middle drag pans, middle with left or right held rotates, Ctrl with middle zooms, and the
+        /// wheel zooms.
+        /// </summary>
+        public CatiaV5ViewBindSettings() {
+            this.bindings = new Dictionary<CatiaViewBind.Binding, ViewOperations>();
+            this.bindings.Add(new CatiaViewBind.Binding(ListModule.OfArray(new[] { MouseButtons.Middle }), Keys.None), ViewOperations.Pan);
+            this.bindings.Add(new CatiaViewBind.Binding(ListModule.OfArray(new[] { MouseButtons.Left, MouseButtons.Middle }), Keys.None), ViewOperations.Rotation);
+            this.bindings.Add(new CatiaViewBind.Binding(ListModule.OfArray(new[] { MouseButtons.Right, MouseButtons.Middle }), Keys.None), ViewOperations.Rotation);
+            this.bindings.Add(new CatiaViewBind.Binding(ListModule.OfArray(new[] { MouseButtons.Middle }), Keys.Control), ViewOperations.Zoom);
+            this.buttons = FSharpList<MouseButtons>.Empty;
+            this.rotationSign = 1;
+        }
+
+        /// <summary>
+        /// The operation bound to the buttons now held with modifier; None when unbound. The button
+        /// of the event itself is already in the held list.
+        /// </summary>
+        public override ViewOperations QueryOperation(MouseButtons button, Keys modifier) {
+            ViewOperations op;
+            return this.bindings.TryGetValue(new CatiaViewBind.Binding(this.buttons, modifier), out op) ? op : ViewOperations.None;
+        }
+
+        public override ViewOperations QueryWheelOperation(Keys modifier) {
+            return ViewOperations.Zoom;
+        }
+
+        /// <summary>
+        /// Logs a press (up false) or a release (up true) of b into the held-button list.
+        /// </summary>
+        public void ButtonLogger(MouseButtons b, bool up) {
+            if (up) {
+                this.Up(b);
+            } else {
+                this.Down(b);
+            }
+            this.lastMouseButton = b;
+        }
         
         public int RotationSign {
           get {

@@ -20,6 +20,14 @@ namespace MoNo.Graphics
         internal FSharpOption<double> radius;
         internal IScene scene;
         internal bool insertedScene;
+
+        public CatiaViewOperation(CatiaV5ViewBindSettings settings) : base(settings) {
+            this.settings = settings;
+            this.scene = MoNo.GraphicsUT.CreateScene(new Action<ISceneContext>(new App.Interop.CircleDrawing.RotationCircle(this).Invoke));
+        }
+
+        public CatiaViewOperation() : this(new CatiaV5ViewBindSettings()) {
+        }
         
         /// <summary>
         /// Inserts the scene at index 0 of the world scenes, only once until RemoveScene runs.
@@ -65,7 +73,7 @@ namespace MoNo.Graphics
           }
         }
         
-        public override void OnMouseUp(MouseButtons buttons, Keys keys, Point2i pos) {
+        protected override void OnMouseUp(MouseButtons buttons, Keys keys, Point2i pos) {
             CatiaViewOperation thiz = this;
             // When the middle button was pressed and released with no move in between, the log
             // gets the current onlyMiddleDown state before it is cleared.
@@ -88,7 +96,7 @@ namespace MoNo.Graphics
             context.Invalidate();
         }
         
-        public override void OnMouseDown(MouseButtons buttons, Keys keys, Point2i pos) {
+        protected override void OnMouseDown(MouseButtons buttons, Keys keys, Point2i pos) {
             // Only a press of the middle button on its own sets the flag; any mix of buttons
             // clears it.
             switch (buttons) {
@@ -106,7 +114,7 @@ namespace MoNo.Graphics
             this.lastPos = pos;
         }
         
-        public override void OnMouseMove(MouseButtons buttons, Keys keys, Point2i pos) {
+        protected override void OnMouseMove(MouseButtons buttons, Keys keys, Point2i pos) {
             CatiaViewOperation thiz = this;
             // Any movement means the press is no longer a plain middle click.
             if (thiz.onlyMiddleDown) {

@@ -19,6 +19,41 @@ namespace MoNo.Graphics
             return ofScenes(null, scene, null, null, view);
         }
 
+        /// <summary>
+        /// Draws the four scene layers (any may be null) in selection colours to the view's back
+        /// buffer, black behind; the map then picks from that buffer.
+        /// </summary>
+        public static SelectionColorMap ofScenes(IScene background, IScene world, IScene camera, IScene foreground, IView view)
+        {
+            SelectionColorMap result = new SelectionColorMap();
+            ISceneContext sc = view.SceneContext;
+            if (sc.Context.MakeCurrent())
+            {
+                using (sc.EnterColorMapSelectionMode(result))
+                {
+                    MoNo.GraphicsUT.DrawToBackBuffer(view, System.Drawing.Color.Black, background, world, camera, foreground);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// As ofScenes, drawing a whole scene graph.
+        /// </summary>
+        public static SelectionColorMap ofSceneGraph(ISceneGraph sceneGraph, IView view)
+        {
+            SelectionColorMap result = new SelectionColorMap();
+            ISceneContext sc = view.SceneContext;
+            if (sc.Context.MakeCurrent())
+            {
+                using (sc.EnterColorMapSelectionMode(result))
+                {
+                    MoNo.GraphicsUT.DrawToBackBuffer(view, System.Drawing.Color.Black, sceneGraph);
+                }
+            }
+            return result;
+        }
+
         internal sealed class WorldSceneDrawer
         {
             public FSharpFunc<ISceneContext, Unit> drawWorldScene;

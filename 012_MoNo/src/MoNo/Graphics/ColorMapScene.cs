@@ -85,6 +85,16 @@ namespace MoNo.Graphics
         }
 
         /// <summary>
+        /// Of several hits, the one nearest the centre of rect wins.
+        /// </summary>
+        static internal FSharpOption<int> pickIndex(Box2i rect, FSharpList<Tuple<Point2i, int>> hits, Unit unitVar) {
+            Point2i c = rect.Center;
+            Tuple<Point2i, int> nearest = ListModule.MinBy<Tuple<Point2i, int>, int>(
+                FSharpFunc<Tuple<Point2i, int>, int>.FromConverter(h => (h.Item1.X - c.X) * (h.Item1.X - c.X) + (h.Item1.Y - c.Y) * (h.Item1.Y - c.Y)), hits);
+            return FSharpOption<int>.Some(nearest.Item2);
+        }
+
+        /// <summary>
         /// Each id appears once, however many pixels it covers; pixels that decode to nothing are
         /// skipped.
         /// </summary>

@@ -330,6 +330,11 @@ namespace MoNo.Wpf
         /// </summary>
         internal WeakReference receiver;
 
+        public Messenger()
+        {
+            this.receiver = new WeakReference(null);
+        }
+
         /// <summary>
         /// Returns null once the receiver has been collected or if the target is not a
         /// MessageReceiver. Callers must check for null.
@@ -373,6 +378,11 @@ namespace MoNo.Wpf
         internal FSharpList<IMessageHandler> handlers;
         internal static DependencyProperty messengerProperty;
         internal static int InitializationLevel;
+
+        public MessageReceiver()
+        {
+            this.handlers = FSharpList<IMessageHandler>.Empty;
+        }
 
         /// <summary>
         /// Freezable requires this factory in order to create copies of the instance.

@@ -82,11 +82,8 @@ namespace MoNo.Graphics
         
         public IEnumerable<Tuple<Point2i, T>> Items {
             get {
-                FramebufferImage<T> thiz = this;
-                Size2i size = default(Size2i);
-                // Returns a lazy pixel sequence; the zeroed size and counters are its starting
-                // state.
-                return new App.Interop.PixelSequences.PixelSequence<T>(thiz, size, 0, 0, 0, null, null, 0, null);
+                // A lazy pixel sequence, top row first.
+                return FramebufferImage.unfold2d<T>(this);
             }
         }
         

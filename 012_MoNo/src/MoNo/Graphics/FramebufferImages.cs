@@ -38,6 +38,36 @@ namespace MoNo.Graphics
     public static partial class FramebufferImage
     {
         /// <summary>
+        /// Binds an off-screen framebuffer made from args, runs f with its scene context, then
+        /// unbinds and deletes the framebuffer, also when f throws.
+        /// </summary>
+        public static T drawFramebuffer<T>(FbArgs args, FSharpFunc<ISceneContext, T> f)
+        {
+            FbContext fbc = args.Bind();
+            try
+            {
+                using (fbc)
+                {
+                    return f.Invoke(fbc.SceneContext);
+                }
+            }
+            finally
+            {
+                fbc.fb.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// An image of pixels read over the whole screen of args, with a camera set as args'.
+        /// </summary>
+        public static FramebufferImage<T> makeImage<T>(FbArgs args, T[] pixels)
+        {
+            ICamera camera = CameraFactory.NewInstance((IBoundary3d)args.worldSphere, args.screenSize);
+            args.camera.ApplyTo(camera);
+            return new FramebufferImage<T>(camera, new Immutarray<T>(pixels));
+        }
+
+        /// <summary>
         /// Draws the scene into an off-screen framebuffer sized by args, then reads the colour
         /// buffer back over the whole screen box.
         /// </summary>
@@ -103,7 +133,7 @@ namespace MoNo.Graphics
         /// <summary>
         /// Lists every pixel with its coordinate, with y counted from the top row downwards.
         /// </summary>
-        static IEnumerable<Tuple<Point2i, T>> unfold2d<T>(FramebufferImage<T> _this)
+        internal static IEnumerable<Tuple<Point2i, T>> unfold2d<T>(FramebufferImage<T> _this)
         {
             var size = _this.camera.ScreenSize;
             for (int y = 0; y < size.Y; y++)

@@ -46,6 +46,16 @@ namespace MoNo.Graphics
 
         internal IntPtr _hOldFont;
 
+        /// <summary>
+        /// Selects a GDI copy of font into hdc until disposed.
+        /// </summary>
+        internal FontScope(IntPtr hdc, Font font)
+        {
+            this._hDC = hdc;
+            this._hFont = font.ToHfont();
+            this._hOldFont = TextFunc.SelectObject(hdc, this._hFont);
+        }
+
         internal void Dispose()
         {
             FontScope fontScope = this;
@@ -84,6 +94,17 @@ namespace MoNo.Graphics
         internal FSharpList<IPrepare> _children;
 
         internal Dictionary<MGL.IContext, uint> _renderer;
+
+        /// <summary>
+        /// action fills a new list id and tells whether it succeeded; children are prepared and
+        /// disposed with this list.
+        /// </summary>
+        internal CompositeDisplayList(FSharpFunc<uint, bool> action, FSharpList<IPrepare> children)
+        {
+            this.action = action;
+            this._children = children;
+            this._renderer = new Dictionary<MGL.IContext, uint>();
+        }
 
         /// <summary>
         /// Children are released only on an explicit dispose. The per-context GL lists are freed on
@@ -201,6 +222,38 @@ namespace MoNo.Graphics
 
         internal bool _disposed;
 
+        internal CharRenderObject(char c, Font font, bool use_bitmap)
+        {
+            this.@char = c;
+            this.font = font;
+            this.use_bitmap = use_bitmap;
+            this._font = font;
+            this._metrics = new Dictionary<MGL.IContext, GlyphMetrics>();
+            this._displayList = new CompositeDisplayList(new TextMetrics.CharListBuilder(this), FSharpList<IPrepare>.Empty);
+        }
+
+        /// <summary>
+        /// Compiles the glyph into list id from the font selected into the current context's DC:
+        /// a bitmap glyph, or a filled outline at unit size whose metrics are kept for the context.
+        /// </summary>
+        internal bool newList(uint id)
+        {
+            using (FontScope scope = new FontScope(MGL.CurrentContext.DC, this._font))
+            {
+                if (this.use_bitmap)
+                {
+                    return TextFunc.wglUseFontBitmaps(scope._hDC, this.@char, 1, id);
+                }
+                GlyphMetrics metrics = default(GlyphMetrics);
+                bool made = TextFunc.wglUseFontOutlines(scope._hDC, this.@char, 1, id, 0f, 0f, OutlineFontFormat.Filled, ref metrics);
+                if (made)
+                {
+                    this._metrics[MGL.CurrentContext] = metrics;
+                }
+                return made;
+            }
+        }
+
         /// <summary>
         /// Pen advance after this glyph, in scene units. For example, font size 12 and CellIncX 0.5
         /// give an x advance of 6.
@@ -299,6 +352,21 @@ namespace MoNo.Graphics
         internal Dictionary<MGL.IContext, Box3d> _box;
 
         internal bool _disposed;
+
+        /// <summary>
+        /// One glyph object per distinct character, shared by its repeats; the line's list calls
+        /// the glyph lists one after another.
+        /// </summary>
+        internal StringRenderObject(string str, Font font, bool use_bitmap)
+        {
+            this._font = font;
+            var dic = new Dictionary<char, CharRenderObject>();
+            SeqModule.Iterate<char>(new TextMetrics.CharRenderObjectAdder(font, use_bitmap, dic), SeqModule.Filter<char>(new TextMetrics.MissingCharFilter(dic), str));
+            this._charRender = SeqModule.ToArray<CharRenderObject>(SeqModule.Map<char, CharRenderObject>(new TextMetrics.CharRenderObjectLookup(dic), str));
+            this._box = new Dictionary<MGL.IContext, Box3d>();
+            FSharpList<IPrepare> children = SeqModule.ToList<IPrepare>(SeqModule.Map<CharRenderObject, IPrepare>(new TextMetrics.CharToPrepare(), this._charRender));
+            this._displayList = new CompositeDisplayList(new TextMetrics.StringDisplayListBuilder(this._charRender), children);
+        }
 
         internal void Dispose(bool disposing)
         {

@@ -278,6 +278,17 @@ namespace MoNo.Wpf
     internal DialogParameter param;
     internal T dataContext;
 
+    public DialogMessage(T viewModel, DialogParameter param)
+    {
+      dataContext = viewModel;
+      this.param = param;
+    }
+
+    public DialogMessage(T viewModel, bool isModal)
+      : this(viewModel, DialogParameter.New(DialogLocations.Center, isModal))
+    {
+    }
+
     public T DataContext
     {
       get { return dataContext; }
@@ -304,6 +315,11 @@ namespace MoNo.Wpf
   {
     internal Func<ViewModel, Window> createDialog;
 
+    public DialogMessageHandler(Func<ViewModel, Window> createDialog)
+    {
+      this.createDialog = createDialog;
+    }
+
     public override Cont<ISession, ViewModel> Handle(DialogMessage<ViewModel> message)
     {
       Window dialog = createDialog(message.dataContext);
@@ -326,6 +342,15 @@ namespace MoNo.Wpf
     internal ICommand UndoCommandValue;
     internal ICommand RedoCommandValue;
     internal DialogLocations DefaultChildLocation;
+
+    public MessengerContext()
+    {
+      MessengerValue = new Messenger();
+      // Cancel aborts the running session and is enabled only while one runs.
+      CancelCommandValue = Command.createWpfCommand<Unit>(FSharpOption<IReactive<bool>>.Some(SessionRunning), new App.Interop.RequerySupport.AbortSessionInvoker(this));
+      UndoCommandValue = new App.Interop.RequerySupport.UndoCommand();
+      RedoCommandValue = new App.Interop.RequerySupport.RedoCommand();
+    }
 
     public Messenger Messenger
     {
@@ -472,6 +497,15 @@ namespace MoNo.Wpf
     internal MoNo.Reactive<SceneGraph> sceneGraph;
     internal MoNo.IReactive<FSharpOption<SceneGraph>> SceneGraphSource;
     internal MoNo.IReactive<Cursor> CursorSource;
+
+    public ApplicationContext()
+    {
+      sceneGraph = new MoNo.Reactive<SceneGraph>(null);
+      SceneGraphSource = MoNo.Reactive.map<SceneGraph, FSharpOption<SceneGraph>, MoNo.Reactive<SceneGraph>>(new App.Interop.ViewHelpers.SceneGraphOptionMapper(), sceneGraph);
+      // The cursor follows the async runner's IsBusy.
+      MoNo.IReactive<bool> busy = MoNo.Reactive.ofProperty<bool>(Microsoft.FSharp.Quotations.FSharpExpr.Cast<bool>(Microsoft.FSharp.Quotations.FSharpExpr.PropertyGet(Microsoft.FSharp.Quotations.FSharpExpr.Value<AsyncRunner>(AsyncRunner), typeof(AsyncRunner).GetProperty("IsBusy"), null)), AsyncRunner);
+      CursorSource = MoNo.Reactive.map<bool, Cursor, MoNo.IReactive<bool>>(new App.Interop.ViewHelpers.CursorSelector(this), busy);
+    }
 
     public MoNo.IReactive<FSharpOption<SceneGraph>> SceneGraph
     {

@@ -127,6 +127,13 @@ namespace MoNo.Wpf
             public IReactive<bool> canExecute;
             public FSharpEvent<EventHandler, EventArgs> canExecuteChanged;
             public IDisposable subscription;
+            public SubscribedCommand(FSharpFunc<T, Unit> execute, IReactive<bool> canExecute, FSharpEvent<EventHandler, EventArgs> canExecuteChanged, IDisposable subscription)
+            {
+                this.execute = execute;
+                this.canExecute = canExecute;
+                this.canExecuteChanged = canExecuteChanged;
+                this.subscription = subscription;
+            }
             void ICommand.Execute(object parameter)
             {
                 Command.ExecuteWithParameter<T>(execute, parameter);
@@ -162,6 +169,10 @@ namespace MoNo.Wpf
         internal sealed partial class SimpleCommand<T> : ICommand
         {
             public FSharpFunc<T, Unit> execute;
+            public SimpleCommand(FSharpFunc<T, Unit> execute)
+            {
+                this.execute = execute;
+            }
             void ICommand.Execute(object parameter)
             {
                 Command.ExecuteWithParameter<T>(execute, parameter);

@@ -84,6 +84,13 @@ namespace MoNo.Wpf
             {
                 this.message = message;
             }
+            /// <summary>
+            /// OK continues with true; any other button continues with false.
+            /// </summary>
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, bool> callback)
+            {
+                return callback.OnContinue(DefaultHandlers.ShowMessageBox(message) == MessageBoxResult.OK);
+            }
         }
         [Serializable]
         [Export(typeof(IMessageHandler))]
@@ -103,6 +110,10 @@ namespace MoNo.Wpf
             {
                 this.message = message;
             }
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, bool> callback)
+            {
+                return callback.OnContinue(DefaultHandlers.ShowMessageBox(message) == MessageBoxResult.Yes);
+            }
         }
         [Serializable]
         [Export(typeof(IMessageHandler))]
@@ -121,6 +132,10 @@ namespace MoNo.Wpf
             internal YesNoCancelContinuation(YesNoCancelMessage message)
             {
                 this.message = message;
+            }
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, FSharpOption<bool>> callback)
+            {
+                return callback.OnContinue(DefaultHandlers.ShowYesNoCancel(message, null));
             }
         }
         [Serializable]
@@ -180,6 +195,11 @@ namespace MoNo.Wpf
         {
             public DefaultHandlers.FileMessageHandlerBase<TMessage> @this;
             public TMessage message;
+            internal FileDialogContinuation(DefaultHandlers.FileMessageHandlerBase<TMessage> @this, TMessage message)
+            {
+                this.@this = @this;
+                this.message = message;
+            }
             public override FSharpOption<ISession> Invoke(ISuccessor<ISession, string> callback)
             {
                 Microsoft.Win32.FileDialog dialog = this.@this.GetFileDialog(message);
@@ -205,6 +225,31 @@ namespace MoNo.Wpf
                 }
                 callback.OnCancel();
                 return null;
+            }
+        }
+        [Serializable]
+        [Export(typeof(IMessageHandler))]
+        [CompilationMapping(SourceConstructFlags.ObjectType)]
+        internal class OpenFileMessageHandler : FileMessageHandlerBase<OpenFileMessage>
+        {
+            public override Microsoft.Win32.FileDialog GetFileDialog(OpenFileMessage message)
+            {
+                Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
+                dialog.Filter = message.FilterValue;
+                dialog.Multiselect = message.MultiselectEnabled;
+                return dialog;
+            }
+        }
+        [Serializable]
+        [Export(typeof(IMessageHandler))]
+        [CompilationMapping(SourceConstructFlags.ObjectType)]
+        internal class SaveFileMessageHandler : FileMessageHandlerBase<SaveFileMessage>
+        {
+            public override Microsoft.Win32.FileDialog GetFileDialog(SaveFileMessage message)
+            {
+                Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
+                dialog.Filter = message.FilterValue;
+                return dialog;
             }
         }
     }
