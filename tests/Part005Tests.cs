@@ -165,6 +165,33 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void RepeatedWorkflowWaitsForEachEventUntilAborted()
+        {
+            var cont = Computations.cont;
+            var clicks = new FSharpEvent<int>();
+            var got = new List<int>();
+            ISession session = null;
+            var log = new Log();
+            Cont.execute<ISession>(true,
+                F<Unit, Unit>(_ => { log.Events.Add("completed"); return null; }),
+                F<Exception, Unit>(e => { log.Events.Add("error"); return null; }),
+                F<Unit, Unit>(_ => { log.Events.Add("canceled"); return null; }),
+                F<ISession, Unit>(s => { session = s; log.Events.Add("start"); return null; }),
+                F<ISession, Unit>(s => { log.Events.Add("finish"); return null; }),
+                cont.Bind(Cont.ofObservable<int>(clicks.Publish), F<int, Cont<ISession, Unit>>(x => { got.Add(x); return cont.Zero(); })));
+            clicks.Trigger(1);
+            clicks.Trigger(2);
+            session.Abort();
+            clicks.Trigger(3);
+            Assert.Equal(new[] { 1, 2 }, got);
+            Assert.Equal(new[] { "start", "finish", "completed", "start", "finish", "completed", "start", "finish", "canceled" }, log.Events);
+
+            log = new Log();
+            log.Run(cont.Zero(), true);
+            Assert.Equal(new[] { "completed" }, log.Events);
+        }
+
+        [Fact]
         public void AsyncSessionCompletesAndAbortCancels()
         {
             var runner = new AsyncRunner();

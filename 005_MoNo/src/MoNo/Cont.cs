@@ -45,7 +45,7 @@ namespace MoNo
         /// <summary>
         /// Runs cont. A session it leaves running is reported to onSessionStart, and to
         /// onSessionFinish when the workflow ends; then exactly one of onCompleted, onError and
-        /// onCanceled is called. With repeat, a completed workflow starts again.
+        /// onCanceled is called. With repeat, a completed workflow that waited starts again.
         /// </summary>
         public static void execute<r>(bool repeat, FSharpFunc<Unit, Unit> onCompleted, FSharpFunc<Exception, Unit> onError, FSharpFunc<Unit, Unit> onCanceled,
             FSharpFunc<r, Unit> onSessionStart, FSharpFunc<r, Unit> onSessionFinish, Cont<r, Unit> cont)
@@ -221,9 +221,12 @@ namespace MoNo
 
             FSharpOption<r> ISuccessor<r, Unit>.OnContinue(Unit x)
             {
+                // Only a run that waited in a session starts again: one that completes at once
+                // would repeat without end.
+                bool waited = session != null;
                 End();
                 onCompleted.Invoke(null);
-                if (repeat)
+                if (repeat && waited)
                     Start();
                 return null;
             }
