@@ -112,6 +112,25 @@ namespace MoNo.Tests
             Assert.Equal(new[] { "Val" }, names);
         }
 
+        private class Model : Notification.Object
+        {
+            public int A { get; set; }
+            public int B { get; set; }
+        }
+
+        [Fact]
+        public void NotificationObjectRaisesNamesOfQuotedProperties()
+        {
+            var model = new Model();
+            var names = new List<string>();
+            ((INotifyPropertyChanged)model).PropertyChanged += (s, e) => names.Add(e.PropertyName);
+            FSharpExpr get(string name) => FSharpExpr.PropertyGet(FSharpExpr.Value(model), typeof(Model).GetProperty(name), null);
+            model.RaisePropertyChanged(FSharpExpr.NewTuple(Microsoft.FSharp.Collections.ListModule.OfArray(new[] { get("B"), get("A") })));
+            model.RaisePropertyChanged(get("A"));
+            Assert.Equal(new[] { "B", "A", "A" }, names);
+            Assert.Throws<ArgumentException>(() => model.RaisePropertyChanged(FSharpExpr.Value(1)));
+        }
+
         private class Failure : Exception
         {
             public Failure() : base("boom") { }
