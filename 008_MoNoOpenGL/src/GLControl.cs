@@ -190,7 +190,7 @@ namespace MoNo.OpenGL
 
         private static void CheckGLError() {
             var err = MGL.GetError();
-            if (err != GLErrorCode.NO_ERROR) {
+            if (err != GLErrorCode.NoError) {
                 // Errors are only written to the console; painting continues and the buffers are
                 // still swapped.
                 Console.WriteLine("Error @ MGL.Control: {0}", err);

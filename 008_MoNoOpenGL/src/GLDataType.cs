@@ -5,8 +5,8 @@ namespace MoNo.OpenGL
     /// </summary>
     public enum GLDataType : uint
     {
-        /// <summary>1 byte</summary>
-        Byte = 0x1401,
+        /// <summary>1 byte, unsigned</summary>
+        UByte = 0x1401,
         /// <summary>word</summary>
         UShort = 0x1403,
         /// <summary>dword</summary>
@@ -20,6 +20,10 @@ namespace MoNo.OpenGL
         /// <summary>dword, signed</summary>
         Int = 0x1404,
         /// <summary>single precision float</summary>
-        Float = 0x1406
+        Float = 0x1406,
+        /// <summary>double precision float</summary>
+        Double = 0x140A,
+        /// <summary>24-bit depth and 8-bit stencil packed in a dword</summary>
+        UInt_24_8 = 0x84FA
     }
 }

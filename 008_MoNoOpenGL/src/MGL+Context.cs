@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
-using Win32 = MoNo.OpenGL.Impl.Win32;
-using WGL = MoNo.OpenGL.Impl.WGL;
+using Win32 = MoNo.OpenGL.Win32;
+using WGL = MoNo.OpenGL.WGL;
 
 namespace MoNo.OpenGL
 {

@@ -51,6 +51,16 @@ namespace MoNo.OpenGL
 
 		public static bool CompileShader(uint shader, string source) { ShaderSource(shader, source); return CompileShader(shader); }
 
+		/// <summary>
+		/// Hands the source over as one string with its length given, so no terminating null is
+		/// needed.
+		/// </summary>
+		public static unsafe void ShaderSource(uint shader, string source)
+		{
+			byte[] src = Encoding.ASCII.GetBytes(source); int len = src.Length;
+			fixed (byte* p = src) { byte* ps = p; GL.glShaderSource(shader, 1, &ps, &len); }
+		}
+
 		#endregion // CompileShader
 
 		#region LinkProgram

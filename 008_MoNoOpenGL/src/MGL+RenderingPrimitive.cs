@@ -136,6 +136,95 @@ namespace MoNo.OpenGL
             }
         }
 
+
+        /// <summary>
+        /// Interleaved vertex types: every array points into the same pinned records, with the
+        /// record size as stride.
+        /// </summary>
+        public static unsafe void DrawArrays(GLPrimType type, PointNormal3f[] points)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointNormal3f)))
+            fixed (PointNormal3f* p = points) { r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); r.DrawArrays(type, points.Length); }
+        }
+
+        public static unsafe void DrawArrays(GLPrimType type, PointNormal3d[] points)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointNormal3d)))
+            fixed (PointNormal3d* p = points) { r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); r.DrawArrays(type, points.Length); }
+        }
+
+        public static unsafe void DrawArrays(GLPrimType type, PointNormalUV3f[] points)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointNormalUV3f)))
+            fixed (PointNormalUV3f* p = points) { r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); r.EnableUV(&p->UV); r.DrawArrays(type, points.Length); }
+        }
+
+        public static unsafe void DrawArrays(GLPrimType type, PointUV3f[] points)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointUV3f)))
+            fixed (PointUV3f* p = points) { r.EnableVertex(&p->Point); r.EnableUV(&p->UV); r.DrawArrays(type, points.Length); }
+        }
+
+        public static unsafe void DrawArrays(GLPrimType type, ColoredPoint3f[] points)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(ColoredPoint3f)))
+            fixed (ColoredPoint3f* p = points) { r.EnableColor(&p->Color); r.EnableVertex(&p->Point); r.DrawArrays(type, points.Length); }
+        }
+
+        public static unsafe void DrawArrays(GLPrimType type, ColoredPointNormal3f[] points)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(ColoredPointNormal3f)))
+            fixed (ColoredPointNormal3f* p = points) { r.EnableColor(&p->Color); r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); r.DrawArrays(type, points.Length); }
+        }
+
+        public static unsafe void DrawArrays(PointNormal3f[] points, params Array<int>[] elements)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointNormal3f)))
+            fixed (PointNormal3f* p = points) { r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); foreach (Array<int> e in elements) { r.DrawElements(e.Type, e.Data); } }
+        }
+
+        public static unsafe void DrawArrays(PointNormal3d[] points, params Array<int>[] elements)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointNormal3d)))
+            fixed (PointNormal3d* p = points) { r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); foreach (Array<int> e in elements) { r.DrawElements(e.Type, e.Data); } }
+        }
+
+        public static unsafe void DrawArrays(PointNormalUV3f[] points, params Array<int>[] elements)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointNormalUV3f)))
+            fixed (PointNormalUV3f* p = points) { r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); r.EnableUV(&p->UV); foreach (Array<int> e in elements) { r.DrawElements(e.Type, e.Data); } }
+        }
+
+        public static unsafe void DrawArrays(PointUV3f[] points, params Array<int>[] elements)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(PointUV3f)))
+            fixed (PointUV3f* p = points) { r.EnableVertex(&p->Point); r.EnableUV(&p->UV); foreach (Array<int> e in elements) { r.DrawElements(e.Type, e.Data); } }
+        }
+
+        public static unsafe void DrawArrays(ColoredPoint3f[] points, params Array<int>[] elements)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(ColoredPoint3f)))
+            fixed (ColoredPoint3f* p = points) { r.EnableColor(&p->Color); r.EnableVertex(&p->Point); foreach (Array<int> e in elements) { r.DrawElements(e.Type, e.Data); } }
+        }
+
+        public static unsafe void DrawArrays(ColoredPointNormal3f[] points, params Array<int>[] elements)
+        {
+            if (points == null || points.Length == 0) return;
+            using (VertexArrayScope r = new VertexArrayScope(sizeof(ColoredPointNormal3f)))
+            fixed (ColoredPointNormal3f* p = points) { r.EnableColor(&p->Color); r.EnableNormal(&p->Normal); r.EnableVertex(&p->Point); foreach (Array<int> e in elements) { r.DrawElements(e.Type, e.Data); } }
+        }
+
         #endregion // Vertex arrays
 
         #region MGL.IBeginEnd

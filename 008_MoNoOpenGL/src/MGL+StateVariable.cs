@@ -78,6 +78,11 @@ namespace MoNo.OpenGL
 
         public static unsafe Color4f GetColor4f(uint pname) { Color4f buf = new Color4f(); GL.glGetFloatv(pname, (float*)&buf); return buf; }
 
+        /// <summary>
+        /// GL returns the 16 values column-major, which is the field order of HmMatrix3f from XX on.
+        /// </summary>
+        public static unsafe HmMatrix3f GetHmMatrix3f(uint pname) { HmMatrix3f buf = new HmMatrix3f(); GL.glGetFloatv(pname, &buf.XX); return buf; }
+
         #endregion // Get
 
         #region -- State variables --
@@ -267,10 +272,15 @@ namespace MoNo.OpenGL
 
         public static void SetPolygonMode(GLFace face, GLPolygonMode mode) { GL.glPolygonMode((uint)face, (uint)mode); }
 
+        public static void GetPolygonMode(out GLPolygonMode front, out GLPolygonMode back)
+        {
+            int[] modes = new int[2]; GL.glGetIntegerv((uint)GLStateVariable.PolygonMode, modes);
+            front = (GLPolygonMode)modes[0]; back = (GLPolygonMode)modes[1];
+        }
+
         public static GLPolygonMode FrontPolygonMode
         {
-            // GetPolygonMode is outside these files; front and back are read together and one is
-            // kept.
+            // Front and back are read together and one is kept.
             get { GLPolygonMode f, b; GetPolygonMode(out f, out b); return f; }
             set { SetPolygonMode(GLFace.Front, value); }
         }

@@ -39,9 +39,9 @@ namespace MoNo.OpenGL
         /// </summary>
         public static unsafe void DeleteBuffer(uint buf) { if (buf != 0) GL.glDeleteBuffersARB(1, &buf); }
 
-        public static void BindBuffer(uint buf) { GL.glBindBufferARB((uint)GLBufferTargetARB.ARRAY_BUFFER, buf); }
+        public static void BindBuffer(uint buf) { GL.glBindBufferARB((int)GLBufferTargetARB.ARRAY_BUFFER, buf); }
 
-        public static unsafe void BufferData(int size, void* data) { GL.glBufferDataARB((uint)GLBufferTargetARB.ARRAY_BUFFER, size, data, (uint)GLBufferUsageARB.STATIC_DRAW); }
+        public static unsafe void BufferData(int size, void* data) { GL.glBufferDataARB((int)GLBufferTargetARB.ARRAY_BUFFER, size, data, (int)GLBufferUsageARB.STATIC_DRAW); }
 
         /// <summary>
         /// Unbinds afterwards so later client-side arrays are not read as offsets into this buffer.
@@ -63,6 +63,8 @@ namespace MoNo.OpenGL
         /// kept is the element count.
         /// </summary>
         public static unsafe VBO<T> GenBuffer<T>(int length, void* data) where T : struct { return new VBO<T>(GenBuffer(Marshal.SizeOf(typeof(T)) * length, data), length); }
+
+        public static unsafe VBO<T> GenBuffer<T>(T[] data) where T : unmanaged { fixed (T* p = data) { return GenBuffer<T>(data.Length, p); } }
 
         #endregion // VBO operations
 

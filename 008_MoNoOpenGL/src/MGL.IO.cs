@@ -14,10 +14,7 @@ namespace MoNo.OpenGL
         public static unsafe void ReadPixels(Box2i r, uint format, GLDataType type, void* pixels) { GL.glReadPixels(r.Lower.X, r.Lower.Y, r.Size.X, r.Size.Y, format, (uint)type, pixels); }
 
         public static unsafe void ReadPixels(Box2i r, uint format, uint* pixels) { ReadPixels(r, format, GLDataType.UInt, pixels); }
-        /// <summary>
-        /// Reads unsigned bytes as signed Byte, so colour values above 127 come back changed.
-        /// </summary>
-        public static unsafe void ReadPixels(Box2i r, uint format, byte* pixels) { ReadPixels(r, format, GLDataType.Byte, pixels); }
+        public static unsafe void ReadPixels(Box2i r, uint format, byte* pixels) { ReadPixels(r, format, GLDataType.UByte, pixels); }
         public static unsafe void ReadPixels(Box2i r, uint format, float* pixels) { ReadPixels(r, format, GLDataType.Float, pixels); }
 
         public static unsafe void ReadColorPixels(Box2i r, Color4b* pixels) { ReadPixels(r, (uint)GLPixelFormat.RGBA, (byte*)pixels); }
@@ -27,6 +24,27 @@ namespace MoNo.OpenGL
         public static unsafe void ReadDepthPixels(Box2i r, float* pixels) { ReadPixels(r, (uint)GLPixelFormat.DepthComponent, pixels); }
 
         public static unsafe void ReadStencilPixels(Box2i r, byte* pixels) { ReadPixels(r, (uint)GLPixelFormat.StencilIndex, pixels); }
+
+        /// <summary>
+        /// Reads r into a new array of r.Size.X × r.Size.Y entries, rows bottom-up. Rows are read
+        /// packed (pack alignment 1), since the array has no room for row padding.
+        /// </summary>
+        private static unsafe T[] ReadPixels<T>(Box2i r, uint format, GLDataType type) where T : unmanaged
+        {
+            T[] buf = new T[r.Size.X * r.Size.Y];
+            GL.glPixelStorei(GL_PACK_ALIGNMENT, 1);
+            fixed (T* p = buf) { ReadPixels(r, format, type, p); }
+            GL.glPixelStorei(GL_PACK_ALIGNMENT, 4);
+            return buf;
+        }
+        private const uint GL_PACK_ALIGNMENT = 0x0D05;
+
+        public static Color4b[] ReadColorPixels4b(Box2i r) { return ReadPixels<Color4b>(r, (uint)GLPixelFormat.RGBA, GLDataType.UByte); }
+        public static Color3b[] ReadColorPixels3b(Box2i r) { return ReadPixels<Color3b>(r, (uint)GLPixelFormat.RGB, GLDataType.UByte); }
+        public static Color3b[] ReadColorPixels(Box2i r) { return ReadColorPixels3b(r); }
+        public static uint[] ReadDepthPixels(Box2i r) { return ReadPixels<uint>(r, (uint)GLPixelFormat.DepthComponent, GLDataType.UInt); }
+        public static float[] ReadDepthPixelsF(Box2i r) { return ReadPixels<float>(r, (uint)GLPixelFormat.DepthComponent, GLDataType.Float); }
+        public static byte[] ReadStencilPixels(Box2i r) { return ReadPixels<byte>(r, (uint)GLPixelFormat.StencilIndex, GLDataType.UByte); }
 
         public static Color4b[] ReadColorPixels4b() { return ReadColorPixels4b(Viewport); }
         public static Color3b[] ReadColorPixels3b() { return ReadColorPixels3b(Viewport); }

@@ -114,6 +114,20 @@ namespace MoNo.OpenGL
 		public const uint PFD_DEPTH_DONTCARE = 0x20000000;
 		public const uint PFD_DOUBLEBUFFER_DONTCARE = 0x40000000;
 		public const uint PFD_STEREO_DONTCARE = 0x80000000;
+
+		/// <summary>
+		/// The pixel-format flags above that MakePixelFormat combines, as one flags type.
+		/// </summary>
+		[Flags]
+		public enum PFD : uint
+		{
+			DOUBLEBUFFER = PFD_DOUBLEBUFFER,
+			DRAW_TO_WINDOW = PFD_DRAW_TO_WINDOW,
+			DRAW_TO_BITMAP = PFD_DRAW_TO_BITMAP,
+			SUPPORT_OPENGL = PFD_SUPPORT_OPENGL,
+			GENERIC_FORMAT = PFD_GENERIC_FORMAT,
+			GENERIC_ACCELERATED = PFD_GENERIC_ACCELERATED,
+		}
 		public const uint MOUSEEVENTF_FROMTOUCH = 0xFF515700;
 		public const int WM_GESTURE = 0x0119;
 		public const int WM_TOUCH = 0x0240;

@@ -146,7 +146,7 @@ namespace MoNo.OpenGL.Impl
         // Checked after lighting is restored, so the error recorded covers the draw and the state
         // changes around it.
         var err = MGL.GetError();
-        if (err != GLErrorCode.GL_NO_ERROR)
+        if (err != GLErrorCode.NoError)
         {
           Console.WriteLine("Error @ MGL.VertexArrayScope: {0}", err);
           _glerror = true;

@@ -1,0 +1,10 @@
+namespace MoNo.OpenGL
+{
+    /// <summary>
+    /// Light names; light i is Light0 + i.
+    /// </summary>
+    public enum GLLightName : uint
+    {
+        Light0 = 0x4000,
+    }
+}

@@ -1,0 +1,52 @@
+namespace MoNo.OpenGL
+{
+    /// <summary>
+    /// State values read back through the glGet* queries.
+    /// </summary>
+    public enum GLStateVariable : uint
+    {
+        CurrentColor = 0x0B00,
+        CurrentNormal = 0x0B02,
+        PointSize = 0x0B11,
+        LineWidth = 0x0B21,
+        LineStipplePattern = 0x0B25,
+        PolygonMode = 0x0B40,
+        CullFaceMode = 0x0B45,
+        LightModelTwoSide = 0x0B52,
+        ColorMaterialFace = 0x0B55,
+        ColorMaterialParameter = 0x0B56,
+        DepthWritemask = 0x0B72,
+        DepthClearValue = 0x0B73,
+        DepthFunc = 0x0B74,
+        StencilClearValue = 0x0B91,
+        StencilFunc = 0x0B92,
+        StencilValueMask = 0x0B93,
+        StencilFail = 0x0B94,
+        StencilPassDepthFail = 0x0B95,
+        StencilPassDepthPass = 0x0B96,
+        StencilRef = 0x0B97,
+        StencilWritemask = 0x0B98,
+        MatrixMode = 0x0BA0,
+        Viewport = 0x0BA2,
+        ModelviewMatrix = 0x0BA6,
+        ProjectionMatrix = 0x0BA7,
+        AlphaFunc = 0x0BC1,
+        AlphaRef = 0x0BC2,
+        DrawBuffer = 0x0C01,
+        ReadBuffer = 0x0C02,
+        ColorClearValue = 0x0C22,
+        ColorWritemask = 0x0C23,
+        RenderMode = 0x0C40,
+        MaxLights = 0x0D31,
+        MaxClipPlanes = 0x0D32,
+        PolygonOffsetUnits = 0x2A00,
+        PolygonOffsetFactor = 0x8038,
+        StencilBackFunc = 0x8800,
+        StencilBackFail = 0x8801,
+        StencilBackPassDepthFail = 0x8802,
+        StencilBackPassDepthPass = 0x8803,
+        StencilBackRef = 0x8CA3,
+        StencilBackValueMask = 0x8CA4,
+        StencilBackWritemask = 0x8CA5,
+    }
+}
