@@ -63,5 +63,16 @@ namespace MoNo.Geometries
             }
             return result;
         }
+
+        /// <summary>
+        /// Reads one triangle in the order WriteTriangle wrote it: Point1, Point2, Point3. The
+        /// index of the element being read is not needed.
+        /// </summary>
+        internal static global::MoNo.Geometries.Triangle<TPoint> ca<TPoint>(global::System.IO.BinaryReader reader, int index) where TPoint : struct, global::MoNo.IPoint3d
+        {
+            TPoint point1 = global::MoNo.IO.SerializationExtensions.ReadMonoData<TPoint>(reader);
+            TPoint point2 = global::MoNo.IO.SerializationExtensions.ReadMonoData<TPoint>(reader);
+            return new global::MoNo.Geometries.Triangle<TPoint>(point1, point2, global::MoNo.IO.SerializationExtensions.ReadMonoData<TPoint>(reader));
+        }
     }
 }

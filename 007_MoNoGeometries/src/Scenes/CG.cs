@@ -9,6 +9,7 @@ using MoNo.Graphics;
 using MoNo.IO;
 using GeoCG = MoNo.Geometries.CG;
 using MGL = MoNo.OpenGL.MGL;
+using ArrayModule = MoNo.Collection.ArrayModule;
 
 namespace MoNo.Geometries.Scenes
 {
@@ -165,6 +166,15 @@ namespace MoNo.Geometries.Scenes
         [Serializable]
         internal partial class MeshObjHighlightDecoration : IDecoration
         {
+            /// <summary>
+            /// Pushed under its own type, so the part drawers see it while the object is
+            /// highlighted.
+            /// </summary>
+            void IDecoration.PreDraw(ISceneContext sc)
+            {
+                sc.PushDecoration(this);
+            }
+
             void IDecoration.PostDraw(ISceneContext sc)
             {
                 // Pops the decoration pushed under this type's key; a matching push must happen
@@ -280,6 +290,37 @@ namespace MoNo.Geometries.Scenes
                 this.tris = tris;
                 this.quads = quads;
             }
+
+            /// <summary>
+            /// Draws the triangles, quads and polygons of the part from the pinned arrays. While
+            /// the highlight decoration is pushed, the part's material and texture are left out,
+            /// so the part shows in the current colour.
+            /// </summary>
+            internal unsafe void Invoke(ISceneContext sc)
+            {
+                bool highlighted = sc.PeekDecoration(typeof(MeshObjHighlightDecoration)) != null;
+                using (IScope scope = sc.Push())
+                using (var vas = new MGL.VertexArrayScope())
+                {
+                    if (!highlighted)
+                    {
+                        OptionModule.Iterate(new ScopeMaterialSetter(scope), mat);
+                    }
+                    vas.EnableVertex((Point3f*)points.Ptr.ToPointer());
+                    OptionModule.Iterate(new NormalArrayEnabler(vas), normals);
+                    OptionModule.Iterate(new TexCoordArrayEnabler(vas), texcods);
+                    IDisposable binding = texobj != null && !highlighted ? (IDisposable)texobj.Value.Bind() : new ScopeDisposable();
+                    using (binding)
+                    {
+                        vas.DrawElements(MoNo.OpenGL.GLPrimType.Triangles, 3 * tris.Array.Length, (uint*)tris.Ptr.ToPointer());
+                        vas.DrawElements(MoNo.OpenGL.GLPrimType.Quads, 4 * quads.Array.Length, (uint*)quads.Ptr.ToPointer());
+                        foreach (GeoCG.Polygon polygon in part.Polygons)
+                        {
+                            vas.DrawElements(MoNo.OpenGL.GLPrimType.Polygon, polygon.Vertices.__RAW_ARRAY__);
+                        }
+                    }
+                }
+            }
         }
 
         [Serializable]
@@ -312,6 +353,27 @@ namespace MoNo.Geometries.Scenes
             {
                 this.texObjMap = texObjMap;
             }
+
+            /// <summary>
+            /// An image already in the map gives its texture object; another one is made into a
+            /// texture object and registered. TexNoImage gives None.
+            /// </summary>
+            public override FSharpOption<MGL.ITextureObject> Invoke(GeoCG.TexImage texImage)
+            {
+                MGL.ITextureObject texObj;
+                if (texObjMap.TryGetValue(texImage, out texObj))
+                {
+                    return FSharpOption<MGL.ITextureObject>.Some(texObj);
+                }
+                var rgb = texImage as GeoCG.TexImage.TexImage3b;
+                var rgba = texImage as GeoCG.TexImage.TexImage4b;
+                FSharpOption<MGL.ITextureObject> created =
+                    rgb != null ? FSharpOption<MGL.ITextureObject>.Some(MGL.CreateTextureObject(rgb.Item1, rgb.Item2.__RAW_ARRAY__)) :
+                    rgba != null ? FSharpOption<MGL.ITextureObject>.Some(MGL.CreateTextureObject(rgba.Item1, rgba.Item2.__RAW_ARRAY__)) :
+                    null;
+                OptionModule.Iterate(new TextureObjectRegistrar(texObjMap, texImage), created);
+                return created;
+            }
         }
 
         [Serializable]
@@ -320,6 +382,21 @@ namespace MoNo.Geometries.Scenes
             public Dictionary<GeoCG.TexImage, MGL.ITextureObject> texObjMap;
             public Immutarray<IScene> scenes;
             public Box3d bbox;
+
+            internal MeshObjScene(Dictionary<GeoCG.TexImage, MGL.ITextureObject> texObjMap, Immutarray<IScene> scenes, Box3d bbox)
+            {
+                this.texObjMap = texObjMap;
+                this.scenes = scenes;
+                this.bbox = bbox;
+            }
+
+            void IScene.Draw(ISceneContext sc)
+            {
+                foreach (IScene scene in scenes)
+                {
+                    scene.Draw(sc);
+                }
+            }
 
             /// <summary>
             /// Disposes only texture objects in the map; the per-part scenes are not disposed here.
@@ -351,6 +428,21 @@ namespace MoNo.Geometries.Scenes
             public IBoundedScene scene;
             public MGL.Material mat;
 
+            internal MaterialScene(IBoundedScene scene, MGL.Material mat)
+            {
+                this.scene = scene;
+                this.mat = mat;
+            }
+
+            void IScene.Draw(ISceneContext sc)
+            {
+                using (IScope scope = sc.Push())
+                {
+                    MGLMaterial.apply(scope, mat);
+                    scene.Draw(sc);
+                }
+            }
+
             void IDisposable.Dispose()
             {
                 ((IDisposable)scene).Dispose();
@@ -373,6 +465,22 @@ namespace MoNo.Geometries.Scenes
             public CodSys3d codsys;
             public IBoundedScene src;
             public Sphere3d sphere;
+
+            internal TransformedScene(CodSys3d codsys, IBoundedScene src, Sphere3d sphere)
+            {
+                this.codsys = codsys;
+                this.src = src;
+                this.sphere = sphere;
+            }
+
+            void IScene.Draw(ISceneContext sc)
+            {
+                using (IScope scope = sc.Push())
+                {
+                    scope.MultMatrix(codsys);
+                    src.Draw(sc);
+                }
+            }
 
             void IDisposable.Dispose()
             {
@@ -434,7 +542,7 @@ namespace MoNo.Geometries.Scenes
                 }
                 // Without a node material the plain scene is returned; with one it is wrapped in a
                 // MaterialScene.
-                return MoNo.Option.DefaultValue<IBoundedScene>(scene, OptionModule.Map(
+                return OptionModule.DefaultValue<IBoundedScene>(scene, OptionModule.Map(
                     FSharpFunc<GeoCG.Material, IBoundedScene>.FromConverter(mat => applyMaterial(scene, mat)),
                     node.Material));
             }
@@ -444,11 +552,33 @@ namespace MoNo.Geometries.Scenes
         [Export(typeof(ISerializer))]
         public partial class TexImageSerializer : AbstractSerializer<GeoCG.TexImage>
         {
-            internal Guid targetGuid;
+            internal Guid targetGuid = new Guid("ECF8F474-86FE-49CC-AC85-B21D2450A93C");
 
             public override Guid TargetGuid
             {
                 get { return targetGuid; }
+            }
+
+            public override void WriteTarget(BinaryWriter writer, GeoCG.TexImage target, IWritingSession session)
+            {
+                var rgb = target as GeoCG.TexImage.TexImage3b;
+                var rgba = target as GeoCG.TexImage.TexImage4b;
+                if (rgb != null)
+                {
+                    writer.Write((byte)1);
+                    SerializationExtensions.WriteMonoData<Size2i>(writer, rgb.Item1);
+                    SerializationExtensions.WriteMonoArray<Color3b>(writer, rgb.Item2.__RAW_ARRAY__);
+                }
+                else if (rgba != null)
+                {
+                    writer.Write((byte)2);
+                    SerializationExtensions.WriteMonoData<Size2i>(writer, rgba.Item1);
+                    SerializationExtensions.WriteMonoArray<Color4b>(writer, rgba.Item2.__RAW_ARRAY__);
+                }
+                else
+                {
+                    writer.Write((byte)0);
+                }
             }
 
             public override GeoCG.TexImage ReadTarget(BinaryReader reader, IReadingSession session)
@@ -471,7 +601,7 @@ namespace MoNo.Geometries.Scenes
         [Export(typeof(ISerializer))]
         public partial class TexMapSerializer : AbstractSerializer<GeoCG.TexMap>
         {
-            internal Guid targetGuid;
+            internal Guid targetGuid = new Guid("D3A483F5-1821-467A-AB4A-EF56C648DD82");
 
             public override Guid TargetGuid
             {
@@ -484,17 +614,46 @@ namespace MoNo.Geometries.Scenes
                 // refers to it.
                 yield return target.TexImage;
             }
+
+            public override void WriteTarget(BinaryWriter writer, GeoCG.TexMap target, IWritingSession session)
+            {
+                writer.Write(session.GetKey(target.TexImage));
+                SerializationExtensions.WriteMonoArray<Point2f>(writer, target.TexCoords.__RAW_ARRAY__);
+            }
+
+            public override GeoCG.TexMap ReadTarget(BinaryReader reader, IReadingSession session)
+            {
+                GeoCG.TexImage texImage = LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<GeoCG.TexImage>(session.GetObject(reader.ReadInt32()));
+                return new GeoCG.TexMap(texImage, new Immutarray<Point2f>(SerializationExtensions.ReadMonoArray<Point2f>(reader)));
+            }
         }
 
         [Serializable]
         [Export(typeof(ISerializer))]
         public partial class MaterialSerializer : AbstractSerializer<GeoCG.Material>
         {
-            internal Guid targetGuid;
+            internal Guid targetGuid = new Guid("74F8DEEF-82AA-4821-BABC-77B2DB1A2C83");
 
             public override Guid TargetGuid
             {
                 get { return targetGuid; }
+            }
+
+            /// <summary>
+            /// Ambient, diffuse and specular colours, then shininess and alpha.
+            /// </summary>
+            public override void WriteTarget(BinaryWriter writer, GeoCG.Material target, IWritingSession session)
+            {
+                SerializationExtensions.WriteMonoData<Color3f>(writer, target.Ambient);
+                SerializationExtensions.WriteMonoData<Color3f>(writer, target.Diffuse);
+                SerializationExtensions.WriteMonoData<Color3f>(writer, target.Specular);
+                writer.Write(target.Shininess);
+                writer.Write(target.Alpha);
+            }
+
+            public override GeoCG.Material ReadTarget(BinaryReader reader, IReadingSession session)
+            {
+                return new GeoCG.Material(SerializationExtensions.ReadMonoData<Color3f>(reader), SerializationExtensions.ReadMonoData<Color3f>(reader), SerializationExtensions.ReadMonoData<Color3f>(reader), reader.ReadSingle(), reader.ReadSingle());
             }
         }
 
@@ -502,7 +661,7 @@ namespace MoNo.Geometries.Scenes
         [Export(typeof(ISerializer))]
         public partial class MeshPartSerializer : AbstractSerializer<GeoCG.MeshPart>
         {
-            internal Guid targetGuid;
+            internal Guid targetGuid = new Guid("F4EC4A7C-0B57-439C-BD74-72B373DAAAED");
 
             public override Guid TargetGuid
             {
@@ -524,6 +683,22 @@ namespace MoNo.Geometries.Scenes
                 if (material != null)
                 {
                     yield return material.Value;
+                }
+            }
+
+            public override void WriteTarget(BinaryWriter writer, GeoCG.MeshPart target, IWritingSession session)
+            {
+                writer.Write(target.Name);
+                SerializationExtensions.WriteMonoArray<int>(writer, target.Vertices.__RAW_ARRAY__);
+                cd(writer, target.Normals, new NormalsWriter(writer));
+                cd(writer, target.TexMap, new TexMapKeyWriter(writer, session));
+                cd(writer, target.Material, new MaterialKeyWriter(writer, session));
+                SerializationExtensions.WriteMonoArray<GeoCG.Triangle>(writer, target.Triangles.__RAW_ARRAY__);
+                SerializationExtensions.WriteMonoArray<GeoCG.Quad>(writer, target.Quads.__RAW_ARRAY__);
+                writer.Write(target.Polygons.Length);
+                foreach (GeoCG.Polygon polygon in target.Polygons)
+                {
+                    SerializationExtensions.WriteMonoArray<int>(writer, polygon.Vertices.__RAW_ARRAY__);
                 }
             }
 
@@ -619,11 +794,19 @@ namespace MoNo.Geometries.Scenes
         [Export(typeof(ISerializer))]
         public partial class MeshObjSerializer : AbstractSerializer<GeoCG.MeshObj>
         {
-            internal Guid targetGuid;
+            internal Guid targetGuid = new Guid("C2474F76-026A-468B-8D56-B859EF1E783F");
 
             public override Guid TargetGuid
             {
                 get { return targetGuid; }
+            }
+
+            public override IEnumerable<object> GetDependencies(GeoCG.MeshObj target)
+            {
+                foreach (GeoCG.MeshPart part in target.Parts)
+                {
+                    yield return part;
+                }
             }
 
             public override void WriteTarget(BinaryWriter writer, GeoCG.MeshObj target, IWritingSession session)
@@ -652,7 +835,7 @@ namespace MoNo.Geometries.Scenes
         [Export(typeof(ISerializer))]
         public partial class NodeSerializer : AbstractSerializer<GeoCG.Node>
         {
-            internal Guid targetGuid;
+            internal Guid targetGuid = new Guid("78AD9B7D-86AF-47DB-A5A8-D2F88EEF6B25");
 
             public override Guid TargetGuid
             {
@@ -703,13 +886,18 @@ namespace MoNo.Geometries.Scenes
                 this.reader = reader;
                 this.session = session;
             }
+
+            public override GeoCG.Material Invoke(Unit unitVar)
+            {
+                return LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<GeoCG.Material>(session.GetObject(reader.ReadInt32()));
+            }
         }
 
         [Serializable]
         [Export(typeof(ISerializer))]
         public partial class ContentSerializer : AbstractSerializer<GeoCG.Content>
         {
-            internal Guid targetGuid;
+            internal Guid targetGuid = new Guid("BF296881-0FD0-4B04-AA5D-4E488C6F0662");
 
             public override Guid TargetGuid
             {
@@ -787,6 +975,42 @@ namespace MoNo.Geometries.Scenes
                         throw new Exception("Serializer of CG.Content: Unknown Content Type");
                 }
             }
+        }
+
+        /// <summary>
+        /// A flag byte (1 present, 0 absent), then the value through write when present.
+        /// </summary>
+        internal static void cd<T>(BinaryWriter writer, FSharpOption<T> option, FSharpFunc<T, Unit> write)
+        {
+            if (option != null)
+            {
+                writer.Write((byte)1);
+                write.Invoke(option.Value);
+            }
+            else
+            {
+                writer.Write((byte)0);
+            }
+        }
+
+        /// <summary>
+        /// Reads what cd wrote: any nonzero flag means a value follows, read through read.
+        /// </summary>
+        internal static FSharpOption<T> ce<T>(BinaryReader reader, FSharpFunc<Unit, T> read)
+        {
+            if (reader.ReadByte() != 0)
+            {
+                return FSharpOption<T>.Some(read.Invoke(null));
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Reads one polygon as its array of vertex indices; the index of the polygon is not needed.
+        /// </summary>
+        internal static GeoCG.Polygon cf(BinaryReader reader, int index)
+        {
+            return new GeoCG.Polygon(new Immutarray<int>(SerializationExtensions.ReadMonoArray<int>(reader)));
         }
 
         internal static class MGLMaterial

@@ -57,6 +57,34 @@ namespace MoNo.Geometries.Scenes
                 this.vertices = vertices;
                 this.facets = facets;
             }
+
+            /// <summary>
+            /// Gives the three corners of facet k the colour that TryDecodeFromColor turns back
+            /// into k: the packing of 2^24 - k - 1, so facet 0 is white.
+            /// </summary>
+            public override unsafe global::Microsoft.FSharp.Core.Unit Invoke(global::System.IntPtr colors)
+            {
+                global::MoNo.Geometries.Facet* facet = (global::MoNo.Geometries.Facet*)this.facets.ToPointer();
+                global::MoNo.ColoredPoint3f* color = (global::MoNo.ColoredPoint3f*)colors.ToPointer();
+                int count = this.mesh.Facets.Length;
+                for (int k = 0; k < count; k++)
+                {
+                    int packed = 16777215 - k;
+                    int highBits = packed & 63;
+                    int lowBits = packed >> 6;
+                    global::MoNo.Color4b col = new global::MoNo.Color4b(
+                        (byte)((highBits & 3) * 64 + (lowBits & 63)),
+                        (byte)((highBits >> 2 & 3) * 64 + (lowBits >> 6 & 63)),
+                        (byte)((highBits >> 4 & 3) * 64 + (lowBits >> 12 & 63)),
+                        (byte)255);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        global::MoNo.Point3f point = global::MoNo.Extensions.To3f(this.mesh.Vertices[facet[k].GetVertex(i)].Position);
+                        color[3 * k + i] = new global::MoNo.ColoredPoint3f(col, point);
+                    }
+                }
+                return null;
+            }
         }
 
         [global::System.Serializable]
@@ -116,6 +144,17 @@ namespace MoNo.Geometries.Scenes
             public TMesh mesh;
 
             public global::MoNo.Graphics.IVertexArrayScene scene;
+
+            internal MeshColorMapScene(TMesh mesh, global::MoNo.Graphics.IVertexArrayScene scene)
+            {
+                this.mesh = mesh;
+                this.scene = scene;
+            }
+
+            void global::MoNo.Graphics.IScene.Draw(global::MoNo.Graphics.ISceneContext sc)
+            {
+                this.scene.Draw(sc);
+            }
 
             global::Microsoft.FSharp.Core.FSharpOption<int> global::MoNo.Graphics.IColorMapScene.TryDecodeFromColor(global::MoNo.Color3b col)
             {

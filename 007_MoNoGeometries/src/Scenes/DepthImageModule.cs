@@ -48,8 +48,8 @@ namespace MoNo.Geometries.Scenes {
       int[,] table = Microsoft.FSharp.Collections.Array2DModule.CreateBased<int>(0, 0, iu_count, iv_count, -1);
       for (int iu = 0; iu <= iu_count - 1; iu++)
       for (int iv = 0; iv <= iv_count - 1; iv++) {
-        // Cells are sampled at grid coordinates (iu, iv), not multiplied by the pitch.
-        Microsoft.FSharp.Core.OptionModule.Iterate<Point3d>(new AddPoint(points, table, iu, iv), MoNo.Graphics.DepthImageModule.tryGetPosition(new Point2i(iu, iv), depthmap));
+        // Cell (iu, iv) samples the pixel (iu * pitchU, iv * pitchV).
+        Microsoft.FSharp.Core.OptionModule.Iterate<Point3d>(new AddPoint(points, table, iu, iv), MoNo.Graphics.DepthImageModule.tryGetPosition(new Point2i(iu * pitchU, iv * pitchV), depthmap));
       };
       for (int iu = 1; iu <= iu_count - 1; iu++)
       for (int iv = 1; iv <= iv_count - 1; iv++) {

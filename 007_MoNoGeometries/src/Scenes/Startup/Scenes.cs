@@ -453,6 +453,13 @@ namespace MoNo.Geometries.Scenes
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public Object current;
 
+            public BreathSceneSequence(BreathScene<T> @this, Int32 pc, Object current)
+            {
+                this.@this = @this;
+                this.pc = pc;
+                this.current = current;
+            }
+
             public override Int32 GenerateNext(ref IEnumerable<Object> next)
             {
                 switch (pc)
