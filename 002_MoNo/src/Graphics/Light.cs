@@ -42,7 +42,7 @@ namespace MoNo.Graphics
 		public static Light[] CreateLightArray()
 		{
 			// IDs are assigned consecutively from GL_LIGHT0, for 8 lights in all.
-			return MoNo.CoreUT.MakeArray(8, i => new Light { m_id = (UInt32)(GLInfo.GL_LIGHT0 + i) });
+			return MoNo.CoreUT.MakeArray(8, i => new Light { m_id = (UInt32)(GLLightName.Light0 + i) });
 		}
 
 		// deprecated
@@ -75,18 +75,18 @@ namespace MoNo.Graphics
 				var direction = (Vector3f)_spotDirection;
 				// 光源の有効化
 				GL.glEnable(m_id);
-				GL.glLightfv(m_id, (UInt32)GLLight.Ambient,  (float*)&ambient);
-				GL.glLightfv(m_id, (UInt32)GLLight.Diffuse,  (float*)&diffuse);
-				GL.glLightfv(m_id, (UInt32)GLLight.Specular, (float*)&specular);
+				GL.glLightfv(m_id, (UInt32)GLLightParameter.Ambient,  (float*)&ambient);
+				GL.glLightfv(m_id, (UInt32)GLLightParameter.Diffuse,  (float*)&diffuse);
+				GL.glLightfv(m_id, (UInt32)GLLightParameter.Specular, (float*)&specular);
 				// Position is transformed by the modelview matrix current at draw time, so the
 				// caller's matrix decides which space it is in.
-				GL.glLightfv(m_id, (UInt32)GLLight.Position, (float[])m_cod);
-				GL.glLightfv(m_id, (UInt32)GLLight.SpotDirection, (float*)&direction);
-				GL.glLightf(m_id, (UInt32)GLLight.SpotExponent			, (float)_spotExponent);
-				GL.glLightf(m_id, (UInt32)GLLight.SpotCutoff			, (float)_spotCutoff);
-				GL.glLightf(m_id, (UInt32)GLLight.ConstantAttenuation	, m_attenuation[0]);
-				GL.glLightf(m_id, (UInt32)GLLight.LinearAttenuation		, m_attenuation[1]);
-				GL.glLightf(m_id, (UInt32)GLLight.QuadraticAttenuation	, m_attenuation[2]);
+				GL.glLightfv(m_id, (UInt32)GLLightParameter.Position, (float[])m_cod);
+				GL.glLightfv(m_id, (UInt32)GLLightParameter.SpotDirection, (float*)&direction);
+				GL.glLightf(m_id, (UInt32)GLLightParameter.SpotExponent			, (float)_spotExponent);
+				GL.glLightf(m_id, (UInt32)GLLightParameter.SpotCutoff			, (float)_spotCutoff);
+				GL.glLightf(m_id, (UInt32)GLLightParameter.ConstantAttenuation	, m_attenuation[0]);
+				GL.glLightf(m_id, (UInt32)GLLightParameter.LinearAttenuation		, m_attenuation[1]);
+				GL.glLightf(m_id, (UInt32)GLLightParameter.QuadraticAttenuation	, m_attenuation[2]);
 			}
 			else
 			{

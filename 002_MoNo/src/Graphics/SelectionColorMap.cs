@@ -62,7 +62,7 @@ namespace MoNo.Graphics {
 				return (rect & _imageSize.ToBox2i()).Select(
 					pt => _image[pt.X + _imageSize.X * pt.Y].ToColor3b()).ToArray();
 			}
-			return ReadColorPixels(rect);
+			return gl.ReadColorPixels(rect);
 		}
 
 		static Color3b EncodeIntToColor(int id) {
