@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using MoNo.Ctrl;
 using MoNo.Graphics;
@@ -9,6 +12,26 @@ namespace MoNo.Tests
 {
     public class Part002SceneFactoryTests
     {
+        // SceneFactory takes its plug-in factories from CoreUT.PluginContainer, which scans every
+        // assembly beside the tests; the WPF ones cannot load under Mono, so the container here
+        // holds the studio's assemblies (MoNo*.dll) that load.
+        static Part002SceneFactoryTests()
+        {
+            var catalog = new AggregateCatalog();
+            foreach (var file in Directory.GetFiles(".", "MoNo*.dll"))
+            {
+                try
+                {
+                    var assembly = Assembly.LoadFrom(file);
+                    assembly.GetCustomAttributes(false);
+                    assembly.GetTypes();
+                    catalog.Catalogs.Add(new AssemblyCatalog(assembly));
+                }
+                catch (Exception) { }
+            }
+            CoreUT.PluginContainer = new CompositionContainer(catalog);
+        }
+
         private class Shape { }
         private class Box : Shape { }
         private class Crate : Box { }
