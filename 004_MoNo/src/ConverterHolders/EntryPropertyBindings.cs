@@ -936,6 +936,13 @@ namespace ConverterHolders
 
 			public T defval;
 
+			internal OptionOrDefaultGetter(EntryPropertyPanelModel @this, FSharpFunc<Node, FSharpOption<T>> getter, T defval)
+			{
+				this.@this = @this;
+				this.getter = getter;
+				this.defval = defval;
+			}
+
 			/// <summary>
 			/// In F#, None is represented as null, so a non-null option always carries a value set
 			/// on the entry itself, and that value is returned without consulting ancestors.

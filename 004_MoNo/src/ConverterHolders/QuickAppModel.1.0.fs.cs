@@ -106,6 +106,11 @@ namespace ConverterHolders
     {
       public QuickAppModel @this;
 
+      internal SwitchToUIThreadAsync(QuickAppModel @this)
+      {
+        this.@this = @this;
+      }
+
       /// <summary>
       /// Switches to the UI thread first and only then snapshots the entries, so the document list
       /// is never read from a background thread by this chain.
@@ -721,6 +726,12 @@ namespace ConverterHolders
 
       public Entry[] entries;
 
+      internal DeleteEntriesTask(QuickAppContext @this, Entry[] entries)
+      {
+        this.@this = @this;
+        this.entries = entries;
+      }
+
       public override Cont<ISession, Unit> Invoke(Unit unitVar)
       {
         Entry[] entries = this.entries;
@@ -769,6 +780,12 @@ namespace ConverterHolders
       public QuickAppContext @this;
 
       public object target;
+
+      internal AddNewEntryTask(QuickAppContext @this, object target)
+      {
+        this.@this = @this;
+        this.target = target;
+      }
 
       /// <summary>
       /// Wraps the target in a new Entry and appends it to the document's top-level list. No

@@ -14,7 +14,10 @@ using MoNo.Core;
 using MoNo.Geometries;
 using MoNo.Graphics;
 using MoNo.Wpf;
-using MoNo.Wpf.Application;
+using System.ComponentModel;
+using Microsoft.FSharp.Core.CompilerServices;
+using Microsoft.FSharp.Quotations;
+using ConverterHolders;
 using Color = System.Windows.Media.Color;
 
 namespace MoNo.Studio
@@ -23,6 +26,16 @@ namespace MoNo.Studio
     public partial class QuickAppDocument : IMemorable
     {
         internal ObservableCollection<Entry> entryList;
+
+        public QuickAppDocument()
+        {
+            entryList = new ObservableCollection<Entry>();
+        }
+
+        public QuickAppDocument(IEnumerable<Entry> entries)
+        {
+            entryList = new ObservableCollection<Entry>(entries);
+        }
 
         public ObservableCollection<Entry> Entries
         {
@@ -62,6 +75,11 @@ namespace MoNo.Studio
     [Serializable]
     public class QuickAppModel : StudioAppModel<QuickAppDocument>
     {
+        public QuickAppModel()
+            : base(new QuickAppWorkflow.QuickAppDocumentFactory().Invoke)
+        {
+        }
+
         /// <summary>
         /// The async workflow is run synchronously, so this call blocks until SwitchToUIThreadAsync
         /// has produced the data.
@@ -102,6 +120,39 @@ namespace MoNo.Studio
         internal IEnumerable<MenuItem> mainMenuSource;
         internal FSharpList<MenuItem> mainToolBarSource;
 
+        /// <summary>
+        /// Opens and saves scene data files. The File menu also imports a file through the
+        /// importer whose filters match its extension, and exports the document through an
+        /// exporter; the plug-ins' main menus are merged with the studio's own.
+        /// </summary>
+        public QuickAppContext(QuickAppModel app)
+            : base(app, " - Studio", "MoNo.RAIL Scene Data (*.mscn)|*.mscn")
+        {
+            FSharpList<IFileImporter> importers = SeqModule.ToList(SeqModule.Map(new QuickAppWorkflow.LazyImporterUnwrapper(), CoreUT.PluginContainer.GetExports<IFileImporter>()));
+            FSharpList<IFileExporter> exporters = SeqModule.ToList(SeqModule.Map(new QuickAppWorkflow.LazyExporterUnwrapper(), CoreUT.PluginContainer.GetExports<IFileExporter>()));
+            // The first filter offers every importer's patterns at once.
+            Tuple<string, FSharpList<string>> supported = Tuple.Create("Supported Files", ListModule.Collect(new QuickAppWorkflow.ImporterFileFiltersSelector(), importers));
+            string importFilter = QuickAppWorkflow.JoinWithDelimiter("|").Invoke(ListModule.Map(new QuickAppWorkflow.CaptionedFilterFormatter(),
+                FSharpList<Tuple<string, FSharpList<string>>>.Cons(supported, ListModule.Map(new QuickAppWorkflow.ImporterCaptionAndFilters(), importers))));
+            string exportFilter = QuickAppWorkflow.JoinWithDelimiter("|").Invoke(ListModule.Map(new QuickAppWorkflow.ExporterDescriptionFormatter(), exporters));
+            MenuItem importMenuItem = MenuItemFactory.Command("Import", runCommand(new QuickAppWorkflow.OpenFileDialogRequest { @this = this, importers = importers, filter = importFilter }));
+            MenuItem exportMenuItem = MenuItemFactory.Command("Export", runCommand(new QuickAppWorkflow.SaveFileDialogRequest { @this = this, exporters = exporters, filter = exportFilter }));
+            FSharpList<MenuItem> studioMenus = ListModule.OfArray(new[]
+            {
+                MenuItemFactory.Folder("File", ListModule.OfArray(new[] { ClearMenu, OpenMenu, SaveMenu, MenuItem.Separator, importMenuItem, exportMenuItem })),
+                MenuItemFactory.Folder("Edit", ListModule.OfArray(new[] { UndoMenu, RedoMenu, AbortMenu })),
+                MenuItemFactory.Folder("View", ListModule.OfArray(new[] { ViewFitMenu, ViewFitXYMenu, ViewFitYZMenu, ViewFitZXMenu, ViewAlignMenu, MenuItem.Separator, MultiSelectionMenu, ShowEdgeMenu, FocusClipMenu, MenuItem.Separator, ViewSettingMenu })),
+                MenuItemFactory.Folder("Debug", DebugMenuList)
+            });
+            mainMenuSource = SeqModule.ToList(MenuItem.Normalize(ListModule.Append(studioMenus, MenuFactory.getPluginMainMenuItems(this))));
+            mainToolBarSource = ListModule.OfArray(new[]
+            {
+                ClearMenu, OpenMenu, SaveMenu, MenuItem.Separator, UndoMenu, RedoMenu, AbortMenu, MenuItem.Separator,
+                ViewFitMenu, ViewFitXYMenu, ViewFitYZMenu, ViewFitZXMenu, ViewAlignMenu, MenuItem.Separator,
+                MultiSelectionMenu, ShowEdgeMenu, FocusClipMenu
+            });
+        }
+
         public ReactiveMemorable<QuickAppDocument> Document
         {
             get { return App.Document; }
@@ -133,7 +184,7 @@ namespace MoNo.Studio
                 itms = FSharpList<MenuItem>.Cons(
                     MenuItem.New(
                         "Delete",
-                        Cont.toWpfCommand<IReactive<bool>>(this, null,
+                        MoNo.Wpf.Cont.toWpfCommand<IReactive<bool>>(this, null,
                             Computations.cont.Run<Unit>(new ConverterHolders.QuickAppWorkflow.DeleteEntriesTask(this, entries))),
                         null,
                         null,
@@ -150,11 +201,11 @@ namespace MoNo.Studio
         {
             // The single inspection item is labeled with the target's type name in parentheses,
             // for example "(Mesh)", and adds the target as a new entry when chosen.
-            string typeName = TypeName.get(target.GetType());
+            string typeName = TypeName.GetTypeName(target.GetType());
             return FSharpList<MenuItem>.Cons(
                 MenuItem.New(
                     string.Format("({0})", typeName),
-                    Cont.toWpfCommand<IReactive<bool>>(this, null,
+                    MoNo.Wpf.Cont.toWpfCommand<IReactive<bool>>(this, null,
                         Computations.cont.Run<Unit>(new ConverterHolders.QuickAppWorkflow.AddNewEntryTask(this, target))),
                     null,
                     null,
@@ -202,20 +253,30 @@ namespace MoNo.Studio
         public VmEntry(Entry src)
         {
             this.src = src;
-            colorValue = src.Color.Values;
-            pointSizeValue = src.PointSize.Values;
-            lineWidthValue = src.LineWidth.Values;
-            lineStippleValue = src.LineStipple.Values;
-            polygonStyleValue = src.PolygonStyle.Values;
-            colorMaterialValue = src.ColorMaterial.Values;
-            materialValue = src.Material.Values;
-            frontMaterialValue = src.FrontMaterial.Values;
-            backMaterialValue = src.BackMaterial.Values;
+            colorValue = entryValue("Color", new EntryPropertyBindings.ColorSetter { @this = this }, new EntryPropertyBindings.ColorFromNullable());
+            pointSizeValue = entryValue("PointSize", new EntryPropertyBindings.PointSizeSetter { @this = this }, new EntryPropertyBindings.PointSizeFromNullable());
+            lineWidthValue = entryValue("LineWidth", new EntryPropertyBindings.LineWidthSetter { @this = this }, new EntryPropertyBindings.LineWidthFromNullable());
+            lineStippleValue = entryValue("LineStipple", new EntryPropertyBindings.LineStippleSetter { @this = this }, new EntryPropertyBindings.LineStippleFromNullable());
+            polygonStyleValue = entryValue("PolygonStyle", new EntryPropertyBindings.PolygonStyleSetter { @this = this }, new EntryPropertyBindings.PolygonStyleFromNullable());
+            colorMaterialValue = entryValue("ColorMaterial", new EntryPropertyBindings.ColorMaterialSetter { @this = this }, new EntryPropertyBindings.ColorMaterialFromNullable());
+            materialValue = entryValue("Material", new EntryPropertyBindings.MaterialSetter { @this = this }, new EntryPropertyBindings.MaterialToOption());
+            frontMaterialValue = entryValue("FrontMaterial", new EntryPropertyBindings.FrontMaterialSetter { @this = this }, new EntryPropertyBindings.FrontMaterialToOption());
+            backMaterialValue = entryValue("BackMaterial", new EntryPropertyBindings.BackMaterialSetter { @this = this }, new EntryPropertyBindings.BackMaterialToOption());
         }
 
         public Entry Source
         {
             get { return src; }
+        }
+
+        /// <summary>
+        /// Follows one property of the entry as an option, None while the entry leaves it unset;
+        /// writes go back to the entry through the setter.
+        /// </summary>
+        internal IReactiveW<FSharpOption<T>> entryValue<TProp, T>(string propertyName, FSharpFunc<FSharpOption<T>, Unit> setter, FSharpFunc<TProp, FSharpOption<T>> toOption)
+        {
+            FSharpExpr<TProp> property = FSharpExpr.Cast<TProp>(FSharpExpr.PropertyGet(FSharpExpr.Value<Entry>(src), typeof(Entry).GetProperty(propertyName), null));
+            return Reactive.toTwoWay<FSharpOption<T>>(setter, Reactive.map<TProp, FSharpOption<T>, IReactive<TProp>>(toOption, Reactive.ofProperty<TProp>(property, src)));
         }
 
         public IReactiveW<FSharpOption<Color>> Color
@@ -290,14 +351,14 @@ namespace MoNo.Studio
         {
             // Defaults used for the shown value: white color, size and width of 1.0, solid stipple
             // and polygon style, and white materials.
-            actualColor = getActual(FSharpFunc<Node, FSharpOption<Color>>.FromConverter(_ => null), System.Windows.Media.Colors.White, Color);
-            actualPointSize = getActual(FSharpFunc<Node, FSharpOption<float>>.FromConverter(_ => null), 1.0f, PointSize);
-            actualLineWidth = getActual(FSharpFunc<Node, FSharpOption<float>>.FromConverter(_ => null), 1.0f, LineWidth);
-            actualLineStipple = getActual(FSharpFunc<Node, FSharpOption<MoNo.Graphics.LineStipple>>.FromConverter(_ => null), MoNo.Graphics.LineStipple.Solid, LineStipple);
-            actualPolygonStyle = getActual(FSharpFunc<Node, FSharpOption<MoNo.Graphics.PolygonStyles>>.FromConverter(_ => null), MoNo.Graphics.PolygonStyles.Solid, PolytonStyle);
-            actualMaterial = getActual(FSharpFunc<Node, FSharpOption<MoNo.Wpf.Material>>.FromConverter(_ => null), MoNo.Wpf.Material.white, Material);
-            actualFrontMaterial = getActual(FSharpFunc<Node, FSharpOption<MoNo.Wpf.Material>>.FromConverter(_ => null), MoNo.Wpf.Material.white, FrontMaterial);
-            actualBackMaterial = getActual(FSharpFunc<Node, FSharpOption<MoNo.Wpf.Material>>.FromConverter(_ => null), MoNo.Wpf.Material.white, BackMaterial);
+            actualColor = getActual(new EntryPropertyBindings.ColorOf(), System.Windows.Media.Colors.White, Color);
+            actualPointSize = getActual(new EntryPropertyBindings.PointSizeOf(), 1.0f, PointSize);
+            actualLineWidth = getActual(new EntryPropertyBindings.LineWidthOf(), 1.0f, LineWidth);
+            actualLineStipple = getActual(new EntryPropertyBindings.LineStippleOf(), MoNo.Graphics.LineStipple.Solid, LineStipple);
+            actualPolygonStyle = getActual(new EntryPropertyBindings.PolygonStyleOf(), MoNo.Graphics.PolygonStyles.Face, PolytonStyle);
+            actualMaterial = getActual(new EntryPropertyBindings.MaterialOf(), WhiteMaterial, Material);
+            actualFrontMaterial = getActual(new EntryPropertyBindings.FrontMaterialOf(), WhiteMaterial, FrontMaterial);
+            actualBackMaterial = getActual(new EntryPropertyBindings.BackMaterialOf(), WhiteMaterial, BackMaterial);
 
             // These must run after the actual values above exist, because each flag is built from
             // its actual value and would receive a null reference if the order were swapped.
@@ -309,6 +370,22 @@ namespace MoNo.Studio
             materialSpecified = getIsSpecified(Material, actualMaterial);
             frontMaterialSpecified = getIsSpecified(FrontMaterial, actualFrontMaterial);
             backMaterialSpecified = getIsSpecified(BackMaterial, actualBackMaterial);
+
+            // Every change of the entry's properties made through the panel is one undo step.
+            subscr = ObservableModule.Subscribe<PropertyChangedEventArgs>(new EntryPropertyBindings.CommitHistoryOnChange(),
+                RuntimeHelpers.CreateEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>(
+                    new EntryPropertyBindings.PropertyChangedSubscriber(src), new EntryPropertyBindings.PropertyChangedUnsubscriber(src), new EntryPropertyBindings.HandlerFactory()));
+        }
+
+        /// <summary>
+        /// The shown material of an entry that has none anywhere above it: white in every colour.
+        /// </summary>
+        internal static MoNo.Wpf.Material WhiteMaterial
+        {
+            get
+            {
+                return new MoNo.Wpf.Material { Ambient = System.Windows.Media.Colors.White, Diffuse = System.Windows.Media.Colors.White, Specular = System.Windows.Media.Colors.White };
+            }
         }
 
         public IReactiveW<Color> ActualColor
@@ -456,7 +533,7 @@ namespace MoNo.Studio
 
     [Serializable]
     [ValueConversion(typeof(object), typeof(bool))]
-    public class IsNotNullConverter : Converters.ValueConverter<object, bool>
+    public class IsNotNullConverter : MoNo.Wpf.Converters.ValueConverter<object, bool>
     {
         internal object defaultObject;
 
@@ -484,7 +561,7 @@ namespace MoNo.Studio
     }
 
     [Serializable]
-    public class NullableHasValueConverter<T> : Converters.ValueConverter<T?, bool> where T : struct
+    public class NullableHasValueConverter<T> : MoNo.Wpf.Converters.ValueConverter<T?, bool> where T : struct
     {
         internal T defaultStructValue;
 
@@ -512,7 +589,7 @@ namespace MoNo.Studio
     }
 
     [Serializable]
-    public class CollapsedWhenNullConverter : Converters.ValueConverter<object, Visibility>
+    public class CollapsedWhenNullConverter : MoNo.Wpf.Converters.ValueConverter<object, Visibility>
     {
         internal object defaultObjectValue;
 
@@ -521,11 +598,24 @@ namespace MoNo.Studio
             get { return defaultObjectValue; }
             set { defaultObjectValue = value; }
         }
+
+        public override Visibility Convert(object src, object parameter, CultureInfo culture)
+        {
+            return src == null ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        /// <summary>
+        /// Shown again gives DefaultValue, collapsed gives null, as IsNotNullConverter does.
+        /// </summary>
+        public override object ConvertBack(Visibility dst, object parameter, CultureInfo culture)
+        {
+            return dst == Visibility.Visible ? DefaultValue : null;
+        }
     }
 
     [Serializable]
     [ValueConversion(typeof(Entry), typeof(EntryPropertyPanelModel))]
-    public class EntryPropertyPanelModelConverter : Converters.ValueConverter<Entry, EntryPropertyPanelModel>
+    public class EntryPropertyPanelModelConverter : MoNo.Wpf.Converters.ValueConverter<Entry, EntryPropertyPanelModel>
     {
         /// <summary>
         /// Holds the model built for the most recent non-null source; null when nothing is selected
@@ -564,7 +654,7 @@ namespace MoNo.Studio
 
     [Serializable]
     [ValueConversion(typeof(object), typeof(string))]
-    public class ObjectTypeNameConverter : Converters.ValueConverter<object, string>
+    public class ObjectTypeNameConverter : MoNo.Wpf.Converters.ValueConverter<object, string>
     {
         public override string Convert(object src, object parameter, CultureInfo culture)
         {
@@ -591,7 +681,7 @@ namespace MoNo.Studio
                 {
                     return string.Format("\"{0}\"", str);
                 }
-                return TypeName.get(src.GetType());
+                return TypeName.GetTypeName(src.GetType());
             }
             return "(null)";
         }
@@ -745,6 +835,23 @@ namespace MoNo.Studio
         /// Shared, process-wide list; being static, it is common to every user of this class.
         /// </summary>
         internal static List<ResourceManager> resources = new List<ResourceManager>();
+        internal static int staticInitState;
+
+        /// <summary>
+        /// Adds a source of strings, searched after the ones added before it.
+        /// </summary>
+        public static void Add(ResourceManager resx)
+        {
+            ResourceRegistry.Register(resx, null);
+        }
+
+        /// <summary>
+        /// The string of the first source that has the key; a key no source has stands for itself.
+        /// </summary>
+        public static string GetString(string key)
+        {
+            return Operators.DefaultArg<string>(ResourceRegistry.FindString(key, null), key);
+        }
 
         private ResourceManagers()
         {

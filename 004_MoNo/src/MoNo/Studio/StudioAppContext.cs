@@ -5,11 +5,12 @@ using System.Collections.ObjectModel;
 
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
 
-using Notification;
 using MoNo.Graphics;
 using MoNo.Wpf;
 using ConverterHolders;
+using SceneGraph = MoNo.Wpf.SceneGraph;
 
 namespace MoNo.Studio
 {
@@ -18,6 +19,19 @@ namespace MoNo.Studio
     {
         internal IReactive<bool> isIdlingSelectionEnabled;
         internal FSharpFunc<Unit, IEnumerable<StandardViewOperationBase>> getViewOps;
+
+        /// <summary>
+        /// The idling-selection switch comes from the viewport setting; each change of it is
+        /// announced as a change of IsIdlingSelectionEnabled.
+        /// </summary>
+        public VmViewOperation(IReactive<bool> isIdlingSelectionEnabled, FSharpFunc<Unit, IEnumerable<StandardViewOperationBase>> getViewOps)
+        {
+            FSharpRef<VmViewOperation> self = new FSharpRef<VmViewOperation>(null);
+            this.isIdlingSelectionEnabled = isIdlingSelectionEnabled;
+            this.getViewOps = getViewOps;
+            self.contents = this;
+            ObservableModule.Add<bool>(new StudioCallbacks.ViewOperationRefresher(self), isIdlingSelectionEnabled);
+        }
 
         internal ViewOperations ActiveOperation
         {
@@ -97,12 +111,12 @@ namespace MoNo.Studio
             get
             {
                 VmViewOperation viewOperation = this;
-                return viewOperation.IsActive(ViewOperations.Rotate);
+                return viewOperation.IsActive(ViewOperations.Rotation);
             }
             set
             {
                 VmViewOperation viewOperation = this;
-                viewOperation.SetActive(ViewOperations.Rotate, value);
+                viewOperation.SetActive(ViewOperations.Rotation, value);
             }
         }
 
@@ -201,6 +215,60 @@ namespace MoNo.Studio
         internal MenuItem showSceneGraphDialogMenuItem;
         internal MenuItem showOpenGLInfoMenuItem;
         internal MenuItem useVertexBufferMenuItem;
+
+        /// <summary>
+        /// Loads the saved viewport setting and builds the view commands and the menu items of the
+        /// Edit, View and Debug menus. The self reference is set first: the commands run with the
+        /// context as their session runner.
+        /// </summary>
+        public StudioAppContext()
+        {
+            @this = new FSharpRef<StudioAppContext>(null);
+            @this.contents = this;
+            setting = new VmViewportSetting();
+            setting.Load();
+            isFocusClipEnabled = new Reactive<bool>(false);
+            isDebugInspectionEnabled = new Reactive<bool>(false);
+            viewFitCommand = createViewCommand(new StudioCallbacks.FitAnimationRunner());
+            viewAlignCommand = createViewCommand(new StudioCallbacks.AlignAnimationRunner());
+            // Each fit turns the view to look at one coordinate plane: the first axis to the
+            // right, the second up.
+            viewFitXYCommand = createViewFitCommand(CodSys3d.MakeRotation(Vector3d.Ex, Vector3d.Ey));
+            viewFitYZCommand = createViewFitCommand(CodSys3d.MakeRotation(Vector3d.Ey, Vector3d.Ez));
+            viewFitZXCommand = createViewFitCommand(CodSys3d.MakeRotation(Vector3d.Ez, Vector3d.Ex));
+            viewOperation = new VmViewOperation(setting.IsIdlingSelectionEnabled, new StudioCallbacks.StandardOperationsProvider(this));
+            selectedEntryValue = new Reactive<Entry>(null);
+            selectedEntryList = new ObservableCollection<Entry>();
+            associatedViewList = Reactive.map<FSharpOption<SceneGraph>, IEnumerable<IView>, IReactive<FSharpOption<SceneGraph>>>(new StudioCallbacks.ViewsFromSceneGraph(), SceneGraph);
+            contextMenuSource = MenuFactory.createContextMenuItems(this, new StudioCallbacks.ContextMenuBuilder(this));
+            // The views follow the perspective setting, and a new scene graph gets it too.
+            ObservableModule.Add<bool>(new StudioCallbacks.ViewsRefreshTrigger(this), setting.Perspective);
+            ObservableModule.Add<FSharpOption<SceneGraph>>(new StudioCallbacks.ViewsRefreshOnSceneChange(this), SceneGraph);
+
+            undoMenuItem = MenuItemFactory.Command("Undo", UndoCommand, key: Tuple.Create(Key.Z, ModifierKeys.Control));
+            redoMenuItem = MenuItemFactory.Command("Redo", RedoCommand, key: Tuple.Create(Key.Y, ModifierKeys.Control));
+            abortMenuItem = MenuItemFactory.Command("Abort", CancelCommand);
+            multiSelectionMenuItem = MenuItemFactory.Toggle("Multi Selection", setting.IsMultiSelection);
+            showEdgeMenuItem = MenuItemFactory.Toggle("Show Edges", setting.ShowEdges);
+            focusClipMenuItem = MenuItemFactory.Toggle("Focus Clip", isFocusClipEnabled);
+            viewFitMenuItem = MenuItemFactory.Command("Fit", viewFitCommand);
+            viewFitXYMenuItem = MenuItemFactory.Command("Fit XY", viewFitXYCommand);
+            viewFitYZMenuItem = MenuItemFactory.Command("Fit YZ", viewFitYZCommand);
+            viewFitZXMenuItem = MenuItemFactory.Command("Fit ZX", viewFitZXCommand);
+            viewAlignMenuItem = MenuItemFactory.Command("Align", viewAlignCommand);
+            viewSettingMenuItem = MenuItemFactory.Command("Viewport Setting", runCommand(new StudioCallbacks.ViewportDialogStep(this)));
+            debugInspectionMenuItem = MenuItemFactory.Toggle("Debug Inspection", isDebugInspectionEnabled);
+            debugTraceCheckMenuItem = MenuItemFactory.Toggle("Debug Trace", DebugTrace.isEnabled);
+            debugTraceClearMenuItem = MenuItemFactory.Command("Clear Debug Trace", runCommand(new StudioCallbacks.DebugTraceClearStep()));
+            ICommand exportSceneGraphCommand = runCommand(new StudioCallbacks.SceneExportStep(this));
+            exportSceneGraphMenuItem = MenuItemFactory.Command("Export SceneGraph", exportSceneGraphCommand);
+            showSceneGraphDialogMenuItem = MenuItemFactory.Command("SceneGraph Dialog", runCommand(new StudioCallbacks.SceneGraphDialogStep(this, exportSceneGraphCommand)));
+            showOpenGLInfoMenuItem = MenuItemFactory.Command("OpenGL Info", runCommand(new StudioCallbacks.OpenGlInfoDialogStep(this)));
+            // The toggle writes the renderer's vertex-buffer switch on every change.
+            Reactive<bool> useVertexBuffer = new Reactive<bool>(MoNo.OpenGL.MGL.UseVertexBuffer);
+            ObservableModule.Add<bool>(new StudioCallbacks.VertexBufferToggle(), useVertexBuffer);
+            useVertexBufferMenuItem = MenuItemFactory.Toggle("Use Vertex Buffer", useVertexBuffer);
+        }
 
         public VmViewportSetting Setting
         {
@@ -343,7 +411,7 @@ namespace MoNo.Studio
         /// <summary>
         /// No context menu items at this level; derived contexts may override.
         /// </summary>
-        public override FSharpList<MenuItem> GetContextMenuItems(Entry[] entries)
+        public virtual FSharpList<MenuItem> GetContextMenuItems(Entry[] entries)
         {
             return FSharpList<MenuItem>.Empty;
         }
@@ -351,7 +419,7 @@ namespace MoNo.Studio
         /// <summary>
         /// No inspection menu items at this level; derived contexts may override.
         /// </summary>
-        public override FSharpList<MenuItem> GetInspectionMenuItems(object target, Entry entry)
+        public virtual FSharpList<MenuItem> GetInspectionMenuItems(object target, Entry entry)
         {
             return FSharpList<MenuItem>.Empty;
         }
@@ -545,7 +613,15 @@ namespace MoNo.Studio
         /// </summary>
         internal ICommand createViewCommand(FSharpFunc<IView, Unit> execute)
         {
-            return Cont.toWpfCommand<IReactive<bool>>(@this.contents, null, Computations.cont.Run<Unit>(new StudioCallbacks.ViewsExecuteStep(this, execute)));
+            return runCommand(new StudioCallbacks.ViewsExecuteStep(this, execute));
+        }
+
+        /// <summary>
+        /// A WPF command that runs the step as a continuation, with the context as its runner.
+        /// </summary>
+        internal ICommand runCommand(FSharpFunc<Unit, Cont<ISession, Unit>> step)
+        {
+            return MoNo.Wpf.Cont.toWpfCommand<IReactive<bool>>(@this.contents, null, Computations.cont.Run<Unit>(step));
         }
 
         /// <summary>
@@ -573,6 +649,29 @@ namespace MoNo.Studio
         internal MenuItem clearMenuItem;
         internal MenuItem openMenuItem;
         internal MenuItem saveMenuItem;
+
+        /// <summary>
+        /// The file commands over the application model: New (clear), Open and Save As, each asking
+        /// first whether unsaved changes are to be saved where that applies. The title is the
+        /// document's file name, a mark when modified, and the given title.
+        /// </summary>
+        public StudioAppContext(T0 app, string title, string fileFilter)
+        {
+            this.app = app;
+            @this = new FSharpRef<StudioAppContext<T0>>(null);
+            @this.contents = this;
+            saveDialogAction = Computations.cont.Run<Unit>(new StudioCallbacks.SaveAsDialogStep<T0>(this, fileFilter));
+            confirmModificationAction = Computations.cont.Run<Unit>(new StudioCallbacks.ModifiedConfirmStep<T0>(this));
+            openDialogAction = Computations.cont.Run<Unit>(new StudioCallbacks.ConfirmOpenStep<T0>(this, fileFilter));
+            clearAction = Computations.cont.Run<Unit>(new StudioCallbacks.ConfirmClearStep<T0>(this));
+            clearCommand = MoNo.Wpf.Cont.toWpfCommand<IReactive<bool>>(this, null, clearAction);
+            openCommand = MoNo.Wpf.Cont.toWpfCommand<IReactive<bool>>(this, null, openDialogAction);
+            saveCommand = MoNo.Wpf.Cont.toWpfCommand<IReactive<bool>>(this, null, saveDialogAction);
+            titleSource = Reactive.bind<FSharpOption<string>, IReactive<string>, string, IReactive<FSharpOption<string>>>(new StudioCallbacks.WindowTitleBinding<T0>(this, title), app.SavePath);
+            clearMenuItem = MenuItemFactory.Command("New", clearCommand, key: Tuple.Create(Key.N, ModifierKeys.Control));
+            openMenuItem = MenuItemFactory.Command("Open", openCommand, key: Tuple.Create(Key.O, ModifierKeys.Control));
+            saveMenuItem = MenuItemFactory.Command("Save As", saveCommand, key: Tuple.Create(Key.S, ModifierKeys.Control));
+        }
 
         public T0 App
         {
@@ -606,7 +705,7 @@ namespace MoNo.Studio
         /// Dropped files go through a count check first, so the open step sees only the list it
         /// accepts.
         /// </summary>
-        public override void OnFileDrop(string[] files)
+        public virtual void OnFileDrop(string[] files)
         {
             Cont<ISession, Unit> variable0 = Computations.cont.Run<Unit>(new StudioCallbacks.DropFileCountValidator<T0>(this, files));
             ContRunnerExtension.RunContinuation<ISession>(this, variable0, FSharpOption<bool>.Some(false));
