@@ -9,6 +9,7 @@ using MoNo.Core;
 using MoNo.Graphics;
 using MoNo.Studio;
 using MoNo.Wpf;
+using Material = MoNo.Wpf.Material;
 
 
 namespace ConverterHolders

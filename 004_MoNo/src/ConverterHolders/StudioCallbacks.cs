@@ -10,6 +10,8 @@ using MoNo.Graphics;
 using MoNo.OpenGL;
 using MoNo.Studio;
 using MoNo.Wpf;
+using Cont = MoNo.Cont;
+using SceneGraph = MoNo.Wpf.SceneGraph;
 
 namespace ConverterHolders
 {
@@ -22,16 +24,6 @@ namespace ConverterHolders
         internal static void SyncViewPerspective(StudioAppContext context, Unit unit)
         {
             SeqModule.Iterate<IView>(new PerspectiveSyncAction(context), context.getViews());
-        }
-
-        static StudioCallbacks()
-        {
-            // The settings file lives under the per-user local application data folder, in a
-            // subfolder derived from the entry assembly.
-            VmViewportSetting.defaultPath = System.IO.Path.Combine(Setting.makePath(System.Environment.SpecialFolder.LocalApplicationData, System.Reflection.Assembly.GetEntryAssembly()), "ViewportSetting.mono");
-            // A volatile write publishes the path before the stage marker, so a reader that sees
-            // stage 3 also sees defaultPath.
-            System.Threading.Volatile.Write(ref VmViewportSetting.staticInitStage, 3);
         }
 
         private static FSharpExpr PropertyExpr<TTarget>(TTarget target, string name, string propertyName)
@@ -247,9 +239,9 @@ namespace ConverterHolders
                 // Edges are drawn in addition to faces, never on their own.
                 if (x.showEdges)
                 {
-                    return PolygonStyles.Faces | PolygonStyles.Edges;
+                    return PolygonStyles.Face | PolygonStyles.Edge;
                 }
-                return PolygonStyles.Faces;
+                return PolygonStyles.Face;
             }
         }
 
@@ -794,7 +786,7 @@ namespace ConverterHolders
                     && !LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<object>(entries[0].Object, null))
                 {
                     Entry entry = entries[0];
-                    string tooltip = PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, string>>(new IdentityStringSelector(), new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Inspection for %s Type")).Invoke(TypeName.get(entry.Object.GetType()));
+                    string tooltip = PrintfModule.PrintFormatToStringThen<string, FSharpFunc<string, string>>(new IdentityStringSelector(), new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Inspection for %s Type")).Invoke(TypeName.GetTypeName(entry.Object.GetType()));
                     MenuLabel label = new MenuLabel("(Debug Inspection)", null, FSharpOption<string>.Some(tooltip));
                     inspectionItem = FSharpOption<MoNo.Studio.MenuItem>.Some(MoNo.Studio.MenuItem.NewInspectMenu(label, entry.Object, new InspectionMenuItemProvider(this.@this, entry)));
                 }

@@ -106,9 +106,9 @@ namespace MoNo.Studio {
     }
     public static WindowPlacement get(Window window) {
       var handle = new WindowInteropHelper(window).Handle;
-      // The length is left at zero here and is never filled in before the call. The out-parameter
-      // is only a starting value that the native call overwrites.
+      // Win32 reads the length first and fails the call when it is not the structure's size.
       var wp = new WINDOWPLACEMENT();
+      wp.LengthValue = System.Runtime.InteropServices.Marshal.SizeOf(typeof(WINDOWPLACEMENT));
       // The result is not checked, so if the call fails, the placement is built from the zeroed
       // struct: not maximized, with bounds (0,0)-(0,0).
       var success = GetWindowPlacement(handle, ref wp);

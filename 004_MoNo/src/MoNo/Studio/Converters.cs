@@ -6,7 +6,6 @@ using Microsoft.FSharp.Core;
 using static MoNo.CoreUT;
 using MoNo.Wpf;
 using MoNo.Wpf.Converters;
-using MoNo.Platforms;
 using ConverterHolders;
 
 namespace MoNo.Studio {

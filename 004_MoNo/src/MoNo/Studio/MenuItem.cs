@@ -302,12 +302,10 @@ namespace MoNo.Studio
             get
             {
                 MenuItem _this = this;
-                // Key first, then modifiers, joined by "+". For example, Key.S with
-                // ModifierKeys.Control gives "S+Control". Combined modifiers use the enum's own
-                // text, so Control plus Shift gives "S+Control, Shift". With no shortcut the
-                // option maps to None and ToObj turns that into null.
-                return global::Microsoft.FSharp.Core.OptionModule.ToObj(global::Microsoft.FSharp.Core.OptionModule.Map(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<Key, ModifierKeys>, string>.FromConverter(shortcut => 
-                  global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToString(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>>, global::Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string>>("%s+%s")), shortcut.Item1.ToString(), shortcut.Item2.ToString())), _this.ShortcutKey));
+                // Modifiers first, then the key, in the form a menu shows: Key.S with
+                // ModifierKeys.Control gives "Ctrl+S", Key.Delete alone gives "Del". With no
+                // shortcut the option maps to None and ToObj turns that into null.
+                return global::Microsoft.FSharp.Core.OptionModule.ToObj(global::Microsoft.FSharp.Core.OptionModule.Map(new global::ConverterHolders.MenuBuilder.KeyGestureFormatter(), _this.ShortcutKey));
             }
         }
 
@@ -326,7 +324,7 @@ namespace MoNo.Studio
                 }
 
                 // Appends the gesture in brackets. For example, the caption "Save" with Ctrl+S
-                // gives "Save [S+Control]".
+                // gives "Save [Ctrl+S]".
                 global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> format = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.FromConverter(s => 
                   s), new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>>, global::Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string>>("%s [%s]"));
                 return global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast(format, Text, _this.InputGestureText);
@@ -478,18 +476,19 @@ namespace MoNo.Studio
         }
 
         /// <summary>
-        /// Replaces every entry with one InspectMenu per distinct label, in the order labels first
-        /// appear. A label that occurs once still becomes a one-child InspectMenu, so the output
-        /// never holds a plain command, toggle or folder at the top level. Empty input gives an
-        /// empty result.
+        /// Merges entries by label, keeping the order in which each label first appears: folders
+        /// with one label become one folder holding all their children (normalized in turn), and
+        /// of other entries with one label only the first is kept. Separators always stay. A
+        /// folder left with no children is dropped. Empty input gives an empty result.
         /// </summary>
         public static IEnumerable<MenuItem> Normalize(IEnumerable<MenuItem> items)
         {
-            // The target is a fresh placeholder object that the factory ignores. The factory
-            // always returns the same grouped entries, copied into an F# list on each call.
-            return global::Microsoft.FSharp.Collections.SeqModule.Collect<global::System.Tuple<MenuLabel, IEnumerable<MenuItem>>, global::Microsoft.FSharp.Collections.FSharpList<MenuItem>, MenuItem>(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<MenuLabel, IEnumerable<MenuItem>>, global::Microsoft.FSharp.Collections.FSharpList<MenuItem>>.FromConverter(kv => 
-              global::Microsoft.FSharp.Collections.FSharpList<MenuItem>.Cons(new InspectMenu(kv.Item1, new object(), global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Collections.FSharpList<MenuItem>>.FromConverter(o => 
-                global::Microsoft.FSharp.Collections.ListModule.OfSeq(kv.Item2))), global::Microsoft.FSharp.Collections.FSharpList<MenuItem>.Empty)), GroupBy(items));
+            global::System.Collections.Generic.Dictionary<MenuLabel, int> indexByLabel = new global::System.Collections.Generic.Dictionary<MenuLabel, int>();
+            global::System.Collections.Generic.List<MenuLabel> labels = new global::System.Collections.Generic.List<MenuLabel>();
+            global::System.Collections.Generic.List<global::System.Collections.Generic.List<MenuItem>> list = new global::System.Collections.Generic.List<global::System.Collections.Generic.List<MenuItem>>();
+            global::Microsoft.FSharp.Collections.SeqModule.Iterate(new global::ConverterHolders.MenuBuilder.MenuGrouper(indexByLabel, labels, list), items);
+            return global::Microsoft.FSharp.Collections.SeqModule.ToList(global::Microsoft.FSharp.Collections.SeqModule.Collect<global::System.Tuple<MenuLabel, IEnumerable<MenuItem>>, global::Microsoft.FSharp.Collections.FSharpList<MenuItem>, MenuItem>(new global::ConverterHolders.MenuBuilder.FolderNormalizer(),
+                global::Microsoft.FSharp.Collections.SeqModule.Map(new global::ConverterHolders.MenuBuilder.LabelSequenceMapper(), global::Microsoft.FSharp.Collections.SeqModule.Zip(labels, list))));
         }
 
         /// <summary>

@@ -6,6 +6,18 @@ namespace MoNo.Studio
 {
   internal static class Setting
   {
+    /// <summary>
+    /// The folder for the assembly's settings: the special folder, then the company and the
+    /// product named by the assembly's attributes. A missing company is left out; a missing
+    /// product gives the assembly's name.
+    /// </summary>
+    internal static string makePath(Environment.SpecialFolder folder, Assembly asm)
+    {
+      string company = Operators.DefaultArg<string>(OptionModule.Map<AssemblyCompanyAttribute, string>(new CompanyNameSelector(), tryGetAttribute<AssemblyCompanyAttribute>(asm)), "");
+      string product = Operators.DefaultArg<string>(OptionModule.Map<AssemblyProductAttribute, string>(new ProductNameSelector(), tryGetAttribute<AssemblyProductAttribute>(asm)), asm.GetName().Name);
+      return System.IO.Path.Combine(Environment.GetFolderPath(folder), company, product);
+    }
+
     internal static FSharpOption<T> tryGetAttribute<T>(Assembly asm) where T : Attribute
     {
       // Returns the single attribute of type T on the assembly, or null when there is none.

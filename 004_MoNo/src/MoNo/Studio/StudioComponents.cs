@@ -13,6 +13,7 @@ namespace MoNo.Studio
 {
     /// ビューポート設定
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class ViewportSetting : IEquatable<ViewportSetting>, IStructuralEquatable
     {
         /// <summary>
@@ -72,21 +73,37 @@ namespace MoNo.Studio
             this.multiplyingFactor = multiplyingFactor;
         }
 
+        [CompilationMapping(SourceConstructFlags.Field, 0)]
         public bool IsIdlingSelectionEnabled { get { return isIdlingSelectionEnabled; } }
+        [CompilationMapping(SourceConstructFlags.Field, 1)]
         public bool IsMultiSelection { get { return multiSelection; } }
+        [CompilationMapping(SourceConstructFlags.Field, 2)]
         public bool ShowEdges { get { return showEdges; } }
+        [CompilationMapping(SourceConstructFlags.Field, 3)]
         public bool ShowAxis { get { return showAxis; } }
+        [CompilationMapping(SourceConstructFlags.Field, 4)]
         public bool Perspective { get { return perspective; } }
+        [CompilationMapping(SourceConstructFlags.Field, 5)]
         public Color BackgroundTopColor { get { return backgroundTopColor; } }
+        [CompilationMapping(SourceConstructFlags.Field, 6)]
         public Color BackgroundBottomColor { get { return backgroundBottomColor; } }
+        [CompilationMapping(SourceConstructFlags.Field, 7)]
         public double LightDiffuseStrength { get { return lightDiffuseStrength; } }
+        [CompilationMapping(SourceConstructFlags.Field, 8)]
         public double LightSpecularStrength { get { return lightSpecularStrength; } }
+        [CompilationMapping(SourceConstructFlags.Field, 9)]
         public Direction3d LightDirection { get { return lightDirection; } }
+        [CompilationMapping(SourceConstructFlags.Field, 10)]
         public bool IsColorMaterial { get { return isColorMaterial; } }
+        [CompilationMapping(SourceConstructFlags.Field, 11)]
         public Color Color { get { return color; } }
+        [CompilationMapping(SourceConstructFlags.Field, 12)]
         public FSharpOption<Color> BackMaterialColor { get { return backMaterialColor; } }
+        [CompilationMapping(SourceConstructFlags.Field, 13)]
         public double MaterialSpecularStrength { get { return materialSpecularStrength; } }
+        [CompilationMapping(SourceConstructFlags.Field, 14)]
         public double MaterialShininess { get { return materialShininess; } }
+        [CompilationMapping(SourceConstructFlags.Field, 15)]
         public double MultiplyingFactor { get { return multiplyingFactor; } }
 
         /// <summary>
@@ -316,6 +333,12 @@ namespace MoNo.Studio
         internal string title = "";
         internal bool isReadOnly = false;
         internal Reactive<string> text = new Reactive<string>("");
+
+        public VmTextDialog(string title, string text)
+        {
+            this.title = title;
+            this.text.Val = text;
+        }
 
         public string Title
         {

@@ -11,6 +11,12 @@ namespace MoNo.Studio
         /// </summary>
         internal Reactive<string> text = new Reactive<string>("");
 
+        public VmTextInput(string caption, string init)
+            : base(caption)
+        {
+            text.Val = init;
+        }
+
         public Reactive<string> Text
         {
             get { return text; }
@@ -22,6 +28,11 @@ namespace MoNo.Studio
     [Serializable]
     public class VmIntInput : VmInput
     {
+        public VmIntInput(string caption)
+            : base(caption)
+        {
+        }
+
         internal Reactive<int> intValue = new Reactive<int>(0);
 
         public Reactive<int> Int
@@ -35,6 +46,11 @@ namespace MoNo.Studio
     [Serializable]
     public class VmFloatInput : VmInput
     {
+        public VmFloatInput(string caption)
+            : base(caption)
+        {
+        }
+
         internal Reactive<double> floatValue = new Reactive<double>(0.0);
 
         public Reactive<double> Float
@@ -48,6 +64,11 @@ namespace MoNo.Studio
     [Serializable]
     public class VmCheckInput : VmInput
     {
+        public VmCheckInput(string caption)
+            : base(caption)
+        {
+        }
+
         internal Reactive<bool> checkedValue = new Reactive<bool>(false);
 
         public Reactive<bool> Checked
@@ -61,6 +82,11 @@ namespace MoNo.Studio
     [Serializable]
     public class VmChoiceInput : VmInput
     {
+        public VmChoiceInput(string caption)
+            : base(caption)
+        {
+        }
+
         /// <summary>
         /// The candidate list starts empty. Nothing here keeps choiceValue within the bounds of
         /// candidates, so index 0 may point at no candidate.
@@ -71,6 +97,12 @@ namespace MoNo.Studio
         public Reactive<int> Choice
         {
             get { return choiceValue; }
+        }
+
+        public string[] Candidates
+        {
+            get { return candidates; }
+            set { candidates = value; }
         }
     }
 }

@@ -14,11 +14,11 @@ namespace MoNo.Studio
     {
         internal Reactive<ViewportSetting> setting;
         /// <summary>
-        /// Computed once, when the type is first used. The settings file lives under the user data
-        /// directory.
+        /// Computed once, when the type is first used. The settings file, a document in the binary
+        /// format, lives under the user data directory.
         /// </summary>
         internal static string defaultPath =
-            Path.Combine(Applications.ProductInfo.UserDataDirectory, "viewport-setting.json");
+            Path.Combine(Applications.ProductInfo.UserDataDirectory, "ViewportSetting.mono");
         internal IReactiveW<bool> idlingSelectionEnabledSource;
         internal IReactiveW<bool> multiSelectionSource;
         internal IReactiveW<bool> edgesShownSource;
@@ -66,9 +66,7 @@ namespace MoNo.Studio
             multiplyingFactorSource = field(propertyOf<double>(nameof(ViewportSetting.MultiplyingFactor)));
             backMaterialColorSource = field(propertyOf<FSharpOption<Color>>(nameof(ViewportSetting.BackMaterialColor)));
             // Derived, read-only views. They follow their source field and cannot be written back.
-            polygonStyleSource = Reactive.map<bool, PolygonStyles, IReactiveW<bool>>(
-                FSharpFunc<bool, PolygonStyles>.FromConverter(m => m ? PolygonStyles.Color : PolygonStyles.Material),
-                colorMaterialSource);
+            polygonStyleSource = map<PolygonStyles>(new ConverterHolders.StudioCallbacks.PolygonStyleSelector());
             lightDiffuseColorSource = Reactive.map<double, Color, IReactiveW<double>>(
                 FSharpFunc<double, Color>.FromConverter(x => strengthToColor(x)),
                 lightDiffuseStrengthSource);
@@ -76,7 +74,7 @@ namespace MoNo.Studio
                 FSharpFunc<double, Color>.FromConverter(x => strengthToColor(x)),
                 lightSpecularStrengthSource);
             lightPositionSource = Reactive.map<Direction3d, HmCod3d, IReactiveW<Direction3d>>(
-                FSharpFunc<Direction3d, HmCod3d>.FromConverter(d => -2.0 * d),
+                FSharpFunc<Direction3d, HmCod3d>.FromConverter(d => new HmCod3d(-2.0 * d)),
                 lightDirectionSource);
             materialSpecularColorSource = Reactive.map<double, Color, IReactiveW<double>>(
                 FSharpFunc<double, Color>.FromConverter(x => strengthToColor(x)),

@@ -23,6 +23,62 @@ namespace MoNo.Studio
       This.Write(color.B);
     }
 
+    internal static Color ReadColor(System.IO.BinaryReader This)
+    {
+      byte a = This.ReadByte();
+      byte r = This.ReadByte();
+      byte g = This.ReadByte();
+      return Color.FromArgb(a, r, g, This.ReadByte());
+    }
+
+    /// <summary>
+    /// Writes every field of the setting in declaration order; the light direction as its two angles
+    /// and the back material colour as a flag and the colour.
+    /// </summary>
+    [Serializable]
+    [System.ComponentModel.Composition.Export(typeof(ISerializer))]
+    internal class SettingSerializer : ViewportSettingSerializerBase
+    {
+      public SettingSerializer()
+      {
+        guidValue = new Guid("fba7bee7-21e0-4f16-a625-83d31522d7d8");
+        versionNumber = 1;
+      }
+
+      public override void WriteTarget(System.IO.BinaryWriter writer, ViewportSetting target, IWritingSession session)
+      {
+        writer.Write(target.isIdlingSelectionEnabled);
+        writer.Write(target.multiSelection);
+        writer.Write(target.showEdges);
+        writer.Write(target.showAxis);
+        writer.Write(target.perspective);
+        WriteColor(writer, target.backgroundTopColor);
+        WriteColor(writer, target.backgroundBottomColor);
+        writer.Write(target.lightDiffuseStrength);
+        writer.Write(target.lightSpecularStrength);
+        writer.Write(target.lightDirection.Theta.Data);
+        writer.Write(target.lightDirection.Phi.Data);
+        writer.Write(target.isColorMaterial);
+        WriteColor(writer, target.color);
+        writer.Write(target.backMaterialColor != null);
+        if (target.backMaterialColor != null)
+          WriteColor(writer, target.backMaterialColor.Value);
+        writer.Write(target.materialSpecularStrength);
+        writer.Write(target.materialShininess);
+        writer.Write(target.multiplyingFactor);
+      }
+
+      public override ViewportSetting ReadTarget(System.IO.BinaryReader reader, IReadingSession session)
+      {
+        // Arguments are evaluated left to right, in the order WriteTarget wrote them.
+        return new ViewportSetting(reader.ReadBoolean(), reader.ReadBoolean(), reader.ReadBoolean(), reader.ReadBoolean(), reader.ReadBoolean(),
+          ReadColor(reader), ReadColor(reader), reader.ReadDouble(), reader.ReadDouble(),
+          new Direction3d(reader.ReadInt64(), reader.ReadInt64()), reader.ReadBoolean(), ReadColor(reader),
+          reader.ReadBoolean() ? FSharpOption<Color>.Some(ReadColor(reader)) : null,
+          reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble());
+      }
+    }
+
     [Serializable]
     internal abstract class ViewportSettingSerializerBase : AbstractSerializer<ViewportSetting>
     {
