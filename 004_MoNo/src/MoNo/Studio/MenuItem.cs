@@ -521,8 +521,10 @@ namespace MoNo.Studio
             public void Execute(object parameter)
             {
                 // Reads the value, then writes its negation. Two concurrent executions could both
-                // read the same value.
-                isChecked.Value = !isChecked.Value;
+                // read the same value. A read-only toggle is left as it is.
+                IRefW<bool> writable = isChecked as IRefW<bool>;
+                if (writable != null)
+                    writable.Val = !writable.Val;
             }
         }
 
