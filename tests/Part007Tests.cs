@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.FSharp.Core;
 using MoNo.Geometries;
+using MoNo.Graphics;
 using MoNo.IO;
 using Xunit;
 using CG = MoNo.Geometries.CG;
@@ -12,28 +13,20 @@ namespace MoNo.Tests
 {
     public class Part007Tests
     {
-        /// <summary>
-        /// A registry holding every serializer that MoNo.Geometries.Scenes exports through MEF.
-        /// </summary>
-        private static SerializerRegistry ExportedSerializers()
+        // SceneFactory and Serialization take their plug-ins from CoreUT.PluginContainer; the
+        // Part002 tests fill it with the studio's assemblies that load under Mono.
+        static Part007Tests()
         {
-            var registry = new SerializerRegistry();
-            var container = new CompositionContainer(new AssemblyCatalog(typeof(Point3dMeshSerializer).Assembly));
-            foreach (var ser in container.GetExportedValues<ISerializer>())
-            {
-                registry.RegisterSerializer(ser);
-            }
-            return registry;
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Part002SceneFactoryTests).TypeHandle);
         }
 
         private static object RoundTrip(object target)
         {
-            var registry = ExportedSerializers();
             var path = Path.GetTempFileName();
             try
             {
-                registry.WriteDocument(path, target);
-                return registry.ReadDocument(path);
+                Serialization.WriteDocument(path, target);
+                return Serialization.ReadDocument(path);
             }
             finally
             {
@@ -81,6 +74,61 @@ namespace MoNo.Tests
             var tf = new Triangle<Point3f>(new Point3f(0, 0, 0), new Point3f(1, 0, 0), new Point3f(0, 1, 0));
             var readf = (Soup<Triangle<Point3f>>)RoundTrip(new Soup<Triangle<Point3f>>(new[] { tf }));
             Assert.Equal(new[] { tf }, readf.Items.ToArray());
+        }
+
+        [Fact]
+        public void MeshObjReadsBackItsPartsMaterialAndTexture()
+        {
+            var image = CG.TexImage.NewTexImage3b(new Size2i(2, 1), new Immutarray<Color3b>(new[] { new Color3b(1, 2, 3), new Color3b(4, 5, 6) }));
+            var texMap = new CG.TexMap(image, new Immutarray<Point2f>(new[] { new Point2f(0, 0), new Point2f(1, 0), new Point2f(1, 1), new Point2f(0, 1) }));
+            var material = new CG.Material(new Color3f(0.1f, 0.2f, 0.3f), new Color3f(0.4f, 0.5f, 0.6f), new Color3f(0.7f, 0.8f, 0.9f), 12f, 0.5f);
+            var normals = new Immutarray<Vector3f>(Enumerable.Repeat(new Vector3f(0, 0, 1), 4).ToArray());
+            var part = new CG.MeshPart("face", new Immutarray<int>(new[] { 0, 1, 2, 3 }),
+                FSharpOption<Immutarray<Vector3f>>.Some(normals), FSharpOption<CG.TexMap>.Some(texMap), FSharpOption<CG.Material>.Some(material),
+                new Immutarray<CG.Triangle>(new[] { new CG.Triangle(0, 1, 2) }), new Immutarray<CG.Quad>(new[] { new CG.Quad(0, 1, 2, 3) }),
+                new Immutarray<CG.Polygon>(new[] { new CG.Polygon(new Immutarray<int>(new[] { 3, 2, 1, 0 })) }));
+            // A second part with the same material and no normals or texture.
+            var plain = new CG.MeshPart("plain", new Immutarray<int>(new[] { 0, 1, 2 }), null, null, FSharpOption<CG.Material>.Some(material),
+                new Immutarray<CG.Triangle>(new[] { new CG.Triangle(0, 1, 2) }), new Immutarray<CG.Quad>(new CG.Quad[0]), new Immutarray<CG.Polygon>(new CG.Polygon[0]));
+            var points = new Immutarray<Point3f>(new[] { new Point3f(0, 0, 0), new Point3f(1, 0, 0), new Point3f(1, 1, 0), new Point3f(0, 1, 0) });
+            var read = (CG.MeshObj)RoundTrip(new CG.MeshObj("square", points, new Immutarray<CG.MeshPart>(new[] { part, plain })));
+
+            Assert.Equal("square", read.Name);
+            Assert.Equal(points.ToArray(), read.Points.ToArray());
+            Assert.Equal(new[] { "face", "plain" }, read.Parts.Select(p => p.Name).ToArray());
+            var face = read.Parts[0];
+            Assert.Equal(part.Vertices.ToArray(), face.Vertices.ToArray());
+            Assert.Equal(normals.ToArray(), face.Normals.Value.ToArray());
+            Assert.Equal(part.Triangles.ToArray(), face.Triangles.ToArray());
+            Assert.Equal(part.Quads.ToArray(), face.Quads.ToArray());
+            Assert.Equal(new[] { 3, 2, 1, 0 }, face.Polygons.Single().Vertices.ToArray());
+            Assert.Equal(texMap.TexCoords.ToArray(), face.TexMap.Value.TexCoords.ToArray());
+            var readImage = (CG.TexImage.TexImage3b)face.TexMap.Value.TexImage;
+            Assert.Equal(new Size2i(2, 1), readImage.Item1);
+            Assert.Equal(new[] { new Color3b(1, 2, 3), new Color3b(4, 5, 6) }, readImage.Item2.ToArray());
+            var readMaterial = face.Material.Value;
+            Assert.Equal(new[] { material.Ambient, material.Diffuse, material.Specular }, new[] { readMaterial.Ambient, readMaterial.Diffuse, readMaterial.Specular });
+            Assert.Equal(12f, readMaterial.Shininess);
+            Assert.Equal(0.5f, readMaterial.Alpha);
+            Assert.Null(read.Parts[1].Normals);
+            Assert.Null(read.Parts[1].TexMap);
+            Assert.Same(readMaterial, read.Parts[1].Material.Value);
+        }
+
+        [Fact]
+        public void SceneFactoryMakesTriangleScenesForAMeshAndASoup()
+        {
+            var mesh = new Mesh<Point3d>(new[] { new Point3d(0, 0, 0), new Point3d(2, 0, 0), new Point3d(0, 3, 0), new Point3d(0, 0, 4) },
+                new[] { new Facet(0, 1, 2), new Facet(0, 2, 3) });
+            var meshScene = (IVertexArrayScene)SceneFactory.NewInstance(mesh);
+            // One flat-shaded corner per facet corner, in facet order.
+            Assert.Equal(new[] { new Point3f(0, 0, 0), new Point3f(2, 0, 0), new Point3f(0, 3, 0), new Point3f(0, 0, 0), new Point3f(0, 3, 0), new Point3f(0, 0, 4) },
+                meshScene.ToPointArrays().SelectMany(array => array.Data).ToArray());
+            Assert.Equal(new Point3d(2, 3, 4), meshScene.BoundingBox.Upper);
+
+            var soup = new Soup<Triangle<Point3d>>(new[] { new Triangle<Point3d>(new Point3d(1, 1, 1), new Point3d(2, 1, 1), new Point3d(1, 2, 1)) });
+            var soupScene = (IVertexArrayScene)SceneFactory.NewInstance(soup);
+            Assert.Equal(new[] { new Point3f(1, 1, 1), new Point3f(2, 1, 1), new Point3f(1, 2, 1) }, soupScene.ToPointArrays().SelectMany(array => array.Data).ToArray());
         }
     }
 }
