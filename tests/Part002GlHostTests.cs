@@ -1,5 +1,8 @@
 using System;
+using System.Drawing;
 using System.Threading;
+using System.Windows.Forms;
+using MoNo.Graphics;
 using MoNo.OpenGL;
 using Xunit;
 
@@ -24,6 +27,90 @@ namespace MoNo.Tests
             t.Join();
             if (error != null) throw new Exception(error.Message, error);
         }
+
+        static readonly object Ball = "ball";
+
+        /// <summary>
+        /// Shows a GLViewControl in a Form with a red ball at the origin (pickable by name and by
+        /// colour), fitted in view, and runs check with the view on the UI thread.
+        /// </summary>
+        static void WithBallView(Action<GLViewControl> check) => OnUiThread(() =>
+        {
+            using (var form = new Form { ClientSize = new Size(160, 120) })
+            {
+                var view = new GLViewControl { Dock = DockStyle.Fill, BackColor = Color.Blue };
+                form.Controls.Add(view);
+                view.SceneGraph.WorldScenes.Add(sc =>
+                {
+                    using (sc.PushPickName(Ball))
+                    using (sc.PushPickColor(Ball))
+                    using (var scope = sc.Push())
+                    {
+                        scope.Lighting = false;
+                        scope.Color = Color.Red;
+                        new Sphere3d(GeomUT.P(0, 0, 0), 0.5).Draw(sc);
+                    }
+                });
+                form.Show();
+                Application.DoEvents();
+                view.Fit();
+                check(view);
+            }
+        });
+
+        /// <summary>
+        /// Paints the view and reads back-buffer pixels (window coordinates) before the swap.
+        /// </summary>
+        static Color[] PaintAndRead(GLViewControl view, params Point2i[] points)
+        {
+            var colors = new Color[points.Length];
+            PaintEventHandler read = (s, e) =>
+            {
+                for (int i = 0; i < points.Length; i++) colors[i] = view.SceneContext.GetPixel(points[i]);
+            };
+            view.Paint += read;
+            view.Refresh();
+            view.Paint -= read;
+            return colors;
+        }
+
+        static bool Rgb(Color c, int r, int g, int b) => c.R == r && c.G == g && c.B == b;
+
+        [Fact]
+        public void ViewDrawsItsSceneOverTheBackColor() => WithBallView(view =>
+        {
+            var px = PaintAndRead(view, GeomUT.P(80, 60), GeomUT.P(4, 4));
+            Assert.True(Rgb(px[0], 255, 0, 0), px[0].ToString());
+            Assert.True(Rgb(px[1], 0, 0, 255), px[1].ToString());
+        });
+
+        [Fact]
+        public void UnlicensedViewDrawsTheLogoWatermark() => WithBallView(view =>
+        {
+            Assert.False(Licensing.IsLicensedAssembly());
+            // The 96x96 logo sits 8 pixels in from the lower right corner. Its placeholder image
+            // is blank and blends away, so the selection buffer shows it: a hit with no name.
+            var hit = view.Pick(140, 100, 3, 3);
+            Assert.Equal(new[] { 0 }, Array.ConvertAll(hit.Items, i => i.Length));
+            Assert.Empty(view.Pick(30, 100, 3, 3).Items);
+        });
+
+        [Fact]
+        public void PickBySelectionBufferFindsTheBallAndNothingBeside() => WithBallView(view =>
+        {
+            var hit = view.Pick(80, 60, 3, 3);
+            Assert.NotEmpty(hit.Items);
+            Assert.Same(Ball, hit.GetObject(hit.Top.TopName));
+            Assert.Empty(view.Pick(4, 4, 3, 3).Items);
+        });
+
+        [Fact]
+        public void PickByColorMapFindsTheBallAndNothingBeside() => WithBallView(view =>
+        {
+            var map = view.DrawSelectionColorMapToBackBuffer();
+            Assert.Same(Ball, map.PickAt(GeomUT.P(80, 60), 3).Value);
+            Assert.Null(map.PickAt(GeomUT.P(4, 4), 3));
+        });
 
         [Fact]
         public void FramebufferRenderReadsBackItsPixels() => OnUiThread(() =>
