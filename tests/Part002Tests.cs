@@ -38,9 +38,10 @@ namespace MoNo.Tests
 
         private class Named : IScene
         {
+            public static string LastDrawn;
             public readonly string Name;
             public Named(string name) { Name = name; }
-            public void Draw(ISceneContext sc) { }
+            public void Draw(ISceneContext sc) { LastDrawn = Name; }
         }
 
         [Fact]
@@ -55,6 +56,23 @@ namespace MoNo.Tests
             var scene = new Named("own");
             Assert.Same(scene, SceneFactory.NewInstance(scene));
             Assert.Null(SceneFactory.NewInstance("no factory"));
+        }
+
+        [Fact]
+        public void BreathSceneRebuildsFromTheCurrentValue()
+        {
+            SceneFactory.AddSceneFactory(new DelegateSceneFactory<Shape>(s => new Named("shape")));
+            SceneFactory.AddSceneFactory(new DelegateSceneFactory<Box>(b => new Named("box")));
+            var breath = new MoNo.Core.Breath<Shape>(new Crate());
+            var scene = SceneFactory.NewInstance(breath);
+
+            CoreUT.Build((MoNo.Core.IDependent)scene);
+            scene.Draw(null);
+            Assert.Equal("box", Named.LastDrawn);
+            breath.Value = new Shape();
+            CoreUT.Build((MoNo.Core.IDependent)scene);
+            scene.Draw(null);
+            Assert.Equal("shape", Named.LastDrawn);
         }
     }
 
@@ -166,7 +184,8 @@ namespace MoNo.Tests
             var second = new Operation(con);
             var driver = new OperationDriver();
             var ended = 0;
-            first.Succeeded += (s, e) => Assert.True(false, "an aborted operation does not succeed");
+            var succeeded = 0;
+            first.Succeeded += (s, e) => ++succeeded;
             driver.Terminated += (s, e) => ++ended;
 
             driver.Run(Sequence(first, second), null);
@@ -176,6 +195,7 @@ namespace MoNo.Tests
             Assert.False(second.IsEntered);
             Assert.False(driver.IsActive);
             Assert.Equal(1, ended);
+            Assert.Equal(0, succeeded);
             Assert.False(driver.Run(Sequence(), null));
         }
 
