@@ -55,5 +55,15 @@ namespace MoNo.Studio.Views
             if (!e.Cancel)
                 this.saveByDefaultPath();
         }
+
+        /// <summary>
+        /// Files dropped on the window go to the app context, which opens them.
+        /// </summary>
+        void Window_Drop(object sender, DragEventArgs e)
+        {
+            var files = e.Data.GetData(DataFormats.FileDrop) as string[];
+            if (files != null)
+                (this.DataContext as QuickAppContext).Do(con => con.OnFileDrop(files));
+        }
     }
 }
