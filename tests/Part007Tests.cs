@@ -6,6 +6,7 @@ using Microsoft.FSharp.Core;
 using MoNo.Geometries;
 using MoNo.Graphics;
 using MoNo.IO;
+using MoNo.OpenGL;
 using Xunit;
 using CG = MoNo.Geometries.CG;
 
@@ -116,7 +117,7 @@ namespace MoNo.Tests
         }
 
         [Fact]
-        public void SceneFactoryMakesTriangleScenesForAMeshAndASoup()
+        public void SceneFactoryMakesScenesForAMeshASoupAndAMeshObj()
         {
             var mesh = new Mesh<Point3d>(new[] { new Point3d(0, 0, 0), new Point3d(2, 0, 0), new Point3d(0, 3, 0), new Point3d(0, 0, 4) },
                 new[] { new Facet(0, 1, 2), new Facet(0, 2, 3) });
@@ -129,6 +130,37 @@ namespace MoNo.Tests
             var soup = new Soup<Triangle<Point3d>>(new[] { new Triangle<Point3d>(new Point3d(1, 1, 1), new Point3d(2, 1, 1), new Point3d(1, 2, 1)) });
             var soupScene = (IVertexArrayScene)SceneFactory.NewInstance(soup);
             Assert.Equal(new[] { new Point3f(1, 1, 1), new Point3f(2, 1, 1), new Point3f(1, 2, 1) }, soupScene.ToPointArrays().SelectMany(array => array.Data).ToArray());
+
+            var part = new CG.MeshPart("part", new Immutarray<int>(new[] { 1, 2, 3 }), null, null, null, new Immutarray<CG.Triangle>(new[] { new CG.Triangle(0, 1, 2) }),
+                new Immutarray<CG.Quad>(new CG.Quad[0]), new Immutarray<CG.Polygon>(new CG.Polygon[0]));
+            var meshObj = new CG.MeshObj("obj", new Immutarray<Point3f>(new[] { new Point3f(-1, 0, 0), new Point3f(0, 0, 0), new Point3f(1, 1, 0), new Point3f(0, 1, 5) }),
+                new Immutarray<CG.MeshPart>(new[] { part }));
+            var objScene = (IBoundedScene)SceneFactory.NewInstance(meshObj);
+            Assert.Equal(new Point3d(-1, 0, 0), objScene.BoundingBox.Lower);
+            Assert.Equal(new Point3d(1, 1, 5), objScene.BoundingBox.Upper);
+        }
+
+        [Fact]
+        public void MeshObjSceneDrawsItsPartsFromThePinnedArrays()
+        {
+            IntPtr hbitmap;
+            using (var con = MGL.CreateOffscreenContext(8, 8, out hbitmap))
+            {
+                // A quad over the left half of the viewport and a triangle over the lower right.
+                var points = new Immutarray<Point3f>(new[] { new Point3f(-1, -1, 0), new Point3f(0, -1, 0), new Point3f(0, 1, 0), new Point3f(-1, 1, 0), new Point3f(1, -1, 0) });
+                var quad = new CG.MeshPart("quad", new Immutarray<int>(new[] { 0, 1, 2, 3 }), null, null, null, new Immutarray<CG.Triangle>(new CG.Triangle[0]),
+                    new Immutarray<CG.Quad>(new[] { new CG.Quad(0, 1, 2, 3) }), new Immutarray<CG.Polygon>(new CG.Polygon[0]));
+                var tri = new CG.MeshPart("tri", new Immutarray<int>(new[] { 1, 4, 2 }), null, null, null, new Immutarray<CG.Triangle>(new[] { new CG.Triangle(0, 1, 2) }),
+                    new Immutarray<CG.Quad>(new CG.Quad[0]), new Immutarray<CG.Polygon>(new CG.Polygon[0]));
+                var meshObj = new CG.MeshObj("obj", points, new Immutarray<CG.MeshPart>(new[] { quad, tri }));
+                MGL.ClearBuffers(new Color4f(0f, 0f, 0f, 1f), 1, 0);
+                SceneFactory.NewInstance(meshObj).Draw(con.CreateSceneContext(meshObj.Points.To3d().GetBoundingBox(), new Size2i(8, 8)));
+                // Rows are read bottom up; only the upper right corner is left black.
+                var pixels = MGL.ReadColorPixels3b(new Box2i(new Size2i(8, 8)));
+                Assert.NotEqual(0, pixels[8 * 4 + 1].R);
+                Assert.NotEqual(0, pixels[8 * 1 + 6].R);
+                Assert.Equal(0, pixels[8 * 7 + 7].R);
+            }
         }
     }
 }

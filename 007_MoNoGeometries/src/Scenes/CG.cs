@@ -84,6 +84,26 @@ namespace MoNo.Geometries.Scenes
         }
 
         [Serializable]
+        [Export(typeof(ISceneFactory))]
+        public class MeshObjSceneFactory : AbstractSceneFactory<GeoCG.MeshObj>
+        {
+            protected override IScene Create(GeoCG.MeshObj target, object[] args)
+            {
+                return createMeshObjScene(target);
+            }
+        }
+
+        [Serializable]
+        [Export(typeof(ISceneFactory))]
+        public class NodeSceneFactory : AbstractSceneFactory<GeoCG.Node>
+        {
+            protected override IScene Create(GeoCG.Node target, object[] args)
+            {
+                return createNodeScene(target);
+            }
+        }
+
+        [Serializable]
         internal sealed class PinnedArray<T> : IEquatable<PinnedArray<T>>, IStructuralEquatable
         {
             internal Immutarray<T> array;
