@@ -121,6 +121,45 @@ namespace MoNo.Tests
         }
     }
 
+    public class Part002ProgressTests
+    {
+        [Fact]
+        public void ProgressTokenSourceRunsAProgressWithWeightedSteps()
+        {
+            var source = new ProgressTokenSource();
+            var values = new List<double>();
+            source.ProgressChanged += (s, e) => values.Add(e.Value);
+            double afterHalf = -1;
+
+            var result = source.Start("job", Progress.ByFunc(token =>
+            {
+                using (var half = token.Push(0.5, "half"))
+                    half.Notify(0.5);
+                afterHalf = source.CurrentValue;
+                return 42;
+            }));
+
+            Assert.Equal(42, result);
+            Assert.Equal(0.5, afterHalf, 9);
+            Assert.Equal(0.0, values[0]);
+            Assert.Equal(1.0, values[values.Count - 1]);
+            Assert.False(source.IsBusy);
+        }
+
+        [Fact]
+        public void CancelStopsTheRunAtItsNextNotify()
+        {
+            var source = new ProgressTokenSource();
+            Assert.Throws<OperationCanceledException>(() => source.Start("job", Progress.ByFunc(token =>
+            {
+                source.Cancel();
+                token.Notify(0.1);
+                return 0;
+            })));
+            Assert.False(source.IsBusy);
+        }
+    }
+
     // OperationDriver commits the active history (static) when an operation ends.
     [Collection("MoNo.Core statics")]
     public class Part002OperationTests

@@ -343,7 +343,6 @@ namespace MoNo.Graphics
         {
             View = view;
             Begin = begin;
-            Begin = new CameraData(view.Camera);
             End = end;
         }
         public ViewAnimationArg(IView view, CameraData end)
