@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Markup;
 using MoNo.Core;
+using MoNo.Core.NullableExtensions;
 using MoNo.CSharpUtils;
 using MoNo.Graphics;
 using MoNo.Wpf.Extensions;

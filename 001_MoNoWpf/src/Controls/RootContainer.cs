@@ -18,6 +18,7 @@ namespace MoNo.Wpf.Controls
 				((IViewContext)e.OldValue.View).Events.MouseClick -= self.OnMouseClick;
 				((IViewContext)e.OldValue.View).Events.MouseMove -= self.OnMouseMove;
 				((IViewContext)e.OldValue.View).Events.MouseDown -= self.OnMouseDown;
+				((IViewContext)e.OldValue.View).Events.MouseUp -= self.OnMouseUp;
 				((IViewContext)e.OldValue.View).Events.MouseDoubleClick -= self.OnMouseDoubleClick;
 				((IViewContext)e.OldValue.View).Events.SizeChanged -= self.OnSizeChanged;
 			}
@@ -26,6 +27,7 @@ namespace MoNo.Wpf.Controls
 				((IViewContext)e.NewValue.View).Events.MouseClick += self.OnMouseClick;
 				((IViewContext)e.NewValue.View).Events.MouseMove += self.OnMouseMove;
 				((IViewContext)e.NewValue.View).Events.MouseDown += self.OnMouseDown;
+				((IViewContext)e.NewValue.View).Events.MouseUp += self.OnMouseUp;
 				((IViewContext)e.NewValue.View).Events.MouseDoubleClick += self.OnMouseDoubleClick;
 				((IViewContext)e.NewValue.View).Events.SizeChanged += self.OnSizeChanged;
 			}
