@@ -697,6 +697,11 @@ namespace MoNo.Studio
             this.soup = soup;
         }
 
+        public object SourceEntity
+        {
+            get { return soup; }
+        }
+
         /// <summary>
         /// All size values come from the soup's bounding box, so they reflect its extent and not
         /// the triangle count.
