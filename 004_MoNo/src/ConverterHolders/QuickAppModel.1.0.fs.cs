@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using MoNo;
 using MoNo.Wpf;
+using Cont = MoNo.Cont;
 using MoNo.Studio;
 namespace ConverterHolders
 {

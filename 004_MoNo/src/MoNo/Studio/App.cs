@@ -119,6 +119,7 @@ namespace MoNo.Studio
     {
         internal IEnumerable<MenuItem> mainMenuSource;
         internal FSharpList<MenuItem> mainToolBarSource;
+        internal FSharpRef<QuickAppContext> selfRef;
 
         /// <summary>
         /// Opens and saves scene data files. The File menu also imports a file through the
@@ -128,6 +129,7 @@ namespace MoNo.Studio
         public QuickAppContext(QuickAppModel app)
             : base(app, " - Studio", "MoNo.RAIL Scene Data (*.mscn)|*.mscn")
         {
+            selfRef = new FSharpRef<QuickAppContext>(this);
             FSharpList<IFileImporter> importers = SeqModule.ToList(SeqModule.Map(new QuickAppWorkflow.LazyImporterUnwrapper(), CoreUT.PluginContainer.GetExports<IFileImporter>()));
             FSharpList<IFileExporter> exporters = SeqModule.ToList(SeqModule.Map(new QuickAppWorkflow.LazyExporterUnwrapper(), CoreUT.PluginContainer.GetExports<IFileExporter>()));
             // The first filter offers every importer's patterns at once.
