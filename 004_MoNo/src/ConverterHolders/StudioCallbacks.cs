@@ -570,7 +570,7 @@ namespace ConverterHolders
             {
                 ISceneGraphDialogModel model = new SceneGraphDialogModel(this.@this, exportSceneGraphCommand);
                 Messenger messenger = LanguagePrimitives.IntrinsicFunctions.CheckThis<StudioAppContext>(this.@this.@this.contents).Messenger;
-                return Computations.cont.Bind<ISceneGraphDialogModel, Unit>(messenger.Send<ISceneGraphDialogModel>(new DialogMessage<ISceneGraphDialogModel>(model)), new DialogCompletionStep());
+                return Computations.cont.Bind<ISceneGraphDialogModel, Unit>(messenger.Send<ISceneGraphDialogModel>(new DialogMessage<ISceneGraphDialogModel>(model, false)), new DialogCompletionStep());
             }
         }
 
