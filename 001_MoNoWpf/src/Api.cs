@@ -33,8 +33,7 @@ namespace MoNo.Wpf
 
         public static Color4f ToColor4f(this System.Windows.Media.Color src)
         {
-            // The byte channels are passed as they are, so a 0..255 value is not rescaled to 0..1
-            // here.
+            // The byte constructor rescales each channel from 0..255 to 0..1.
             return new Color4f(src.R, src.G, src.B, src.A);
         }
 

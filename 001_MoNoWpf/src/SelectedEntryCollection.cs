@@ -58,9 +58,9 @@ namespace MoNo.Wpf
     }
     public int AddRange(IEnumerable<Entry> items)
     {
-      // Filters in a single pass, so a duplicate inside items is added only once; unlike Add,
-      // IsSelectable is not checked.
-      List<Entry> added = items.Where(e => e != null && _entries.Add(e)).ToList();
+      // Filters in a single pass, so a duplicate inside items is added only once; like Add, it
+      // refuses entries that are not selectable.
+      List<Entry> added = items.Where(e => e != null && e.IsSelectable && _entries.Add(e)).ToList();
       if (added.Count > 0)
       {
         _top = added[0];

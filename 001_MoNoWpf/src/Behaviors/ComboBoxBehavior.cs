@@ -90,9 +90,15 @@ namespace MoNo.Wpf.Behaviors
             e.Handled = true;
         }
 
+        /// <summary>
+        /// Text that Int32 or Double parses with the current culture passes unchanged; anything
+        /// else gives null, so the paste inserts nothing.
+        /// </summary>
         private static string ValidateValue(string value)
         {
-            return null;
+            int retInt;
+            double retDouble;
+            return Int32.TryParse(value, out retInt) || Double.TryParse(value, out retDouble) ? value : null;
         }
 
         public static readonly DependencyProperty IsInputMethodEnabledProperty =
