@@ -150,7 +150,7 @@ namespace MoNo.Studio.Views
         /// Clamps strength to 0..1 and maps it to a grey level, truncating the result. For example,
         /// 0.5 gives 127 (0.5 × 255 = 127.5), 1.5 gives 255 and -0.2 gives 0.
         /// </summary>
-        static Color StrengthToColor(double strength)
+        internal static Color StrengthToColor(double strength)
         {
             var val = (byte)(System.Math.Max(0, System.Math.Min(strength, 1)) * 0xFF);
             return Color.FromRgb(val, val, val);
