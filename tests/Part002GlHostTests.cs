@@ -84,12 +84,7 @@ namespace MoNo.Tests
             Assert.True(Rgb(px[1], 0, 0, 255), px[1].ToString());
         });
 
-        // Skipped until 002's Sub/SelectionMode keeps its selection buffer pinned from
-        // glSelectBuffer to glRenderMode(GL_RENDER): unpinned, a collection in between moves the
-        // array and GL writes its hits to the old place (seen here as a hit "0, 0, []").
-        const string UnpinnedSelectionBuffer = "002 SelectionMode: selection buffer not pinned";
-
-        [Fact(Skip = UnpinnedSelectionBuffer)]
+        [Fact]
         public void UnlicensedViewDrawsTheLogoWatermark() => WithBallView(view =>
         {
             Assert.False(Licensing.IsLicensedAssembly());
@@ -100,7 +95,7 @@ namespace MoNo.Tests
             Assert.Empty(view.Pick(40, 184, 3, 3).Items);
         });
 
-        [Fact(Skip = UnpinnedSelectionBuffer)]
+        [Fact]
         public void PickBySelectionBufferFindsTheBallAndNothingBeside() => WithBallView(view =>
         {
             var hit = view.Pick(160, 120, 3, 3);

@@ -154,16 +154,15 @@ namespace MoNo.OpenGL
 
             public void CleanUp()
             {
-                // Disposers run while the lock is held; a disposer that calls PostDisposer on this
-                // same thread re-enters the lock and adds to the list during the foreach, which
-                // throws.
+                // A disposer may post another one (re-entering the lock): run a copy of the list.
                 lock (_disposers)
                 {
-                    foreach (Action disposer in _disposers)
+                    var disposers = _disposers.ToArray();
+                    _disposers.Clear();
+                    foreach (Action disposer in disposers)
                     {
                         disposer();
                     }
-                    _disposers.Clear();
                 }
             }
 

@@ -30,12 +30,14 @@ namespace MoNo.Graphics.Sub
       return CoreUT.MakeDisposable(() => selectionPerformed(EndSelection()));
     }
 
+    // GL writes to the buffer until glRenderMode(GL_RENDER) in EndSelection: it stays pinned till then.
+    private static System.Runtime.InteropServices.GCHandle _pin;
+
     static unsafe void BeginSelection()
     {
+      _pin = System.Runtime.InteropServices.GCHandle.Alloc(_buffer, System.Runtime.InteropServices.GCHandleType.Pinned);
       fixed (uint* p = _buffer)
       {
-        // The pointer is only pinned inside fixed, while GL writes to the buffer later, until
-        // EndSelection.
         GL.glSelectBuffer(_buffer.Length, p);
         GL.glRenderMode(GLUT.GL_SELECT);
 
@@ -56,6 +58,7 @@ namespace MoNo.Graphics.Sub
       GL.glMatrixMode(GLUT.GL_MODELVIEW);
 
       var hits = GL.glRenderMode(GLUT.GL_RENDER);
+      _pin.Free();
       if (hits <= 0)
       {
         return new SelectionItem[0];
