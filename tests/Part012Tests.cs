@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.Threading;
 using System.Windows.Input;
 using Microsoft.FSharp.Core;
@@ -70,6 +72,36 @@ namespace MoNo.Tests
             private readonly Action _abort;
             public SessionStub(Action abort) { _abort = abort; }
             public void Abort() { _abort(); }
+        }
+
+        [Export(typeof(MoNo.Graphics.IViewOperationPlugin))]
+        public class PanPlugin : MoNo.Graphics.IViewOperationPlugin
+        {
+            public MoNo.Graphics.ViewOperation Operation { get { return null; } }
+            public string Key { get { return "Pan"; } }
+            public string Name { get { return "Pan only"; } }
+        }
+
+        [Fact]
+        public void LoadModulesAnswersTheDefaultPluginForAnUnknownKey()
+        {
+            // The studio's WPF assemblies cannot load under Mono, so the container is given the
+            // plug-in types directly.
+            var saved = CoreUT.PluginContainer;
+            CoreUT.PluginContainer = new CompositionContainer(new TypeCatalog(typeof(MoNo.Graphics.DefaultViewOperationPlugin), typeof(PanPlugin)));
+            try
+            {
+                var container = MoNo.Graphics.ViewOperationPlugin.loadModules();
+                Assert.IsType<PanPlugin>(container.Get("Pan"));
+                var standard = container.Get("Default");
+                Assert.IsType<MoNo.Graphics.DefaultViewOperationPlugin>(standard);
+                Assert.IsType<MoNo.Graphics.StandardViewOperation>(standard.Operation);
+                Assert.Same(container.DefaultValue, container.Get("no such operation"));
+            }
+            finally
+            {
+                CoreUT.PluginContainer = saved;
+            }
         }
 
         [Fact]

@@ -95,7 +95,7 @@ namespace App.Interop
 
             public override Unit Invoke(GLTextureType buftype)
             {
-                framebuffer.AssignTexture(GLAttachment.ColorAttachment0, buftype);
+                framebuffer.AssignTexture(GLAttachment.Color00, buftype);
                 // null is how the F# unit value is represented.
                 return null;
             }

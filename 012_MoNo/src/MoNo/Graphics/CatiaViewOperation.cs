@@ -35,7 +35,7 @@ namespace MoNo.Graphics
         /// </summary>
         public void AddScene() {
             if (!this.insertedScene) {
-                IView v = ((ViewOperation)this).View;
+                IView v = this.View;
                 IViewContext context = (IViewContext)v;
                 var scenes = context.Scenes;
                 ((List<IScene>)scenes.WorldScenes).Insert(0, this.scene);
@@ -50,7 +50,7 @@ namespace MoNo.Graphics
         /// </summary>
         public void RemoveScene() {
             IScene scene = this.scene;
-            IView v = ((ViewOperation)this).View;
+            IView v = this.View;
             IViewContext context = (IViewContext)v;
             var scenes = context.Scenes;
             bool removed = ((List<IScene>)scenes.WorldScenes).Remove(scene);
@@ -91,7 +91,7 @@ namespace MoNo.Graphics
             // the redraw that follows.
             thiz.radius = (FSharpOption<double>)null;
             thiz.RemoveScene();
-            IView v = ((ViewOperation)thiz).View;
+            IView v = thiz.View;
             IViewContext context = (IViewContext)v;
             context.Invalidate();
         }
@@ -128,7 +128,7 @@ namespace MoNo.Graphics
               case ViewOperations.Rotation:
                 thiz.Rotation(thiz.lastPos, pos);
                 thiz.AddScene();
-                IView v = ((ViewOperation)thiz).View;
+                IView v = thiz.View;
                 IViewContext context = (IViewContext)v;
                 context.Invalidate();
                 break;

@@ -148,7 +148,7 @@ namespace MoNo.Graphics
         public static FbArgs New(Size2i size, Sphere3d world, CameraData camera) {
             bool useDepthBuffer = true;
             bool useStencilBuffer = true;
-            FSharpOption<GLTextureType> colorBufferType = FSharpOption<GLTextureType>.Some(GLTextureType.Rgba8);
+            FSharpOption<GLTextureType> colorBufferType = FSharpOption<GLTextureType>.Some(GLTextureType.RGBA8);
             Light[] lights = new Light[0];
             Color4f clearColor = default(Color4f);
             return new FbArgs(useDepthBuffer, useStencilBuffer, colorBufferType, size, world, camera, lights, clearColor, 1.0, 0);
@@ -205,12 +205,12 @@ namespace MoNo.Graphics
             // render buffers.
             if (withDepth) {
                 if (withStencil) {
-                  uint dbo = fb.AssignRenderBuffer(GLAttachment.DepthStencilAttachment);
+                  uint dbo = fb.AssignRenderBuffer(GLAttachment.DepthStencil);
                 } else {
-                  uint dbo = fb.AssignRenderBuffer(GLAttachment.DepthAttachment);
+                  uint dbo = fb.AssignRenderBuffer(GLAttachment.Depth);
                 }
             } else if (withStencil) {
-              uint sbo = fb.AssignRenderBuffer(GLAttachment.StencilAttachment);
+              uint sbo = fb.AssignRenderBuffer(GLAttachment.Stencil);
             } else {
             }
             
@@ -218,7 +218,7 @@ namespace MoNo.Graphics
             // With no colour buffer type, no colour attachment is added.
             if (colorType != null) {
                 GLTextureType tex = colorType.Value;
-                uint cbo = fb.AssignTexture(GLAttachment.ColorAttachment0, tex);
+                MGL.ITexture cbo = fb.AssignTexture(GLAttachment.Color00, tex);
             }
             
             // Binding comes after every attachment, so clearing and drawing see the complete

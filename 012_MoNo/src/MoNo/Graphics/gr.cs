@@ -497,7 +497,7 @@ namespace MoNo.Graphics
         /// box's lower y it derives the vertical offset, and from each box its own horizontal
         /// offset, before the layout is handed to the scene.
         /// </summary>
-        public override IScene Create(Text target, object[] args)
+        protected override IScene Create(Text target, object[] args)
         {
             var useBitmap = target.Type == Text.DrawType.Bitmap;
             var stringRenders = SeqModule.ToArray<StringRenderObject>(SeqModule.Map<string, StringRenderObject>(new TextMetrics.StringRenderFactory(target, useBitmap), target.Content));
