@@ -104,6 +104,46 @@ namespace MoNo.Tests
             }
         }
 
+        public class Ask : IMessage<int> { public int Q; }
+        public class AskMore : Ask { }
+
+        private class Capture<T> : ISuccessor<ISession, T>
+        {
+            public T Value;
+            public FSharpOption<ISession> OnContinue(T x) { Value = x; return null; }
+            public void OnCancel() { }
+            public void OnError(Exception e) { throw e; }
+        }
+
+        private static int Run(Cont<ISession, int> cont)
+        {
+            var k = new Capture<int>();
+            cont.Item.Invoke(k);
+            return k.Value;
+        }
+
+        [Fact]
+        public void ReceiverAnswersWithTheNewestMatchingHandler()
+        {
+            // Under Mono the Messenger dependency property does not link a messenger to its
+            // receiver, so messages are handed to the receiver itself.
+            var receiver = new MessageReceiver();
+            receiver.RegisterHandler<Ask, int>(new Func<Ask, int>(a => a.Q + 1));
+            // A handler for a message type also takes its subclasses.
+            Assert.Equal(2, Run(receiver.ReceiveMessage<int>(new AskMore { Q = 1 })));
+            receiver.RegisterHandler<AskMore, int>(new Func<AskMore, int>(a => a.Q * 10));
+            Assert.Equal(10, Run(receiver.ReceiveMessage<int>(new AskMore { Q = 1 })));
+            Assert.Equal(2, Run(receiver.ReceiveMessage<int>(new Ask { Q = 1 })));
+        }
+
+        [Fact]
+        public void MessageWithoutReceiverFailsWhenRun()
+        {
+            // Sending only builds the workflow; the receiver is looked up when it runs.
+            var pending = new Messenger().Send<int>(new Ask { Q = 5 });
+            Assert.Equal("MessageReceiver Not Found", Assert.Throws<Exception>(() => Run(pending)).Message);
+        }
+
         [Fact]
         public void ReactiveMemorableUndoneAndRedoneThroughHistory()
         {
