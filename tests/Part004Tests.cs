@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using MoNo.Core;
 using MoNo.Studio;
@@ -11,6 +12,22 @@ namespace MoNo.Tests
     // loaded under Mono, which has no PresentationCore: their jobs are not tested here.
     public class Part004Tests
     {
+        // Serialization takes its serializers from CoreUT.PluginContainer, which the Part002 tests
+        // fill with the assemblies that load under Mono.
+        static Part004Tests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Part002SceneFactoryTests).TypeHandle);
+        }
+
+        // The document is an array of arrays, which the core's own array serializer writes.
+        private class ArrayModel : StudioAppModel<object[]>
+        {
+            public ArrayModel() : base(() => new object[0]) { }
+            public override void ClearSerializableData() { Document.Val = new object[0]; }
+            public override bool SetSerializableData(object data) { Document.Val = (object[])data; return true; }
+            public override object GetSerializableData() { return Document.Val; }
+        }
+
         private class TextModel : StudioAppModel<string>
         {
             public TextModel() : base(() => "empty") { }
@@ -35,6 +52,28 @@ namespace MoNo.Tests
             Assert.False(((IRef<bool>)model.IsModified).Val);
             Assert.Equal("empty", model.Document.Val);
             Assert.False(History.ActiveHistory.CanUndo);
+        }
+
+        [Fact]
+        public void ModelSavesAndOpensItsDocument()
+        {
+            var model = new ArrayModel();
+            var path = Path.GetTempFileName();
+            model.Document.Val = new object[] { new object[0], null };
+            History.CommitActiveHistory();
+            FSharpAsync.RunSynchronously(model.Save(path), null, null);
+            Assert.False(((IRef<bool>)model.IsModified).Val);
+            Assert.Equal(path, ((IRef<FSharpOption<string>>)model.SavePath).Val.Value);
+
+            model.Clear();
+            Assert.True(FSharpAsync.RunSynchronously(model.Open(path), null, null));
+            Assert.Equal(2, model.Document.Val.Length);
+            Assert.Empty((object[])model.Document.Val[0]);
+            Assert.Equal(path, ((IRef<FSharpOption<string>>)model.SavePath).Val.Value);
+            // A file that cannot be read leaves the model as it is.
+            Assert.False(FSharpAsync.RunSynchronously(model.Open(path + ".missing"), null, null));
+            Assert.Equal(2, model.Document.Val.Length);
+            File.Delete(path);
         }
     }
 }
