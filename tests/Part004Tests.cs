@@ -28,6 +28,13 @@ namespace MoNo.Tests
             public override object GetSerializableData() { return Document.Val; }
         }
 
+        private class FixedStrings : System.Resources.ResourceManager
+        {
+            private readonly string key, value;
+            public FixedStrings(string key, string value) { this.key = key; this.value = value; }
+            public override string GetString(string name) => name == key ? value : null;
+        }
+
         private class TextModel : StudioAppModel<string>
         {
             public TextModel() : base(() => "empty") { }
@@ -74,6 +81,17 @@ namespace MoNo.Tests
             Assert.False(FSharpAsync.RunSynchronously(model.Open(path + ".missing"), null, null));
             Assert.Equal(2, model.Document.Val.Length);
             File.Delete(path);
+        }
+
+        [Fact]
+        public void ResourceStringsComeFromTheFirstSourceThatHasThem()
+        {
+            ResourceManagers.Add(new FixedStrings("part004.open", ""));
+            ResourceManagers.Add(new FixedStrings("part004.open", "Open file"));
+            ResourceManagers.Add(new FixedStrings("part004.open", "later"));
+            // An empty string counts as missing; a key no source has stands for itself.
+            Assert.Equal("Open file", ResourceManagers.GetString("part004.open"));
+            Assert.Equal("part004.none", ResourceManagers.GetString("part004.none"));
         }
     }
 }
