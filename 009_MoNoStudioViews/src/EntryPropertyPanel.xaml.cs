@@ -15,5 +15,14 @@ namespace MoNo.Studio.Views
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The combos' choice is written to their source only while they are enabled (the entry sets
+        /// the property itself), so a change of entry does not write a value.
+        /// </summary>
+        void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBoxSelectedItemBinding.OnSelectionChanged(sender, e);
+        }
     }
 }

@@ -57,5 +57,20 @@ namespace MoNo.Studio.Views
     {
       this.InitializeComponent();
     }
+
+    /// <summary>
+    /// The entry picked in the tree becomes the only one in SelectedEntries, when the owner gave a
+    /// collection there.
+    /// </summary>
+    void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+    {
+      var list = this.SelectedEntries as ICollection<Entry>;
+      if (list != null)
+      {
+        list.Clear();
+        if (e.NewValue is Entry)
+          list.Add((Entry)e.NewValue);
+      }
+    }
   }
 }
