@@ -162,5 +162,44 @@ namespace MoNo.Tests
                 Assert.Equal(0, pixels[8 * 7 + 7].R);
             }
         }
+
+        [Fact]
+        public void DepthImageToMeshSamplesEveryPitchAndLeavesHoles()
+        {
+            // An 8x4 screen sampled every 2 pixels gives a 4x2 grid of points and 3 quads; pixel
+            // (6, 2), grid point (3, 1), has the empty depth 1, so the last quad is left out.
+            var size = new Size2i(8, 4);
+            var camera = CameraFactory.NewInstance(new Sphere3d(Point3d.Zero, 1), size);
+            var depths = Enumerable.Repeat(0.5f, 32).ToArray();
+            depths[6 + 8 * (4 - 2 - 1)] = 1f;
+            var depthmap = new FramebufferImage<float>(camera, new Immutarray<float>(depths));
+            var mesh = MoNo.Geometries.Scenes.DepthImageModule.toMesh3d(2, 2, depthmap);
+            var expected = new[] { new Point2i(0, 0), new Point2i(0, 2), new Point2i(2, 0), new Point2i(2, 2), new Point2i(4, 0), new Point2i(4, 2), new Point2i(6, 0) }
+                .Select(pixel => camera.ScreenToWorld(pixel, 0.5)).ToArray();
+            Assert.Equal(expected, mesh.Vertices.ToArray());
+            Assert.Equal(4, mesh.Facets.Length);
+            Assert.DoesNotContain(mesh.Facets, facet => facet.Vertex1 == 6 || facet.Vertex2 == 6 || facet.Vertex3 == 6);
+        }
+
+        [Fact]
+        public void ColorMapSceneOfAMeshGivesTheFacetUnderAPixel()
+        {
+            IntPtr hbitmap;
+            using (var con = MGL.CreateOffscreenContext(8, 8, out hbitmap))
+            {
+                // The square [-1, 1]^2 fills the viewport: facet 0 below its diagonal, facet 1 above.
+                var mesh = new Mesh<Point3d>(new[] { new Point3d(-1, -1, 0), new Point3d(1, -1, 0), new Point3d(1, 1, 0), new Point3d(-1, 1, 0) },
+                    new[] { new Facet(0, 1, 2), new Facet(0, 2, 3) });
+                var scene = MoNo.Geometries.Scenes.ColorMapScene.ofMesh<Mesh<Point3d>, Point3d>(mesh);
+                MGL.ClearBuffers(new Color4f(0f, 0f, 0f, 1f), 1, 0);
+                scene.Draw(con.CreateSceneContext(mesh, new Size2i(8, 8)));
+                // Rows are read bottom up: pixel 7 is the lower right corner, pixel 56 the upper left.
+                var pixels = MGL.ReadColorPixels3b(new Box2i(new Size2i(8, 8)));
+                Assert.Equal(0, scene.TryDecodeFromColor(pixels[7]).Value);
+                Assert.Equal(1, scene.TryDecodeFromColor(pixels[56]).Value);
+                Assert.Null(scene.TryDecodeFromColor(new Color3b(0, 0, 0)));
+                Assert.Same(mesh, scene.Source);
+            }
+        }
     }
 }
