@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.IO;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
@@ -22,6 +24,68 @@ namespace MoNo.Studio.StdPlugin
         {
             return new PointNormal3d(new Vector3d(vals[3], vals[4], vals[5]),
                                      new Point3d(vals[0], vals[1], vals[2]));
+        }
+
+        /// <summary>
+        /// Reads a text file of points, one a line: lines of 3 values (X Y Z) give a
+        /// Cloud&lt;Point3d&gt;, lines of 6 (X Y Z NX NY NZ) a Cloud&lt;PointNormal3d&gt;; the first
+        /// line read decides which. Any failure gives Error with the exception.
+        /// </summary>
+        public static CloudImport readCloud(TextReader reader)
+        {
+            try
+            {
+                IEnumerable<string> lines = SeqModule.TakeWhile<string>(new IsNotNull(), SeqModule.InitializeInfinite<string>(new TextReaderLine(reader)));
+                double[][] values = SeqModule.ToArray<double[]>(SeqModule.Map<string[], double[]>(new TokensToDoubles(),
+                    SeqModule.Filter<string[]>(new HasThreeOrMoreTokens(), SeqModule.Map<string, string[]>(new SplitLine(), lines))));
+                int[] counts = ArrayModule.Map<double[], int>(new CountValues(), values);
+                if (counts.Length > 0 && counts[0] >= 6)
+                {
+                    return CloudImport.NewOk(CloudChoice.NewChoice1Of2(new Cloud<PointNormal3d>(
+                        new Immutarray<PointNormal3d>(Array.ConvertAll<double[], PointNormal3d>(values, CreatePointNormal)))));
+                }
+                return CloudImport.NewOk(CloudChoice.NewChoice2Of2(new Cloud<Point3d>(
+                    new Immutarray<Point3d>(Array.ConvertAll<double[], Point3d>(values, vals => new Point3d(vals[0], vals[1], vals[2]))))));
+            }
+            catch (Exception e)
+            {
+                return CloudImport.NewError(e);
+            }
+        }
+
+        /// <summary>
+        /// Writes one point a line as "X Y Z", the format readCloud reads back.
+        /// </summary>
+        public static void writeCloud3d(string path, Cloud<Point3d> target)
+        {
+            using (StreamWriter writer = new StreamWriter(path))
+            {
+                foreach (Point3d p in target.Points)
+                {
+                    writer.WriteLine(string.Join(" ", ToText(p.X), ToText(p.Y), ToText(p.Z)));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes one point a line as "X Y Z NX NY NZ", the order CreatePointNormal reads.
+        /// </summary>
+        public static void writeCloudNormal3d(string path, Cloud<PointNormal3d> target)
+        {
+            using (StreamWriter writer = new StreamWriter(path))
+            {
+                foreach (PointNormal3d p in target.Points)
+                {
+                    writer.WriteLine(string.Join(" ", ToText(p.Point.X), ToText(p.Point.Y), ToText(p.Point.Z),
+                                                      ToText(p.Normal.X), ToText(p.Normal.Y), ToText(p.Normal.Z)));
+                }
+            }
+        }
+
+        // "R" keeps every digit, so a value reads back equal.
+        private static string ToText(double value)
+        {
+            return value.ToString("R", CultureInfo.InvariantCulture);
         }
 
         // text file parser
