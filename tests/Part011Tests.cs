@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Linq;
 using Microsoft.FSharp.Core;
 using MoNo.Geometries;
 using MoNo.Graphics;
 using MoNo.OpenGL;
 using MoNo.Studio.StdPlugin;
+using SceneActions;
 using Xunit;
 using CloudImport = MoNo.Result<Microsoft.FSharp.Core.FSharpChoice<MoNo.Geometries.Cloud<MoNo.PointNormal3d>, MoNo.Geometries.Cloud<MoNo.Point3d>>, System.Exception>;
 using CloudChoice = Microsoft.FSharp.Core.FSharpChoice<MoNo.Geometries.Cloud<MoNo.PointNormal3d>, MoNo.Geometries.Cloud<MoNo.Point3d>>;
@@ -69,6 +71,39 @@ namespace MoNo.Tests
             Assert.IsType<FormatException>(Assert.IsType<CloudImport.Error>(Read("1 2 3\n4 five 6\n")).Item);
             // The first line decides the kind: a later line too short for a normal fails the import.
             Assert.IsType<IndexOutOfRangeException>(Assert.IsType<CloudImport.Error>(Read("1 2 3 0 0 1\n4 5 6\n")).Item);
+        }
+
+        [Fact]
+        public void DepthImageOfSoupGivesPointsOnIt()
+        {
+            // On a foreground STA thread, as the studio's UI thread draws (see Part002GlHostTests).
+            Exception error = null;
+            var t = new Thread(() => { try { DepthImageOfSoup(); } catch (Exception e) { error = e; } });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join();
+            if (error != null) throw new Exception(error.Message, error);
+        }
+
+        static void DepthImageOfSoup()
+        {
+            var soup = new Soup<Triangle<Point3d>>(new[] { new Triangle<Point3d>(new Point3d(-1, -1, 0.5), new Point3d(1, -1, 0.5), new Point3d(0, 1, 0.5)) });
+            SceneFactory.AddSceneFactory(new MoNo.Geometries.Scenes.Triangle3dSoupSceneFactory());
+            IntPtr hbitmap;
+            ISceneContext sc = GraphicsUT.CreateOffscreenSceneContext(CameraFactory.NewInstance(soup, new Size2i(32, 32)), out hbitmap);
+            using (sc.Context)
+            {
+                Assert.True(sc.Context.MakeCurrent());
+                var mesh = TriangleTranslator.captureDepth(sc.Camera, SceneFactory.NewInstance(soup));
+                Assert.NotEmpty(mesh.Facets);
+                Assert.All(mesh.Vertices, p =>
+                {
+                    Assert.Equal(0.5, p.Z, 3);
+                    // Inside the triangle: above its base and below its two slanted edges.
+                    Assert.InRange(p.Y, -1.01, 1.01);
+                    Assert.InRange(Math.Abs(p.X), 0, (1 - p.Y) / 2 + 0.01);
+                });
+            }
         }
     }
 }
