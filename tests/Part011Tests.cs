@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using System.Linq;
 using Microsoft.FSharp.Core;
 using MoNo.Geometries;
@@ -50,12 +49,12 @@ namespace MoNo.Tests
             {
                 var points = new[] { new Point3d(0.1, 1.0 / 3, -2e-9), new Point3d(1e10, -7, 0) };
                 Formats.writeCloud3d(path, new Cloud<Point3d>(new Immutarray<Point3d>(points)));
-                var read = Assert.IsType<CloudChoice.Choice2Of2>(Ok(Formats.readCloud(new StreamReader(path)))).Item;
+                var read = Assert.IsType<CloudChoice.Choice2Of2>(Ok(Read(File.ReadAllText(path)))).Item;
                 Assert.Equal(points, read.Points.ToArray());
 
                 var normals = new[] { new PointNormal3d(new Vector3d(0, 0.6, 0.8), points[0]), new PointNormal3d(new Vector3d(-1, 0, 0), points[1]) };
                 Formats.writeCloudNormal3d(path, new Cloud<PointNormal3d>(new Immutarray<PointNormal3d>(normals)));
-                var readNormals = Assert.IsType<CloudChoice.Choice1Of2>(Ok(Formats.readCloud(new StreamReader(path)))).Item;
+                var readNormals = Assert.IsType<CloudChoice.Choice1Of2>(Ok(Read(File.ReadAllText(path)))).Item;
                 Assert.Equal(points, readNormals.Points.Select(p => p.Point));
                 Assert.Equal(normals.Select(p => p.Normal), readNormals.Points.Select(p => p.Normal));
             }
@@ -76,25 +75,13 @@ namespace MoNo.Tests
         [Fact]
         public void DepthImageOfSoupGivesPointsOnIt()
         {
-            // On a foreground STA thread, as the studio's UI thread draws (see Part002GlHostTests).
-            Exception error = null;
-            var t = new Thread(() => { try { DepthImageOfSoup(); } catch (Exception e) { error = e; } });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
-            if (error != null) throw new Exception(error.Message, error);
-        }
-
-        static void DepthImageOfSoup()
-        {
+            // SceneFactory takes the soup's scene factory from the container the Part002 tests fill.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Part002SceneFactoryTests).TypeHandle);
             var soup = new Soup<Triangle<Point3d>>(new[] { new Triangle<Point3d>(new Point3d(-1, -1, 0.5), new Point3d(1, -1, 0.5), new Point3d(0, 1, 0.5)) });
-            SceneFactory.AddSceneFactory(new MoNo.Geometries.Scenes.Triangle3dSoupSceneFactory());
             IntPtr hbitmap;
-            ISceneContext sc = GraphicsUT.CreateOffscreenSceneContext(CameraFactory.NewInstance(soup, new Size2i(32, 32)), out hbitmap);
-            using (sc.Context)
+            using (var con = MGL.CreateOffscreenContext(32, 32, out hbitmap))
             {
-                Assert.True(sc.Context.MakeCurrent());
-                var mesh = TriangleTranslator.captureDepth(sc.Camera, SceneFactory.NewInstance(soup));
+                var mesh = TriangleTranslator.captureDepth(con.CreateSceneContext(soup, new Size2i(32, 32)).Camera, SceneFactory.NewInstance(soup));
                 Assert.NotEmpty(mesh.Facets);
                 Assert.All(mesh.Vertices, p =>
                 {
