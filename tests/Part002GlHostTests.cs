@@ -18,7 +18,7 @@ namespace MoNo.Tests
         /// Runs the body on a foreground thread, as a WinForms UI thread is: GL objects disposed
         /// on a background thread are posted to their context instead of freed at once.
         /// </summary>
-        static void OnUiThread(Action body)
+        internal static void OnUiThread(Action body)
         {
             Exception error = null;
             var t = new Thread(() => { try { body(); } catch (Exception e) { error = e; } });

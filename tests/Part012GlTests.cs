@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using Microsoft.FSharp.Core;
 using MoNo.Graphics;
 using MoNo.OpenGL;
@@ -12,16 +11,6 @@ namespace MoNo.Tests
     /// </summary>
     public class Part012GlTests
     {
-        static void OnUiThread(Action body)
-        {
-            Exception error = null;
-            var t = new Thread(() => { try { body(); } catch (Exception e) { error = e; } });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
-            if (error != null) throw new Exception(error.Message, error);
-        }
-
         /// <summary>
         /// A red square over the left half of the view, in the plane z = 0.
         /// </summary>
@@ -39,7 +28,7 @@ namespace MoNo.Tests
         });
 
         [Fact]
-        public void FramebufferImagesGiveColourAndDepthAtAKnownPixel() => OnUiThread(() =>
+        public void FramebufferImagesGiveColourAndDepthAtAKnownPixel() => Part002GlHostTests.OnUiThread(() =>
         {
             IntPtr hbitmap;
             using (MGL.CreateOffscreenContext(8, 8, out hbitmap))
@@ -89,7 +78,7 @@ namespace MoNo.Tests
         }
 
         [Fact]
-        public void ColorMapScenePicksTheIdsInARect() => OnUiThread(() =>
+        public void ColorMapScenePicksTheIdsInARect() => Part002GlHostTests.OnUiThread(() =>
         {
             using (var form = new System.Windows.Forms.Form())
             using (var view = new GLViewControl { Dock = System.Windows.Forms.DockStyle.Fill })
