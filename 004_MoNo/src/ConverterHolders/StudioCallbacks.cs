@@ -26,6 +26,16 @@ namespace ConverterHolders
             SeqModule.Iterate<IView>(new PerspectiveSyncAction(context), context.getViews());
         }
 
+        static StudioCallbacks()
+        {
+            // The settings file lives under the per-user local application data folder, in a
+            // subfolder derived from the entry assembly.
+            VmViewportSetting.defaultPath = System.IO.Path.Combine(Setting.makePath(System.Environment.SpecialFolder.LocalApplicationData, System.Reflection.Assembly.GetEntryAssembly()), "ViewportSetting.mono");
+            // A volatile write publishes the path before the stage marker, so a reader that sees
+            // stage 3 also sees defaultPath.
+            System.Threading.Volatile.Write(ref VmViewportSetting.staticInitStage, 3);
+        }
+
         private static FSharpExpr PropertyExpr<TTarget>(TTarget target, string name, string propertyName)
         {
             return FSharpExpr.PropertyGet(FSharpExpr.ValueWithName<TTarget>(target, name), typeof(TTarget).GetProperty(propertyName), null);

@@ -14,11 +14,12 @@ namespace MoNo.Studio
     {
         internal Reactive<ViewportSetting> setting;
         /// <summary>
-        /// Computed once, when the type is first used. The settings file, a document in the binary
-        /// format, lives under the user data directory.
+        /// Computed once, when the type is first used. The settings file lives under the user data
+        /// directory.
         /// </summary>
         internal static string defaultPath =
-            Path.Combine(Applications.ProductInfo.UserDataDirectory, "ViewportSetting.mono");
+            Path.Combine(Applications.ProductInfo.UserDataDirectory, "viewport-setting.json");
+        internal static int staticInitStage;
         internal IReactiveW<bool> idlingSelectionEnabledSource;
         internal IReactiveW<bool> multiSelectionSource;
         internal IReactiveW<bool> edgesShownSource;
