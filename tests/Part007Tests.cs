@@ -126,6 +126,8 @@ namespace MoNo.Tests
             Assert.Equal(new[] { new Point3f(0, 0, 0), new Point3f(2, 0, 0), new Point3f(0, 3, 0), new Point3f(0, 0, 0), new Point3f(0, 3, 0), new Point3f(0, 0, 4) },
                 meshScene.ToPointArrays().SelectMany(array => array.Data).ToArray());
             Assert.Equal(new Point3d(2, 3, 4), meshScene.BoundingBox.Upper);
+            // A smoothed mesh (point-normal vertices) gets a scene too.
+            Assert.IsAssignableFrom<IVertexArrayScene>(SceneFactory.NewInstance(Mesh.toSmooth(mesh)));
 
             var soup = new Soup<Triangle<Point3d>>(new[] { new Triangle<Point3d>(new Point3d(1, 1, 1), new Point3d(2, 1, 1), new Point3d(1, 2, 1)) });
             var soupScene = (IVertexArrayScene)SceneFactory.NewInstance(soup);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using System.Globalization;
 using System.IO;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
@@ -82,10 +81,11 @@ namespace MoNo.Studio.StdPlugin
             }
         }
 
-        // "R" keeps every digit, so a value reads back equal.
+        // "R" keeps every digit, so a value reads back equal; like TokensToDoubles, it follows
+        // the current culture.
         private static string ToText(double value)
         {
-            return value.ToString("R", CultureInfo.InvariantCulture);
+            return value.ToString("R");
         }
 
         // text file parser

@@ -155,8 +155,7 @@ namespace MoNo.Geometries.Scenes {
   public class MeshSceneFactory<TPoint> : AbstractSceneFactory<IMesh<TPoint>> where TPoint : IPoint3d {
     
     protected override IScene Create(IMesh<TPoint> mesh, object[] _arg1) {
-      // The open generic type is not exported; the factories for Point3d and Point3f meshes below
-      // are.
+      // The open generic type is not exported; the factories for the four point kinds below are.
       return GraphicsUT.CreateCompositeScene(SceneBuilders.CreateScenes<TPoint>(mesh, 0, FSharpList<IVertexArrayScene>.Empty));
     }
     
@@ -170,6 +169,16 @@ namespace MoNo.Geometries.Scenes {
   [Serializable]
   [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
   public class Mesh3fSceneFactory : MeshSceneFactory<Point3f> {
+  }
+
+  [Serializable]
+  [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
+  public class MeshNormal3dSceneFactory : MeshSceneFactory<PointNormal3d> {
+  }
+
+  [Serializable]
+  [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
+  public class MeshNormal3fSceneFactory : MeshSceneFactory<PointNormal3f> {
   }
 
   [Serializable]
