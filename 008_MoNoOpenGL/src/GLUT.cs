@@ -19,14 +19,7 @@ namespace MoNo.OpenGL
         public const uint GL_SELECT = 0x1C02;
         public const uint GL_COLOR_LOGIC_OP = 0x0BF2;
 
-        public static void glutWireSphere(double radius, int slices, int stacks) { glutShapes.glutWireSphere(radius, slices, stacks); }
         public static void glutSolidSphere(double radius, int slices, int stacks) { glutShapes.glutSolidSphere(radius, slices, stacks); }
-        public static void glutWireCone(double bas, double height, int slices, int stacks) { glutShapes.glutWireCone(bas, height, slices, stacks); }
-        public static void glutSolidCone(double bas, double height, int slices, int stacks) { glutShapes.glutSolidCone(bas, height, slices, stacks); }
-        public static void glutWireCube(double size) { glutCube.glutWireCube(size); }
-        public static void glutSolidCube(double size) { glutCube.glutSolidCube(size); }
-        public static void glutWireTorus(double innerRadius, double outerRadius, int nsides, int rings) { glutTorus.glutWireTorus(innerRadius, outerRadius, nsides, rings); }
-        public static void glutSolidTorus(double innerRadius, double outerRadius, int nsides, int rings) { glutTorus.glutSolidTorus(innerRadius, outerRadius, nsides, rings); }
 
         public static void glutStrokeCharacter(uint font, int character) { GlutImpl.glutStrokeCharacter.Run(font, character); }
         public static int glutStrokeWidth(uint font, int character) { return GlutImpl.glutStrokeWidth.Run(font, character); }
