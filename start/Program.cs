@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Data;
 using MoNo.Studio;
 using MoNo.Wpf;
@@ -22,8 +25,36 @@ namespace MoNo.Studio.Start
                 var sceneGraph = window.Viewport.SceneGraph;
                 ((ISceneGraphContext)context).SceneGraph = sceneGraph;
                 window.Viewport.MessageReceiver.Messenger = context.Messenger;
+                BindToSource(sceneGraph, context);
                 BindingOperations.SetBinding(sceneGraph, Node.EntriesSourceProperty, new Binding("Document.Val.Entries") { Source = context });
             });
+        }
+
+        /// <summary>
+        /// The scene graph is held both by the studio viewport and by its inner viewport, so WPF gives
+        /// it no inheritance context and its bindings from MainWindow.xaml (and those of the
+        /// selection, materials and decorations it holds) find no DataContext: each is bound to the
+        /// context itself.
+        /// </summary>
+        static void BindToSource(DependencyObject target, object source)
+        {
+            var values = new List<LocalValueEntry>();
+            var enumerator = target.GetLocalValueEnumerator();
+            while (enumerator.MoveNext())
+                values.Add(enumerator.Current);
+            foreach (var value in values)
+            {
+                var binding = BindingOperations.GetBinding(target, value.Property);
+                if (binding != null)
+                    BindingOperations.SetBinding(target, value.Property, new Binding(binding.Path.Path) { Source = source, Mode = binding.Mode, Converter = binding.Converter });
+                else if (value.Value is Freezable)
+                {
+                    BindToSource((DependencyObject)value.Value, source);
+                    foreach (var item in (value.Value as IEnumerable) ?? new object[0])
+                        if (item is DependencyObject)
+                            BindToSource((DependencyObject)item, source);
+                }
+            }
         }
     }
 }
