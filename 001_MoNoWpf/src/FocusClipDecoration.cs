@@ -10,7 +10,7 @@ using MoNo.OpenGL;
 namespace MoNo.Wpf
 {
 	/// <summary>
-	/// Draws a cube around the camera's viewing centre and clips the front scene to it while
+	/// Draws a cube around the camera's viewing centre and clips the world scene to it while
 	/// enabled.
 	/// </summary>
 	public class FocusClipDecoration : Decoration

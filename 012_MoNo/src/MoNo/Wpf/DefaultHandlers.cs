@@ -69,6 +69,33 @@ namespace MoNo.Wpf
         [Serializable]
         [Export(typeof(IMessageHandler))]
         [CompilationMapping(SourceConstructFlags.ObjectType)]
+        internal class ErrorMessageHandler : MessageHandler<ErrorMessage>
+        {
+            public override Cont<ISession, Unit> Handle(ErrorMessage message)
+            {
+                return Cont<ISession, Unit>.NewCont(new ErrorContinuation(message));
+            }
+        }
+        [Serializable]
+        internal class ErrorContinuation : FSharpFunc<ISuccessor<ISession, Unit>, FSharpOption<ISession>>
+        {
+            public ErrorMessage message;
+            internal ErrorContinuation(ErrorMessage message)
+            {
+                this.message = message;
+            }
+            /// <summary>
+            /// Like an information message, the error box goes on with unit once it is closed.
+            /// </summary>
+            public override FSharpOption<ISession> Invoke(ISuccessor<ISession, Unit> callback)
+            {
+                DefaultHandlers.ShowMessageBox(message);
+                return callback.OnContinue((Unit)null);
+            }
+        }
+        [Serializable]
+        [Export(typeof(IMessageHandler))]
+        [CompilationMapping(SourceConstructFlags.ObjectType)]
         internal class OKCancelMessageHandler : MessageHandler<OKCancelMessage, bool>
         {
             public override Cont<ISession, bool> Handle(OKCancelMessage message)

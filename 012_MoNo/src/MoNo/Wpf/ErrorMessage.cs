@@ -5,18 +5,17 @@ using Microsoft.FSharp.Core;
 namespace MoNo.Wpf
 {
     /// <summary>
-    /// An error box; the caption is the given one, or "Error" with None. Being an
-    /// InformationMessage, it is shown by the information handler.
+    /// An error box with an OK button; the caption is the given one, or "Error" with None.
     /// </summary>
     [Serializable]
-    public class ErrorMessage : InformationMessage
+    public class ErrorMessage : MessageBoxMessage, IMessage<Unit>
     {
-        public ErrorMessage(string text, FSharpOption<string> caption) : base(text, MessageBoxImage.Error)
+        public ErrorMessage(string text, FSharpOption<string> caption)
         {
-            if (caption != null)
-            {
-                CaptionText = caption.Value;
-            }
+            this.text = text;
+            ButtonChoice = MessageBoxButton.OK;
+            ImageKind = MessageBoxImage.Error;
+            CaptionText = caption != null ? caption.Value : GetCaption(MessageBoxImage.Error);
         }
     }
 }
