@@ -226,6 +226,9 @@ namespace MoNo.Studio
             @this = new FSharpRef<StudioAppContext>(null);
             @this.contents = this;
             setting = new VmViewportSetting();
+            // StudioCallbacks' static constructor sets the setting's file path, which Save uses
+            // later: it runs first, so the setting is loaded from the file it is saved to.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(StudioCallbacks).TypeHandle);
             setting.Load();
             isFocusClipEnabled = new Reactive<bool>(false);
             isDebugInspectionEnabled = new Reactive<bool>(false);
