@@ -13,7 +13,7 @@ namespace MoNo.Studio.Start
         /// <summary>
         /// App.xaml opens MainWindow; on its first activation the window gets the studio's context,
         /// the context the viewport's scene graph, the receiver the context's messenger, and the scene
-        /// graph the current document's entries (following each new document).
+        /// graph a root entry over the current document's entries (following each new document).
         /// </summary>
         [STAThread]
         static int Main()
@@ -26,7 +26,11 @@ namespace MoNo.Studio.Start
                 ((ISceneGraphContext)context).SceneGraph = sceneGraph;
                 window.Viewport.MessageReceiver.Messenger = context.Messenger;
                 BindToSource(sceneGraph, context);
-                BindingOperations.SetBinding(sceneGraph, Node.EntriesSourceProperty, new Binding("Document.Val.Entries") { Source = context });
+                // The document's entries hang under one root entry of the scene graph, the layout
+                // QuickAppWorkflow.RemoveEntryFromParent deletes from.
+                var root = new Entry();
+                BindingOperations.SetBinding(root, Node.EntriesSourceProperty, new Binding("Document.Val.Entries") { Source = context });
+                sceneGraph.Entries.Add(root);
             });
         }
 
