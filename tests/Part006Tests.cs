@@ -160,6 +160,27 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void DocumentProgressStepsAddUpToTheWhole()
+        {
+            // MoNo.IO.Serialization hands IProgressToken.Notify(stepweight) in as the callback.
+            var registry = new SerializerRegistry();
+            var steps = new List<double>();
+            var path = Path.GetTempFileName();
+            try
+            {
+                registry.WriteDocumentProgressive(path, new object[] { new object[0], new object[0] }, steps.Add);
+                Assert.Equal(1.0, steps.Sum(), 9);
+                steps.Clear();
+                registry.ReadDocumentProgressive(path, steps.Add);
+                Assert.Equal(1.0, steps.Sum(), 9);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void SerializerLookupWalksBaseTypes()
         {
             var registry = new SerializerRegistry();

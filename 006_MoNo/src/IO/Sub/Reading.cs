@@ -47,7 +47,7 @@ namespace MoNo.IO.Sub
                         throw new InvalidFormatException();
                     }
                     _objects.Add(ser.Read(reader, this));
-                    notifyProgress((i + 1.0) / count);
+                    notifyProgress(1.0 / count);
                 }
                 return GetObject(reader.ReadInt32());
             }

@@ -60,7 +60,8 @@ namespace MoNo.IO.Sub
                     writer.Write(ser.FormatVersion);
                     ser.Write(writer, order[i], this);
                     _keys.Add(order[i], i);
-                    notifyProgress((i + 1.0) / order.Count);
+                    // One equal step an object: the callback adds steps, as IProgressToken.Notify does.
+                    notifyProgress(1.0 / order.Count);
                 }
                 writer.Write(GetKey(target));
                 writer.Flush();
