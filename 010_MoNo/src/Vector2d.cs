@@ -141,18 +141,6 @@ namespace MoNo {
       return Math.Atan2(Det(v1, v2), Dot(v1, v2));
     }
 
-    public static bool IsInfinity(Vector2d v) {
-      return double.IsInfinity(v.X) || double.IsInfinity(v.Y);
-    }
-
-    public static bool IsNaN(Vector2d v) {
-      return double.IsNaN(v.X) || double.IsNaN(v.Y);
-    }
-
-    public static bool IsInvalid(Vector2d v) {
-      return IsNaN(v) || IsInfinity(v);
-    }
-
     public static readonly Vector2d Ex = new Vector2d(1, 0);
 
     public static readonly Vector2d Ey = new Vector2d(0, 1);
@@ -165,28 +153,6 @@ namespace MoNo {
     public static Vector2d Zero {
       get {
         return new Vector2d(0, 0);
-      }
-    }
-
-    public static readonly BaseVectors Basis = new BaseVectors();
-
-    public struct BaseVectors {
-
-      public Vector2d this[int i] {
-        get {
-          // Integer index is cast to CodAxis; unknown values fall to Zero.
-          return this[(CodAxis) i];
-        }
-      }
-
-      public Vector2d this[CodAxis axis] {
-        get {
-          switch (axis) {
-            case CodAxis.X: return Ex;
-            case CodAxis.Y: return Ey;
-            default: return Zero;
-          }
-        }
       }
     }
 

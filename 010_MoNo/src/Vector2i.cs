@@ -77,12 +77,6 @@ namespace MoNo {
 
     public static readonly Vector2i One = new Vector2i(1, 1);
 
-    public static Vector2i Zero {
-      get {
-        return new Vector2i(0, 0);
-      }
-    }
-
     public override string ToString() {
       return string.Format("({0}, {1})", x, y);
     }

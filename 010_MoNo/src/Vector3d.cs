@@ -170,18 +170,6 @@ namespace MoNo {
       return Math.Atan2((v1 * v2).Length, Dot(v1, v2));
     }
 
-    public static bool IsInfinity(Vector3d v) {
-      return double.IsInfinity(v.X) || double.IsInfinity(v.Y) || double.IsInfinity(v.Z);
-    }
-
-    public static bool IsNaN(Vector3d v) {
-      return double.IsNaN(v.X) || double.IsNaN(v.Y) || double.IsNaN(v.Z);
-    }
-
-    public static bool IsInvalid(Vector3d v) {
-      return IsNaN(v) || IsInfinity(v);
-    }
-
     public static readonly Vector3d Ex = new Vector3d(1, 0, 0);
 
     public static readonly Vector3d Ey = new Vector3d(0, 1, 0);
@@ -189,8 +177,6 @@ namespace MoNo {
     public static readonly Vector3d Ez = new Vector3d(0, 0, 1);
 
     public static readonly Vector3d One = new Vector3d(1, 1, 1);
-
-    public static readonly Vector3d NaN = new Vector3d(double.NaN, double.NaN, double.NaN);
 
     public static Vector3d Zero {
       get {

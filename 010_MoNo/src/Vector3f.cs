@@ -151,21 +151,8 @@ namespace MoNo {
       return v1.X * v2.X + v1.Y * v2.Y + v1.Z * v2.Z;
     }
 
-    public static double AngleOf(Vector3f v1, Vector3f v2) {
-      // Unsigned angle between v1 and v2 in radians, in the range 0 to π.
-      return Math.Atan2((v1 * v2).Length, Dot(v1, v2));
-    }
-
-    public static bool IsInfinity(Vector3f v) {
-      return float.IsInfinity(v.X) || float.IsInfinity(v.Y) || float.IsInfinity(v.Z);
-    }
-
     public static bool IsNaN(Vector3f v) {
       return float.IsNaN(v.X) || float.IsNaN(v.Y) || float.IsNaN(v.Z);
-    }
-
-    public static bool IsInvalid(Vector3f v) {
-      return IsNaN(v) || IsInfinity(v);
     }
 
     public static readonly Vector3f Ex = new Vector3f(1, 0, 0);

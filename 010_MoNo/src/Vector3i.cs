@@ -87,12 +87,6 @@ namespace MoNo {
 
     public static readonly Vector3i One = new Vector3i(1, 1, 1);
 
-    public static Vector3i Zero {
-      get {
-        return new Vector3i(0, 0, 0);
-      }
-    }
-
     public override string ToString() {
       return string.Format("({0}, {1}, {2})", x, y, z);
     }
