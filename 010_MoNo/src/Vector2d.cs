@@ -36,34 +36,9 @@ namespace MoNo {
 
     #endregion
 
-    public double this[int i] {
-      get {
-        switch (i) {
-          case 0:  return x;
-          case 1:  return y;
-          // An index other than 0 or 1 reads NaN and does not throw.
-          default: return double.NaN;
-        }
-      }
-      set {
-        switch (i) {
-          case 0:  x = value; break;
-          // Other indices are ignored on write.
-          case 1:  y = value; break;
-        }
-      }
-    }
-
     public Vector2d(double vx, double vy) {
       x = vx;
       y = vy;
-    }
-
-    /// <summary>
-    /// Needs at least two elements; only the first two are used.
-    /// </summary>
-    public Vector2d(double[] v)
-      : this(v[0], v[1]) {
     }
 
     public double LengthSquared {
@@ -91,16 +66,8 @@ namespace MoNo {
       return Normalize(Zero);
     }
 
-    public Vector2d Round(int digits) {
-      return new Vector2d(Math.Round(X, digits), Math.Round(Y, digits));
-    }
-
     public Vector3d To3d() {
       return new Vector3d(x, y, 0);
-    }
-
-    public static implicit operator double[](Vector2d v) {
-      return new double[] { v.X, v.Y };
     }
 
     public static Vector2d operator+(Vector2d v1, Vector2d v2) {

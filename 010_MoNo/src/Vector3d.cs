@@ -48,24 +48,6 @@ namespace MoNo {
 
     #endregion
 
-    public double this[int i] {
-      get {
-        switch (i) {
-          case 0:  return x;
-          case 1:  return y;
-          case 2:  return z;
-          default: return double.NaN;
-        }
-      }
-      set {
-        switch (i) {
-          case 0:  x = value; break;
-          case 1:  y = value; break;
-          case 2:  z = value; break;
-        }
-      }
-    }
-
     public Vector3d(double vx, double vy, double vz) {
       x = vx;
       y = vy;

@@ -48,24 +48,6 @@ namespace MoNo {
 
     #endregion
 
-    public float this[int i] {
-      get {
-        switch (i) {
-          case 0:  return x;
-          case 1:  return y;
-          case 2:  return z;
-          default: return float.NaN;
-        }
-      }
-      set {
-        switch (i) {
-          case 0:  x = value; break;
-          case 1:  y = value; break;
-          case 2:  z = value; break;
-        }
-      }
-    }
-
     public Vector3f(float vx, float vy, float vz) {
       x = vx;
       y = vy;
@@ -94,16 +76,6 @@ namespace MoNo {
     public Vector3f Normalize() {
       // A zero vector normalizes to Zero.
       return Normalize(Zero);
-    }
-
-    public Vector3f Round(int digits) {
-      // Rounding is done in double, then narrowed back to float.
-      return new Vector3f((float) Math.Round(X, digits), (float) Math.Round(Y, digits),
-                          (float) Math.Round(Z, digits));
-    }
-
-    public Vector2f To2d() {
-      return new Vector2f(x, y);
     }
 
     public static implicit operator float[](Vector3f v) {
