@@ -115,6 +115,26 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void WheelForwarderLeavesAControlWithoutAWindowAlone()
+        {
+            var control = new Control();
+            var forwarder = new MessageForwarder(control, Api.WM_MOUSEWHEEL);
+            try
+            {
+                var m = Message.Create(IntPtr.Zero, Api.WM_MOUSEWHEEL, IntPtr.Zero, IntPtr.Zero);
+                Assert.False(forwarder.PreFilterMessage(ref m));
+                Assert.False(control.IsHandleCreated);
+                // A viewport closed with its window: the filter still sees wheel messages.
+                control.Dispose();
+                Assert.False(forwarder.PreFilterMessage(ref m));
+            }
+            finally
+            {
+                Application.RemoveMessageFilter(forwarder);
+            }
+        }
+
+        [Fact]
         public void ViewCommandsRunOnlyOnAView()
         {
             Assert.False(Commands.ViewFit.CanExecute(null));

@@ -23,7 +23,7 @@ namespace MoNo.Wpf
 
 		public bool PreFilterMessage(ref Message m)
 		{
-			if (m.Msg != _message || m.HWnd == _control.Handle || !_control.IsHandleCreated || !_control.Visible)
+			if (m.Msg != _message || !_control.IsHandleCreated || m.HWnd == _control.Handle || !_control.Visible)
 				return false;
 			// The wheel message carries the cursor position in screen coordinates.
 			var lparam = m.LParam.ToInt64();
