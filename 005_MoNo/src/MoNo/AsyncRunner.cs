@@ -8,8 +8,8 @@ using Adapters;
 namespace MoNo
 {
     /// <summary>
-    /// Runs asyncs in the background one run at a time, with a cancellation token that Cancel
-    /// trips, and hands their results back to the UI thread it was created on.
+    /// Runs asyncs in the background, with a cancellation token that Cancel trips, and hands
+    /// their results back to the UI thread it was created on; IsBusy while any run is going.
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
