@@ -256,6 +256,29 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void StepThrowingAfterAWaitReachesTheErrorCallback()
+        {
+            var cont = Computations.cont;
+            var clicks = new FSharpEvent<int>();
+            var log = new Log();
+            log.Run(cont.Bind(Cont.ofObservable<int>(clicks.Publish), F<int, Cont<ISession, Unit>>(_ => { throw new Failure(); })));
+            clicks.Trigger(1);
+            Assert.Equal(new[] { "start", "finish", "error boom" }, log.Events);
+
+            var done = new ManualResetEventSlim();
+            string end = null;
+            Cont.execute<ISession>(false,
+                F<Unit, Unit>(_ => { end = "completed"; done.Set(); return null; }),
+                F<Exception, Unit>(e => { end = "error " + e.Message; done.Set(); return null; }),
+                F<Unit, Unit>(_ => { end = "canceled"; done.Set(); return null; }),
+                F<ISession, Unit>(s => null),
+                F<ISession, Unit>(s => null),
+                cont.Bind(Cont.ofAsync(new AsyncRunner(), FSharpAsync.Sleep(10)), F<Unit, Cont<ISession, Unit>>(_ => { throw new Failure(); })));
+            Assert.True(done.Wait(5000));
+            Assert.Equal("error boom", end);
+        }
+
+        [Fact]
         public void CommandRunsWorkflowAndFollowsCanExecute()
         {
             var arg = new Reactive<FSharpOption<string>>(null);

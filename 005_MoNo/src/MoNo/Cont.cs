@@ -67,7 +67,15 @@ namespace MoNo
             {
                 var session = new ChainedSession(runner.Cancel);
                 runner.StartWithContinuations(computation,
-                    FSharpFunc<T, Unit>.FromConverter(x => { session.Continue(successor.OnContinue(x)); return null; }),
+                    FSharpFunc<T, Unit>.FromConverter(x =>
+                    {
+                        // A step after the wait that throws ends the workflow with an error.
+                        FSharpOption<ISession> next;
+                        try { next = successor.OnContinue(x); }
+                        catch (Exception e) { session.Continue(null); successor.OnError(e); return null; }
+                        session.Continue(next);
+                        return null;
+                    }),
                     FSharpFunc<Exception, Unit>.FromConverter(e => { session.Continue(null); successor.OnError(e); return null; }),
                     FSharpFunc<Unit, Unit>.FromConverter(_ => { session.Continue(null); successor.OnCancel(); return null; }));
                 return FSharpOption<ISession>.Some(session);
@@ -152,8 +160,10 @@ namespace MoNo
 
             public void OnNext(T value)
             {
-                if (Finish())
-                    next = successor.OnContinue(value);
+                if (!Finish())
+                    return;
+                try { next = successor.OnContinue(value); }
+                catch (Exception e) { successor.OnError(e); }
             }
 
             public void OnError(Exception error)
