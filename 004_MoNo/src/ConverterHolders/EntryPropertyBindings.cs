@@ -979,8 +979,9 @@ namespace ConverterHolders
 			/// <summary>
 			/// Turning "specified" on copies the currently shown value into the option, so the
 			/// entry keeps what the panel already displayed (possibly inherited) instead of jumping
-			/// to a new value; turning it off stores None so the entry falls back to its ancestors
-			/// again.
+			/// to a new value; a Freezable (the material) is cloned, so later edits change this
+			/// entry alone and not the ancestor it was inherited from. Turning it off stores None
+			/// so the entry falls back to its ancestors again.
 			/// </summary>
 			public override Unit Invoke(bool x)
 			{
@@ -989,7 +990,11 @@ namespace ConverterHolders
 				// actual is read only when x is true, so clearing the flag never depends on the
 				// current effective value.
 				if (x)
-					val = FSharpOption<T>.Some(((IRef<T>)actual).Val);
+				{
+					T shown = ((IRef<T>)actual).Val;
+					System.Windows.Freezable freezable = shown as System.Windows.Freezable;
+					val = FSharpOption<T>.Some(freezable != null ? (T)(object)freezable.Clone() : shown);
+				}
 				else
 					val = null;
 
