@@ -26,6 +26,7 @@ namespace MoNo.Examples
             CoreUT.InitializePluginContainer(new CompositionContainer(new AssemblyCatalog(typeof(MoNo.Geometries.Scenes.Line3dSceneFactory).Assembly)));
             var view = new GLViewControl { Dock = DockStyle.Fill };
             view.SceneGraph.WorldScenes.Add(new AxisScene());
+            view.SceneGraph.Lights[0].Enabled = true;
             if (args.Length > 0)
             {
                 var mesh = Path.GetExtension(args[0]).ToLowerInvariant() == ".off" ?
