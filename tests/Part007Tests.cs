@@ -63,6 +63,22 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void SmoothedMeshAndPointNormalCloudReadBackEqual()
+        {
+            var mesh = new Mesh<Point3d>(new[] { new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(0, 1, 0), new Point3d(0, 0, 1) },
+                new[] { new Facet(0, 1, 2), new Facet(0, 2, 3) });
+            var smooth = Mesh.toSmooth(mesh);
+            // The cloud shares the mesh's vertex array: it is one key in the document.
+            var cloud = new Cloud<PointNormal3d>(smooth.Vertices);
+            var root = (object[])RoundTrip(new object[] { smooth, cloud });
+            var readMesh = (Mesh<PointNormal3d>)root[0];
+            var readCloud = (Cloud<PointNormal3d>)root[1];
+            Assert.Equal(smooth.Vertices.ToArray(), readMesh.Vertices.ToArray());
+            Assert.Equal(smooth.Facets.ToArray(), readMesh.Facets.ToArray());
+            Assert.Same(readMesh.Vertices, readCloud.Points);
+        }
+
+        [Fact]
         public void TriangleSoupReadsBackItsTriangles()
         {
             var t1 = new Triangle<Point3d>(new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(0, 1, 0));
@@ -162,6 +178,24 @@ namespace MoNo.Tests
                 Assert.NotEqual(0, pixels[8 * 4 + 1].R);
                 Assert.NotEqual(0, pixels[8 * 1 + 6].R);
                 Assert.Equal(0, pixels[8 * 7 + 7].R);
+            }
+        }
+
+        [Fact]
+        public void CloudReadFromTextDrawsItsPoints()
+        {
+            IntPtr hbitmap;
+            using (var con = MGL.CreateOffscreenContext(8, 8, out hbitmap))
+            {
+                // The first two points span the square [-1, 1]^2 that fills the viewport; the third
+                // projects onto the centre of pixel (2, 5).
+                var read = MoNo.Studio.StdPlugin.Formats.readCloud(new StringReader("-1 -1 0\n1 1 0\n-0.375 0.375 0\n"));
+                var cloud = ((FSharpChoice<Cloud<PointNormal3d>, Cloud<Point3d>>.Choice2Of2)((Result<FSharpChoice<Cloud<PointNormal3d>, Cloud<Point3d>>, Exception>.Ok)read).Item).Item;
+                MGL.ClearBuffers(new Color4f(0f, 0f, 0f, 1f), 1, 0);
+                SceneFactory.NewInstance(cloud).Draw(con.CreateSceneContext(cloud, new Size2i(8, 8)));
+                var pixels = MGL.ReadColorPixels3b(new Box2i(new Size2i(8, 8)));
+                Assert.NotEqual(0, pixels[8 * 5 + 2].R);
+                Assert.Equal(0, pixels[8 * 2 + 5].R);
             }
         }
 

@@ -52,4 +52,18 @@ namespace MoNo.Geometries {
 
     public override Guid TargetGuid { get { return guid; } }
   }
+  [System.ComponentModel.Composition.Export(typeof(ISerializer))]
+  [Serializable]
+  public class PointNormal3dImmutarraySerializer : ImmutarraySerializer<PointNormal3d> {
+    internal readonly Guid guid = new Guid("A33B9734-7C1B-4377-B70B-E2546A961C38");
+
+    public override Guid TargetGuid { get { return guid; } }
+  }
+  [System.ComponentModel.Composition.Export(typeof(ISerializer))]
+  [Serializable]
+  public class PointNormal3fImmutarraySerializer : ImmutarraySerializer<PointNormal3f> {
+    internal readonly Guid guid = new Guid("1EB5AC9E-A2E8-4E15-96C5-F39BE8BEA0AC");
+
+    public override Guid TargetGuid { get { return guid; } }
+  }
 }

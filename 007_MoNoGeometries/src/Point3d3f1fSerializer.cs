@@ -37,4 +37,18 @@ namespace MoNo.Geometries {
 
     public override Guid TargetGuid { get { return guid; } }
   }
+  [System.ComponentModel.Composition.Export(typeof(MoNo.IO.ISerializer))]
+  [Serializable]
+  public class PointNormal3dMeshSerializer : MeshSerializer_Ver1<PointNormal3d> {
+    internal readonly Guid guid = new Guid("ACCE80F9-9175-4944-80E1-FA659E9EDA66");
+
+    public override Guid TargetGuid { get { return guid; } }
+  }
+  [System.ComponentModel.Composition.Export(typeof(MoNo.IO.ISerializer))]
+  [Serializable]
+  public class PointNormal3fMeshSerializer : MeshSerializer_Ver1<PointNormal3f> {
+    internal readonly Guid guid = new Guid("7DAFDC3B-78A1-4373-BCFB-3C08AA0E3F50");
+
+    public override Guid TargetGuid { get { return guid; } }
+  }
 }

@@ -182,6 +182,38 @@ namespace MoNo.Geometries.Scenes {
   }
 
   [Serializable]
+  public class CloudSceneFactory<TPoint> : AbstractSceneFactory<Cloud<TPoint>> where TPoint : IPoint3d {
+    
+    protected override IScene Create(Cloud<TPoint> cloud, object[] _arg1) {
+      // The open generic type is not exported; the factories for the four point kinds below are.
+      return GraphicsUT.CreateScene(GLPrimType.Points, cloud.Points.Select<TPoint, Point3d>(delegate(TPoint point) {
+        return point.Position;
+      }).ToArray<Point3d>());
+    }
+    
+  }
+
+  [Serializable]
+  [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
+  public class Cloud3dSceneFactory : CloudSceneFactory<Point3d> {
+  }
+
+  [Serializable]
+  [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
+  public class Cloud3fSceneFactory : CloudSceneFactory<Point3f> {
+  }
+
+  [Serializable]
+  [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
+  public class CloudNormal3dSceneFactory : CloudSceneFactory<PointNormal3d> {
+  }
+
+  [Serializable]
+  [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
+  public class CloudNormal3fSceneFactory : CloudSceneFactory<PointNormal3f> {
+  }
+
+  [Serializable]
   [System.ComponentModel.Composition.Export(typeof(ISceneFactory))]
   public class ColoredMesh3fSceneFactory : AbstractSceneFactory<IMesh<ColoredPoint3f>> {
     
