@@ -71,6 +71,7 @@ namespace MoNo.Wpf.Controls {
             };
             encoder.Save(stream);
             stream.Flush();
+            stream.Position = 0;
             return System.Drawing.Image.FromStream(stream) as System.Drawing.Bitmap;
         }
 
