@@ -249,7 +249,7 @@ namespace MoNo.Wpf.Controls {
 
             // Comma-separated, zero-based indices into the full column list. Non-numeric entries
             // are skipped, so "0,2" hides the first and third columns.
-            string hideColumnsText = (string)args.NewValue;
+            string hideColumnsText = (string)args.NewValue ?? string.Empty;
             var colsToHide = new List<GridViewColumn>();
             foreach (var indexStr in hideColumnsText.Split(',')) {
                 int index;
