@@ -16,6 +16,7 @@ namespace MoNo.Wpf
 	{
 		private Breath _internal;
 		private HistoryRefCount<Memento> _refcount;
+		private List<T> _items = new List<T>();
 
 		public FreezableCollectionEx()
 		{
@@ -25,14 +26,29 @@ namespace MoNo.Wpf
 				// lose a reference to match.
 				if (_refcount.Value > 0)
 				{
+					// A reset carries no items, so the items held before it are the ones leaving.
+					if (e.Action == NotifyCollectionChangedAction.Reset) { _items.OfType<IMemorable>().ForEach(m => m.Release()); }
 					if (e.OldItems != null) { e.OldItems.OfType<IMemorable>().ForEach(m => m.Release()); }
 					if (e.NewItems != null) { e.NewItems.OfType<IMemorable>().ForEach(m => m.AddRef()); }
 				}
 				if (EnableUndoRedo)
 				{
 					// StartEdit may give null, in which case the change is not recorded.
-					_refcount.StartEdit(this)?.OnCollectionChanged(e);
+					var memento = _refcount.StartEdit(this);
+					if (e.Action == NotifyCollectionChangedAction.Reset)
+					{
+						// A reset is recorded as single-item removals of the items held before it.
+						for (int i = _items.Count - 1; i >= 0; i--)
+						{
+							memento?.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, _items[i], i));
+						}
+					}
+					else
+					{
+						memento?.OnCollectionChanged(e);
+					}
 				}
+				_items = this.ToList();
 			};
 			EnableUndoRedo = true;
 		}
@@ -146,7 +162,7 @@ namespace MoNo.Wpf
 								throw new NotSupportedException();
 							case NotifyCollectionChangedAction.Reset:
 								self.Clear();
-								foreach (T item in e.NewItems)
+								foreach (T item in e.NewItems ?? new T[0])
 								{
 									self.Add(item);
 								}
