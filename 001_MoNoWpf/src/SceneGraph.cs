@@ -165,7 +165,7 @@ namespace MoNo.Wpf
         if (e.OldValue != null)
         {
           // The old source's items are cleared from the selection before the new source is added.
-          self.SelectedEntries.Clear();
+          self._dcs2.Try(() => self.SelectedEntries.Clear());
           if (e.OldValue is INotifyCollectionChanged)
           {
             ((INotifyCollectionChanged)e.OldValue).CollectionChanged -= self.SelectedEntriesSourceChanged;
@@ -179,7 +179,7 @@ namespace MoNo.Wpf
           }
           // Only selectable, non-null entries are kept by AddRange, so the selection can hold
           // fewer items than the source.
-          self.SelectedEntries.AddRange(e.NewValue);
+          self._dcs2.Try(() => self.SelectedEntries.AddRange(e.NewValue));
         }
       });
     /// <summary>選択結果が格納されるコレクション。</summary>
