@@ -62,6 +62,10 @@ namespace MoNo.Ctrl {
 			if (self.TargetViews == null
 				|| self.TargetViews.Any(view => (object)view.SceneContext == (object)sc)) {
 				foreach (Handle handle in self.Handles) {
+					if (handle.TargetViews != null
+						&& !handle.TargetViews.Any(view => (object)view.SceneContext == (object)sc)) {
+						continue;
+					}
 					getScene(handle).Draw(sc);
 					DrawScenes(handle, getScene, sc);
 				}
