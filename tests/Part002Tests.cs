@@ -255,6 +255,17 @@ namespace MoNo.Tests
             Assert.False(running.IsSuspended);
             Assert.True(running.IsAttached);
             Assert.Same(running, driver.ActiveOperation);
+
+            // A suspended operation still ends on Abort: its scenes leave the view and it calls back.
+            var view = new Context();
+            var suspended = new Operation(view);
+            var ended = 0;
+            suspended.Run(() => ++ended);
+            suspended.Suspend();
+            suspended.Abort();
+            Assert.False(suspended.IsEntered);
+            Assert.Empty(view.Holder.WorldScenes);
+            Assert.Equal(1, ended);
         }
 
         [Fact]

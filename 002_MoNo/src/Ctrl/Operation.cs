@@ -393,10 +393,11 @@ public class Operation : BreathObject, IOperation, IViewEvents, ISceneHolder
     void Exit(bool aborted)
     {
         if (_terminate == null) return;
-        // A suspended operation is already detached, so Exit or Abort on it returns here and
-        // neither removes scenes nor calls back.
-        if (!Detach()) return;
+        // A suspended operation is already detached, so Exit or Abort on it skips only the detach
+        // and still removes scenes and calls back.
+        bool suspended = IsSuspended;
         IsEntered = false;
+        if (!Detach() && !suspended) return;
         RemoveScenes();
         // Succeeded fires only on a normal exit; Exited fires on both exit and abort.
         if (!aborted) CtrlUT.Fire(Succeeded, this);
