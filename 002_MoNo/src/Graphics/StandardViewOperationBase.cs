@@ -365,7 +365,7 @@ namespace MoNo.Graphics
 					
 					// Fits the larger relative side of the rectangle; ratios of 1% or less are
 					// ignored so a click does not zoom in sharply.
-					var ratio = Math.Min((Double)rectSize.X/(Double)scrSize.X, (Double)rectSize.Y/(Double)scrSize.Y);
+					var ratio = Math.Max((Double)rectSize.X/(Double)scrSize.X, (Double)rectSize.Y/(Double)scrSize.Y);
 					if( ratio > 0.01 )
 						frame.ViewingScale *= ratio;
 
