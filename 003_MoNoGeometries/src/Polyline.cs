@@ -100,11 +100,11 @@ namespace MoNo.Geometries {
 
     /// <summary>
     /// A closed loop of n points has n segments and an open line has n - 1, for example 4 points
-    /// give 4 or 3; an empty open polyline gives -1.
+    /// give 4 or 3; an empty open polyline gives 0.
     /// </summary>
     internal int Length {
       get {
-        return (self.points).Length - (self.isLoop ? 0 : 1);
+        return Math.Max(0, (self.points).Length - (self.isLoop ? 0 : 1));
       }
     }
 
@@ -127,7 +127,7 @@ namespace MoNo.Geometries {
     internal Segment<TPoint>[] ToArray() {
       var n = this.Length;
 
-      // A count of -1 from an empty open polyline lands here and throws instead of making an
+      // A negative count would land here and throw instead of making an
       // array.
       if (n < 0) {
         throw new System.ArgumentException(LanguagePrimitives.ErrorStrings.InputMustBeNonNegativeString, "count");
