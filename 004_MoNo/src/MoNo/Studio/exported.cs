@@ -140,8 +140,7 @@ namespace ConverterHolders
 
     internal static bool AreEqualViewportSettings(ViewportSetting setting, ViewportSetting other, IEqualityComparer comp, Unit unitVar)
     {
-      // Background colours and the display flags are hashed above but not compared here, so
-      // settings that differ only in those count as equal while their hashes may differ.
+      // Compares every field that the hash above covers, so equal settings hash alike.
       return setting.lightDiffuseStrength == other.lightDiffuseStrength
         && setting.lightSpecularStrength == other.lightSpecularStrength
         && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, setting.lightDirection, other.lightDirection)
@@ -150,7 +149,14 @@ namespace ConverterHolders
         && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, setting.backMaterialColor, other.backMaterialColor)
         && setting.materialSpecularStrength == other.materialSpecularStrength
         && setting.materialShininess == other.materialShininess
-        && setting.multiplyingFactor == other.multiplyingFactor;
+        && setting.multiplyingFactor == other.multiplyingFactor
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, setting.backgroundBottomColor, other.backgroundBottomColor)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, setting.backgroundTopColor, other.backgroundTopColor)
+        && setting.perspective == other.perspective
+        && setting.showAxis == other.showAxis
+        && setting.showEdges == other.showEdges
+        && setting.multiSelection == other.multiSelection
+        && setting.isIdlingSelectionEnabled == other.isIdlingSelectionEnabled;
     }
 
     internal static bool AreEqualColorSettings(ViewportSetting setting, ViewportSetting other, Unit unitVar)
