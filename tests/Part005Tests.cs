@@ -166,6 +166,17 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void DisposableReactiveDisposesOnlyTheValueItLets()
+        {
+            var kept = new Resource();
+            var reactive = new DisposableReactive<Resource>(kept) { NotifyEquivalent = true };
+            reactive.Val = kept;
+            Assert.False(kept.Disposed);
+            reactive.Val = new Resource();
+            Assert.True(kept.Disposed);
+        }
+
+        [Fact]
         public void ContUsingDisposesAndLinqSelectsMany()
         {
             var cont = Computations.cont;

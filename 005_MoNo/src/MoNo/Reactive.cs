@@ -118,10 +118,10 @@ public class DisposableReactive<a> : Reactive<a>, IDisposableReactive<a> where a
     }
 /// <summary>
 /// Runs only when Val actually changes, unless NotifyEquivalent is set. Assigning the same instance
-/// while NotifyEquivalent is true disposes that instance even though it is kept.
+/// while NotifyEquivalent is true does not dispose that instance, since it is kept.
 /// </summary>
 public override void OnPropertyChanging(a oldval, a _arg1) {
-        if (!(Object.ReferenceEquals((oldval), null))) {
+        if (!(Object.ReferenceEquals((oldval), null)) && !Object.ReferenceEquals(oldval, _arg1)) {
             a oldval1 = oldval;
             oldval1.Dispose();
         }
