@@ -86,8 +86,8 @@ namespace MoNo.Core
 			public void Rollback(ObservableCollection<T> self)
 			{
 				// Removes by position when the item is still there, otherwise by the first equal
-				// item; Equals on a null item throws.
-				if (_index < self.Count && self[_index].Equals(_newItem)) {
+				// item.
+				if (_index < self.Count && EqualityComparer<T>.Default.Equals(self[_index], _newItem)) {
 					self.RemoveAt(_index);
 				} else {
 					self.Remove(_newItem);
@@ -128,7 +128,7 @@ namespace MoNo.Core
 
 			public void Replay(ObservableCollection<T> self)
 			{
-				if (_index < self.Count && self[_index].Equals(_oldItem)) {
+				if (_index < self.Count && EqualityComparer<T>.Default.Equals(self[_index], _oldItem)) {
 					self.RemoveAt(_index);
 				} else {
 					self.Remove(_oldItem);
