@@ -147,11 +147,13 @@ namespace MoNo.Tests
             var path = Path.GetTempFileName();
             try
             {
-                registry.WriteDocument(path, new object[] { shared, 7, shared });
+                registry.WriteDocument(path, new object[] { shared, 7, shared, new[] { 3, 4 } });
                 var root = (object[])registry.ReadDocument(path);
                 Assert.Equal(7, root[1]);
                 Assert.Same(root[0], root[2]);
                 Assert.Equal(new object[] { 1, 2 }, (object[])root[0]);
+                // An array of a value type keeps its elements too.
+                Assert.Equal(new object[] { 3, 4 }, (object[])root[3]);
             }
             finally
             {

@@ -29,17 +29,16 @@ namespace MoNo.IO.Sub
 
         public IEnumerable<object> GetDependencies(object target)
         {
-            // Only arrays castable to object[] report elements. Any other array reports none and
-            // is written with zero keys.
-            var array = target as object[];
-            return array ?? Enumerable.Empty<object>();
+            // Every array reports its elements, boxed when the element type is a value type.
+            var array = target as Array;
+            return array == null ? Enumerable.Empty<object>() : array.Cast<object>();
         }
 
         public void Write(System.IO.BinaryWriter writer, object target, IWritingSession session)
         {
-            var array = target as object[];
+            var array = target as Array;
             writer.WriteMonoArray(
-                Array.ConvertAll(array ?? new object[0], item => session.GetKey(item)));
+                Array.ConvertAll(array == null ? new object[0] : array.Cast<object>().ToArray(), item => session.GetKey(item)));
         }
 
         public object Read(System.IO.BinaryReader reader, IReadingSession session)
