@@ -38,7 +38,7 @@ namespace MoNo.OpenGL
 		public unsafe delegate void PFNGLGENVERTEXARRAYSPROC (uint n, uint* arrays);
 		[System.Security.SuppressUnmanagedCodeSecurity()]
 		public unsafe delegate void PFNGLGETACTIVEATOMICCOUNTERBUFFERIVPROC (uint program, uint bufferIndex, uint pname, int* @params);
-		public unsafe delegate void PFNGLGETACTIVEATTRIBPROC (uint program, uint index, int maxLength, int* length, int* size, uint* type, char* name);
+		public unsafe delegate void PFNGLGETACTIVEATTRIBPROC (uint program, uint index, int maxLength, int* length, int* size, uint* type, byte* name);
 		[System.Security.SuppressUnmanagedCodeSecurity()]
 		public unsafe delegate void PFNGLGETACTIVESUBROUTINENAMEPROC (uint program, uint shadertype, uint index, uint bufsize, uint* length, byte* name);
 		[System.Security.SuppressUnmanagedCodeSecurity()]
@@ -51,7 +51,7 @@ namespace MoNo.OpenGL
 		public unsafe delegate void PFNGLGETACTIVEUNIFORMBLOCKNAMEPROC (uint program, uint uniformBlockIndex, uint bufSize, uint* length, byte* uniformBlockName);
 		[System.Security.SuppressUnmanagedCodeSecurity()]
 		public unsafe delegate void PFNGLGETACTIVEUNIFORMNAMEPROC (uint program, uint uniformIndex, uint bufSize, uint* length, byte* uniformName);
-		public unsafe delegate void PFNGLGETACTIVEUNIFORMPROC (uint program, uint index, int maxLength, int* length, int* size, uint* type, char* name);
+		public unsafe delegate void PFNGLGETACTIVEUNIFORMPROC (uint program, uint index, int maxLength, int* length, int* size, uint* type, byte* name);
 		[System.Security.SuppressUnmanagedCodeSecurity()]
 		public unsafe delegate void PFNGLGETACTIVEUNIFORMSIVPROC (uint program, uint uniformCount, uint* uniformIndices, uint pname, int* @params);
 		/// <summary>
@@ -59,7 +59,7 @@ namespace MoNo.OpenGL
 		/// were written. shaders needs room for maxCount uints.
 		/// </summary>
 		public unsafe delegate void PFNGLGETATTACHEDSHADERSPROC (uint program, int maxCount, out int count, uint* shaders);
-		public unsafe delegate int PFNGLGETATTRIBLOCATIONPROC (uint program, char* name);
+		public unsafe delegate int PFNGLGETATTRIBLOCATIONPROC (uint program, byte* name);
 		[System.Security.SuppressUnmanagedCodeSecurity()]
 		public unsafe delegate void PFNGLGETBOOLEANI_VPROC (uint target, uint index, bool* data);
 		[System.Security.SuppressUnmanagedCodeSecurity()]
