@@ -707,9 +707,11 @@ namespace MoNo.OpenGL
         public unsafe delegate void GetRenderbufferParameteriv(UInt32 target, UInt32 pname, Int32* parameters);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
+        [return: MarshalAs(UnmanagedType.I1)]
         public delegate Boolean IsFramebuffer(UInt32 framebuffer);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
+        [return: MarshalAs(UnmanagedType.I1)]
         public delegate Boolean IsRenderbuffer(UInt32 renderbuffer);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
