@@ -31,6 +31,6 @@ namespace MoNo.OpenGL
         /// <summary>attachment: stencil</summary>
         Stencil = 0x8D20,
         /// <summary>attachment: depth and stencil</summary>
-        DepthStencil = 0x8D21,
+        DepthStencil = 0x821A,
     }
 }
