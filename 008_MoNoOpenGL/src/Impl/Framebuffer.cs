@@ -162,17 +162,17 @@ namespace MoNo.OpenGL.Impl
 		internal void BindInternal()
 		{
 			// Waits for pending GL work before switching targets, then re-applies every attachment
-			// and sets draw buffers to the attached textures in dictionary order.
+			// and sets draw buffers to the attached colour textures in dictionary order.
 			GL.glFinish();
 			GL.glBindFramebuffer(GLConstFBO.GL_FRAMEBUFFER, _fbo);
-			var types = new GLAttachment[_textures.Count];
-			int i = 0;
+			var types = new List<GLAttachment>();
 			foreach (var att in _textures)
 			{
 				glFramebufferTexture2D(att.Key, att.Value);
-				types[i++] = att.Key;
+				if (att.Key != GLAttachment.Depth && att.Key != GLAttachment.Stencil && att.Key != GLAttachment.DepthStencil)
+					types.Add(att.Key);
 			}
-			glDrawBuffers(types);
+			glDrawBuffers(types.ToArray());
 			foreach (var att in _renbufs)
 			{
 				glFramebufferRenderbuffer(att.Key, att.Value);
