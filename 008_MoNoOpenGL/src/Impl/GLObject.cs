@@ -43,7 +43,7 @@ namespace MoNo.OpenGL.Impl
 			GC.SuppressFinalize(this);
 			// Each per-context state is disposed first and then the shared action runs. The
 			// finalizer takes this same path.
-			foreach (MGL.IContextual e in _contextuals.Values) e.Dispose();
+			foreach (MGL.IContextual e in _contextuals.Values) if (e != null) e.Dispose();
 			_contextuals.Clear();
 			_disposeAction();
 		}
