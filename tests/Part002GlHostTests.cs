@@ -137,5 +137,20 @@ namespace MoNo.Tests
                 }
             }
         });
+
+        [Fact]
+        public void DisposingAContextFreesItsObjectsInItAndKeepsTheCurrentOne() => OnUiThread(() =>
+        {
+            IntPtr hbitmap;
+            using (var first = MGL.CreateOffscreenContext(8, 8, out hbitmap))
+            using (var second = MGL.CreateOffscreenContext(8, 8, out hbitmap))
+            {
+                MGL.IContext freedIn = null;
+                first.PostDisposer(() => freedIn = MGL.CurrentContext);
+                first.Dispose();
+                Assert.Same(first, freedIn);
+                Assert.Same(second, MGL.CurrentContext);
+            }
+        });
     }
 }

@@ -186,9 +186,17 @@ namespace MoNo.OpenGL
                 // context they need is deleted.
                 if (_rc != IntPtr.Zero)
                 {
-                    CleanUp();
+                    var prev = _current;
+                    if (prev == this || MakeCurrent())
+                    {
+                        CleanUp();
+                    }
                     WGL.wglDeleteContext(_rc);
                     _rc = IntPtr.Zero;
+                    if (prev != null && prev != this && prev.RC != IntPtr.Zero)
+                    {
+                        prev.MakeCurrent();
+                    }
                 }
             }
         }
