@@ -262,6 +262,8 @@ namespace MoNo.OpenGL
 
         private static int GetInternalFormat(GLTextureType type)
         {
+            if ((type & GLTextureType.FormatMask) == GLTextureType.FormatDepthStencil) return (int)GLPixelFormat.DepthStencil;
+
             // For depth formats the type picks the precision; Byte falls back to an unsized depth
             // format.
             if ((type & GLTextureType.FormatMask) == GLTextureType.FormatDepth)
