@@ -53,16 +53,20 @@ namespace MoNo.Studio.Views
         /// </summary>
         static void RemoveKeyBindings(Window window, IEnumerable<MenuItem> items)
         {
-            // Only the top-level items are read here, so shortcuts of items inside folder menus
-            // are not collected for removal.
+            // Folder menus are walked recursively, so shortcuts of nested items are collected too.
             var keys = new HashSet<Tuple<Key, ModifierKeys>>(
-                items.SelectMany(item => OptionModule.ToList(item.ShortcutKey)));
+                LeafItems(items).SelectMany(item => OptionModule.ToList(item.ShortcutKey)));
             // Matches are copied to an array first because the window's binding collection cannot
             // change while it is enumerated.
             var bindings = window.InputBindings.OfType<KeyBinding>()
                 .Where(binding => keys.Contains(Tuple.Create(binding.Key, binding.Modifiers)))
                 .ToArray();
             CoreUT.ForEach<KeyBinding>(bindings, binding => window.InputBindings.Remove(binding));
+        }
+
+        static IEnumerable<MenuItem> LeafItems(IEnumerable<MenuItem> items)
+        {
+            return items.SelectMany(item => item.IsFolderMenu ? LeafItems(item.Items) : new[] { item });
         }
 
         /// <summary>
