@@ -56,7 +56,7 @@ namespace MoNo
         /// Goes through the point-set constructor rather than the ranges of the float box, so both
         /// corners are widened to double first.
         /// </summary>
-        public Box3d(Box3f box) : this(new Point3d[] { (Point3d)box.Lower, (Point3d)box.Upper }) { }
+        public Box3d(Box3f box) : this(box.IsNull ? new Point3d[0] : new Point3d[] { (Point3d)box.Lower, (Point3d)box.Upper }) { }
 
         #endregion
 
@@ -425,6 +425,8 @@ namespace MoNo
         /// </summary>
         public static implicit operator Box3d(Box3f box)
         {
+            if (box.IsNull)
+                return Box3d.Null;
             return new Box3d(
                 new Point3d[] { (Point3d)box.Lower, (Point3d)box.Upper });
         }
