@@ -147,11 +147,16 @@ namespace MoNo {
          // check if we are dealing with a point to point distance
          if(System.Double.IsNaN(t1) || System.Double.IsInfinity(t1) 
             || System.Double.IsNaN(t2) || System.Double.IsInfinity(t2)) {
-            // In the fallback, this line is pinned at its origin and only t2 is solved. The result
-            // is the point to line distance from Origin, or the point to point distance if both
-            // directions are zero.
-            t1 = 0;
-            line.Project(this.Origin, out t2);
+            // In the fallback, the other line is pinned at its origin if its direction is zero,
+            // else this line is, and only the remaining parameter is solved. The result is a point
+            // to line distance, or the point to point distance if both directions are zero.
+            if(c == 0) {
+               t2 = 0;
+               t1 = a == 0 ? 0 : ProjectionParam(line.Origin);
+            } else {
+               t1 = 0;
+               line.Project(this.Origin, out t2);
+            }
          }
 
          Point3d p1 = this.Position(t1);
