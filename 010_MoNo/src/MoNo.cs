@@ -821,9 +821,9 @@ namespace MoNo
 		/// </summary>
 		public static AngularRange operator &( AngularRange r1, AngularRange r2 )
 		{
-			// The two bounds pass through the params constructor, so they are put back into order.
-			// The result is a bounding range of the two values, not an inverted Null.
-			return new AngularRange( Angular.Max(r1.Lower, r2.Lower), Angular.Min(r1.Upper, r2.Upper) );
+			// The two bounds are stored as they are, so disjoint ranges give an inverted range
+			// and IsNull is true.
+			return new AngularRange { _lower = Angular.Max(r1.Lower, r2.Lower), _upper = Angular.Min(r1.Upper, r2.Upper) };
 		}
 
 
