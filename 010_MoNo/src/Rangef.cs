@@ -153,6 +153,7 @@ namespace MoNo {
             return this == (Rangef) obj;
         }
         public override int GetHashCode() {
+            if(IsNull) return 0;
             return(Lower + Upper).GetHashCode();
         }
 
