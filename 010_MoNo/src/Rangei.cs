@@ -155,8 +155,8 @@ namespace MoNo {
             return this == (Rangei) obj;
         }
         public override int GetHashCode() {
-            // Wraps silently on overflow; all null intervals compare equal but may hash
-            // differently.
+            // Wraps silently on overflow; all null intervals compare equal and share one hash.
+            if(IsNull) return 0;
             return(Lower + Upper).GetHashCode();
         }
 
