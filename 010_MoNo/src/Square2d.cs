@@ -87,7 +87,7 @@ namespace MoNo {
 
     public Circle2d BoundingCircle {
       get {
-        return new Circle2d(Center, _size / 2);
+        return new Circle2d(Center, _size * Math.Sqrt(0.5));
       }
     }
 
