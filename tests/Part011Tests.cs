@@ -31,6 +31,19 @@ namespace MoNo.Tests
             // Space, comma and tab separate values; lines of fewer than three values are skipped.
             var cloud = Assert.IsType<CloudChoice.Choice2Of2>(Ok(Read("# header\n1 2 3\n\n4,5\t6\n"))).Item;
             Assert.Equal(new[] { new Point3d(1, 2, 3), new Point3d(4, 5, 6) }, cloud.Points.ToArray());
+
+            // Dot decimals read alike under a comma-decimal culture.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                cloud = Assert.IsType<CloudChoice.Choice2Of2>(Ok(Read("1.5 2 3\n"))).Item;
+                Assert.Equal(new[] { new Point3d(1.5, 2, 3) }, cloud.Points.ToArray());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

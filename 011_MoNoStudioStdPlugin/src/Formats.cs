@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.IO;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
@@ -93,9 +94,9 @@ namespace MoNo.Studio.StdPlugin
         {
             public override double[] Invoke(string[] tokens)
             {
-                // Uses the current culture, so a comma-decimal locale misreads "1.5"; any
+                // Uses the invariant culture, so "1.5" reads the same in every locale; any
                 // non-numeric token throws FormatException and fails the whole import.
-                return Array.ConvertAll<string, double>(tokens, double.Parse);
+                return Array.ConvertAll<string, double>(tokens, t => double.Parse(t, CultureInfo.InvariantCulture));
             }
         }
 
