@@ -493,6 +493,7 @@ namespace App.Interop
                 
                 if (cr.Length == 0)
                 {
+                    MoNo.OpenGL.GL.glEndList();
                     return false;
                 }
                 else
