@@ -176,9 +176,8 @@ namespace MoNo {
             return this == (Range) obj;
         }
         public override int GetHashCode() {
-            // Lower + Upper hashes every null interval consistently only for those from the
-            // default constructor; other null intervals compare equal via == but may hash
-            // differently.
+            // All null intervals compare equal via ==, so they share one hash.
+            if(IsNull) return 0;
             return(Lower + Upper).GetHashCode();
         }
 
