@@ -53,6 +53,18 @@ namespace MoNo.Tests
         }
 
         [Fact]
+        public void NullBoundsStayNullAndHashAlike()
+        {
+            Assert.True(((Box3d)Box3f.Null).IsNull);
+            Assert.True(new Box3d(Box3f.Null).IsNull);
+            Assert.True((new AngularRange(Angular.FromRadian(0), Angular.FromRadian(1)) & new AngularRange(Angular.FromRadian(2), Angular.FromRadian(3))).IsNull);
+            // A null interval from disjoint ranges equals the static Null, so a set holding Null finds it.
+            Assert.Contains(new Range(0, 1) & new Range(2, 3), new System.Collections.Generic.HashSet<Range> { Range.Null });
+            Assert.Contains(new Rangef(0, 1) & new Rangef(2, 3), new System.Collections.Generic.HashSet<Rangef> { Rangef.Null });
+            Assert.Contains(new Rangei(0, 1) & new Rangei(5, 6), new System.Collections.Generic.HashSet<Rangei> { Rangei.Null });
+        }
+
+        [Fact]
         public void TypeConvertersReadBackToString()
         {
             object[] values = { new Vector3d(1.5, -2, 3), new Vector2d(0.25, 4), new Vector3i(1, 2, -3),
