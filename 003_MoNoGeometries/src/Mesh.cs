@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core.CompilerServices;
 using MoNo;
 using MoNo.Geometries;
 using MoNo.Geometries.CG;
-using c.o.Geometries;
+using MoNo.Geometries.Startup;
 namespace MoNo.Geometries
 {
   [CompilationMapping(SourceConstructFlags.Module)]

@@ -623,7 +623,7 @@ namespace MoNo {
       // This exposes the shared mutable log. Changes must happen on the UI thread because the
       // collection raises change notifications.
       get {
-        return global::u.aa.DebugTrace.Objects;
+        return global::MoNo.Startup.DebugTrace.Objects;
       }
     }
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
@@ -631,14 +631,14 @@ namespace MoNo {
       // This is a read-only view over the same collection, so bound views see every add and clear
       // without being able to change the log.
       get {
-        return global::u.aa.DebugTrace.ReadOnlyObjects;
+        return global::MoNo.Startup.DebugTrace.ReadOnlyObjects;
       }
     }
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     public static global::MoNo.Reactive<bool> isEnabled {
       get {
         // The switch starts out false, so nothing is logged until it is set.
-        return global::u.aa.DebugTrace.IsEnabledSwitch;
+        return global::MoNo.Startup.DebugTrace.IsEnabledSwitch;
       }
     }
     public static void clear() {
@@ -664,7 +664,7 @@ namespace MoNo {
       get {
         // This is the same Reactive instance as isEnabled, so subscribing here observes the switch
         // itself.
-        return global::u.aa.DebugTrace.IsEnabledValue;
+        return global::MoNo.Startup.DebugTrace.IsEnabledValue;
       }
     }
     [global::System.Serializable()]
@@ -707,7 +707,7 @@ namespace MoNo {
     }
   }
 }
-namespace u.aa {
+namespace MoNo.Startup {
   internal static class DebugTrace {
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly global::System.Collections.ObjectModel.ObservableCollection<object> Objects = new global::System.Collections.ObjectModel.ObservableCollection<object>();
@@ -723,11 +723,11 @@ namespace u.aa {
       // This relies on the Objects field initializer having run already. Field initializers
       // execute before this constructor body, so the read-only view wraps the same collection that
       // objects returns.
-      global::u.aa.DebugTrace.ReadOnlyObjects = new global::System.Collections.ObjectModel.ReadOnlyObservableCollection<object>(global::MoNo.DebugTrace.objects);
-      global::u.aa.DebugTrace.IsEnabledSwitch = new global::MoNo.Reactive<bool>(false);
+      global::MoNo.Startup.DebugTrace.ReadOnlyObjects = new global::System.Collections.ObjectModel.ReadOnlyObservableCollection<object>(global::MoNo.DebugTrace.objects);
+      global::MoNo.Startup.DebugTrace.IsEnabledSwitch = new global::MoNo.Reactive<bool>(false);
       // This must stay after the switch is created on the line above. isEnabled reads
       // IsEnabledSwitch, and reading it earlier would store null here.
-      global::u.aa.DebugTrace.IsEnabledValue = global::MoNo.DebugTrace.isEnabled;
+      global::MoNo.Startup.DebugTrace.IsEnabledValue = global::MoNo.DebugTrace.isEnabled;
       // Whenever the switch turns off, the handler posts a clear, so the log never keeps entries
       // from an earlier tracing session. Turning it on adds nothing.
       global::Microsoft.FSharp.Control.CommonExtensions.AddToObservable<bool>((global::System.IObservable<bool>) (object) global::MoNo.DebugTrace.isEnabledValue, (global::Microsoft.FSharp.Core.FSharpFunc<bool, global::Microsoft.FSharp.Core.Unit>) (new global::MoNo.DebugTrace.EnabledChangedHandler()));

@@ -7,37 +7,37 @@ namespace MoNo
     public static partial class Computations
     {
         /// <summary>
-        /// Every builder property returns one shared instance created once in u.aa.Computations, so
+        /// Every builder property returns one shared instance created once in Startup.Computations, so
         /// callers never get a fresh builder.
         /// </summary>
         public static MaybeBuilder maybe
         {
-            get { return u.aa.Computations.Maybe; }
+            get { return Startup.Computations.Maybe; }
         }
 
         public static ReactiveOptionBuilder maybeR
         {
-            get { return u.aa.Computations.MaybeR; }
+            get { return Startup.Computations.MaybeR; }
         }
 
         public static EitherBuilder either
         {
-            get { return u.aa.Computations.Either; }
+            get { return Startup.Computations.Either; }
         }
 
         public static ReactiveBuilder reactive
         {
-            get { return u.aa.Computations.Reactive; }
+            get { return Startup.Computations.Reactive; }
         }
 
         public static ProgressBuilder progress
         {
-            get { return u.aa.Computations.Progress; }
+            get { return Startup.Computations.Progress; }
         }
 
         public static Cont.Builder cont
         {
-            get { return u.aa.Computations.ContBuilder; }
+            get { return Startup.Computations.ContBuilder; }
         }
 
         #region [ProgressBuilder]
@@ -100,7 +100,7 @@ namespace MoNo
     }
 }
 
-namespace u.aa
+namespace MoNo.Startup
 {
     internal static class Computations
     {

@@ -492,22 +492,22 @@ namespace MoNo.Studio
         {
             internal static Format MoNo
             {
-                get { return global::c.k.Studio.QuickAppPlugins.RailBinaryFormat; }
+                get { return global::MoNo.Studio.Startup.QuickAppPlugins.RailBinaryFormat; }
             }
 
             internal static Format STL
             {
-                get { return global::c.k.Studio.QuickAppPlugins.StlFormat; }
+                get { return global::MoNo.Studio.Startup.QuickAppPlugins.StlFormat; }
             }
 
             internal static Format OBJ
             {
-                get { return global::c.k.Studio.QuickAppPlugins.ObjFormat; }
+                get { return global::MoNo.Studio.Startup.QuickAppPlugins.ObjFormat; }
             }
 
             internal static Format OFF
             {
-                get { return global::c.k.Studio.QuickAppPlugins.OffFormat; }
+                get { return global::MoNo.Studio.Startup.QuickAppPlugins.OffFormat; }
             }
         }
     }

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using MoNo.Geometries.CG;
-namespace c.o.Geometries
+namespace MoNo.Geometries.Startup
 {
   /// <summary>
   /// Holds shared empty instances built once by the static constructor.

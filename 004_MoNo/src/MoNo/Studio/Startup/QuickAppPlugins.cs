@@ -1,6 +1,6 @@
 using Microsoft.FSharp.Collections;
 using System.Diagnostics;
-namespace c.k.Studio
+namespace MoNo.Studio.Startup
 {
     /// <summary>
     /// Static holder for the file format descriptions offered when opening or saving geometry. Each
