@@ -256,6 +256,15 @@ namespace MoNo.Tests
             Assert.True(running.IsAttached);
             Assert.Same(running, driver.ActiveOperation);
 
+            // An interrupt, or a run, that ends inside its own Run leaves no dead session behind.
+            var quick = new Operation(con);
+            quick.Entered += (s, e) => quick.Exit();
+            driver.Interrupt(quick);
+            Assert.Same(running, driver.ActiveOperation);
+            Assert.False(running.IsSuspended);
+            driver.Run(quick);
+            Assert.False(driver.IsActive);
+
             // A suspended operation still ends on Abort: its scenes leave the view and it calls back.
             var view = new Context();
             var suspended = new Operation(view);

@@ -98,10 +98,10 @@ public class OperationDriver : BreathObject, IDependent
             if (_stack.Count > 0)
                 _stack.Peek().Suspend();
             var session = new OperationSession(operation, con);
-            // The session is captured in the callback, so termination reports the operation it was
-            // created for even after _session changes.
-            operation.Run(() => { OnTermination(session); });
+            // The session is active before Run, so an operation that ends inside Run leaves the
+            // driver idle; the callback reports the operation it was created for.
             _session = session;
+            operation.Run(() => { OnTermination(session); });
             CtrlUT.Fire(Started, this, new OperationEventArgs(operation, con));
         }
     }
@@ -141,9 +141,9 @@ public class OperationDriver : BreathObject, IDependent
             _stack.Push(_session);
             var session = new OperationSession(operation, con);
             // Ending an interrupt pops the stack and resumes the interrupted session instead of
-            // clearing it.
-            operation.Run(() => { OnInterruptTermination(session); });
+            // clearing it, also when it ends inside Run.
             _session = session;
+            operation.Run(() => { OnInterruptTermination(session); });
             CtrlUT.Fire(Started, this, new OperationEventArgs(operation, con));
         }
     }
