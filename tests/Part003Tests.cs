@@ -91,6 +91,22 @@ namespace MoNo.Tests
             STLFormat.writeTris3d(path, tris).Run();
             var back = STLFormat.readTris3d(true, path).Run();
             Assert.Equal(tris.Items.ToArray(), back.Items.ToArray());
+
+            // Under a comma-decimal culture the file still has dot decimals, and reads back alike.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var half = new Soup<Triangle<Point3d>>(Mesh.toTris3d(new Mesh<Point3d>(new[] { new Point3d(0.5, 0, 0), new Point3d(1, 0, 0), new Point3d(1, 1.5, 0) },
+                    new[] { new Facet(0, 1, 2) })).Items);
+                STLFormat.writeTris3d(path, half).Run();
+                Assert.Contains("vertex 0.5 0 0", File.ReadAllText(path));
+                Assert.Equal(half.Items.ToArray(), STLFormat.readTris3d(true, path).Run().Items.ToArray());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -65,7 +66,7 @@ namespace MoNo.Geometries
                         idx = 0;
                         try
                         {
-                            normal = Vector3f.Parse(tokens[2], tokens[3], tokens[4]);
+                            normal = new Vector3f(float.Parse(tokens[2], CultureInfo.InvariantCulture), float.Parse(tokens[3], CultureInfo.InvariantCulture), float.Parse(tokens[4], CultureInfo.InvariantCulture));
                         }
                         catch (Exception)
                         {
@@ -76,7 +77,7 @@ namespace MoNo.Geometries
                     }
                     else if (tokens[0] == "vertex" && tokens.Length == 4 && idx < 3)
                     {
-                        loop[idx] = Point3f.Parse(tokens[1], tokens[2], tokens[3]);
+                        loop[idx] = new Point3f(float.Parse(tokens[1], CultureInfo.InvariantCulture), float.Parse(tokens[2], CultureInfo.InvariantCulture), float.Parse(tokens[3], CultureInfo.InvariantCulture));
                         idx = idx + 1;
                     }
                     else if (tokens[0] == "endfacet")
@@ -207,13 +208,12 @@ namespace MoNo.Geometries
                     // asciiで保存
                     foreach (Triangle tri in list)
                     {
-                        // The default ToString uses the current culture, so the decimal separator
-                        // follows thread culture.
-                        stream.WriteLine("facet normal " + tri.n.X.ToString() + " " + tri.n.Y.ToString() + " " + tri.n.Z.ToString()); // n1 n2 n3 normal vector of the facet
+                        // Numbers are written with the invariant culture, as STL readers expect.
+                        stream.WriteLine("facet normal " + tri.n.X.ToString(CultureInfo.InvariantCulture) + " " + tri.n.Y.ToString(CultureInfo.InvariantCulture) + " " + tri.n.Z.ToString(CultureInfo.InvariantCulture)); // n1 n2 n3 normal vector of the facet
                         stream.WriteLine("  outer loop");
-                        stream.WriteLine("    vertex " + tri.p1.X.ToString() + " " + tri.p1.Y.ToString() + " " + tri.p1.Z.ToString()); // p1.x p1.y p1.z vertex of the facet (3 each)
-                        stream.WriteLine("    vertex " + tri.p2.X.ToString() + " " + tri.p2.Y.ToString() + " " + tri.p2.Z.ToString()); // p2.x p2.y p2.z
-                        stream.WriteLine("    vertex " + tri.p3.X.ToString() + " " + tri.p3.Y.ToString() + " " + tri.p3.Z.ToString()); // p3.x p3.y p3.z
+                        stream.WriteLine("    vertex " + tri.p1.X.ToString(CultureInfo.InvariantCulture) + " " + tri.p1.Y.ToString(CultureInfo.InvariantCulture) + " " + tri.p1.Z.ToString(CultureInfo.InvariantCulture)); // p1.x p1.y p1.z vertex of the facet (3 each)
+                        stream.WriteLine("    vertex " + tri.p2.X.ToString(CultureInfo.InvariantCulture) + " " + tri.p2.Y.ToString(CultureInfo.InvariantCulture) + " " + tri.p2.Z.ToString(CultureInfo.InvariantCulture)); // p2.x p2.y p2.z
+                        stream.WriteLine("    vertex " + tri.p3.X.ToString(CultureInfo.InvariantCulture) + " " + tri.p3.Y.ToString(CultureInfo.InvariantCulture) + " " + tri.p3.Z.ToString(CultureInfo.InvariantCulture)); // p3.x p3.y p3.z
                         stream.WriteLine("  endloop");
                         stream.WriteLine("endfacet");
                         token.Notify(step);
