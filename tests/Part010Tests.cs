@@ -62,6 +62,15 @@ namespace MoNo.Tests
             Assert.Contains(new Range(0, 1) & new Range(2, 3), new System.Collections.Generic.HashSet<Range> { Range.Null });
             Assert.Contains(new Rangef(0, 1) & new Rangef(2, 3), new System.Collections.Generic.HashSet<Rangef> { Rangef.Null });
             Assert.Contains(new Rangei(0, 1) & new Rangei(5, 6), new System.Collections.Generic.HashSet<Rangei> { Rangei.Null });
+            // Such a null interval adds nothing to a union, and stays null in another precision.
+            Assert.Equal(new Range(5, 6), new Range(5, 6) | (new Range(0, 1) & new Range(2, 3)));
+            Assert.Equal(new Rangef(5, 6), (new Rangef(0, 1) & new Rangef(2, 3)) | new Rangef(5, 6));
+            Assert.Equal(new Rangei(5, 6), new Rangei(5, 6) | (new Rangei(0, 1) & new Rangei(2, 3)));
+            Assert.True((Rangei.Null | Rangei.Null).IsNull);
+            Assert.True(((Rangef)Rangei.Null).IsNull);
+            Assert.True(((Range)Rangei.Null).IsNull);
+            Assert.True(((Rangef)Range.Null).IsNull);
+            Assert.True(((Range)Rangef.Null).IsNull);
         }
 
         [Fact]

@@ -286,8 +286,10 @@ namespace MoNo {
         /// Returns the union of two intervals
         /// </summary>
         public static Range operator |(Range r1, Range r2) {
-            // The union is the covering hull: gaps between disjoint ranges are filled. Null inputs
-            // carry infinite bounds that absorb the other range.
+            // The union is the covering hull: gaps between disjoint ranges are filled. A null input
+            // adds nothing, whatever bounds it holds.
+            if(r1.IsNull) return r2;
+            if(r2.IsNull) return r1;
             return new Range() { Lower = Math.Min(r1.Lower, r2.Lower), Upper = Math.Max(r1.Upper, r2.Upper) };
         }
         /// <summary>
@@ -303,8 +305,8 @@ namespace MoNo {
         /// </summary>
         public static explicit operator Rangef(Range r) {
             // Double values outside float range become infinities, and nearby bounds can round to
-            // the same float.
-            return new Rangef((Single) r.Lower, (Single) r.Upper);
+            // the same float. The params constructor sorts its values, so null stays Null apart.
+            return r.IsNull ? Rangef.Null : new Rangef((Single) r.Lower, (Single) r.Upper);
         }
 
         #endregion

@@ -184,7 +184,10 @@ namespace MoNo {
         /// Returns the union of two ranges
         /// </summary>
         public static Rangef operator |(Rangef r1, Rangef r2) {
-            // Fills any gap between disjoint ranges; the result is their hull.
+            // Fills any gap between disjoint ranges; the result is their hull. A null input adds
+            // nothing.
+            if(r1.IsNull) return r2;
+            if(r2.IsNull) return r1;
             return new Rangef(Math.Min(r1.Lower, r2.Lower), Math.Max(r1.Upper, r2.Upper));
         }
         /// <summary>
@@ -199,9 +202,9 @@ namespace MoNo {
         /// Double precision by zoning up the information in the interval
         /// </summary>
         public static implicit operator Range(Rangef r) {
-            // Goes through the params constructor, so the bounds are re-sorted; widening float to
-            // double is exact.
-            return new Range((Double) r.Lower, (Double) r.Upper);
+            // Goes through the params constructor, so the bounds are re-sorted and null is kept
+            // apart; widening float to double is exact.
+            return r.IsNull ? Range.Null : new Range((Double) r.Lower, (Double) r.Upper);
         }
 
         #endregion

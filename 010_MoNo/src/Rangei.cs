@@ -187,7 +187,9 @@ namespace MoNo {
         /// </summary>
         public static Rangei operator |(Rangei r1, Rangei r2) {
             // Built through the params constructor, so the two values are sorted before they
-            // become the bounds.
+            // become the bounds; a null input adds nothing.
+            if(r1.IsNull) return r2;
+            if(r2.IsNull) return r1;
             return new Rangei(Math.Min(r1.Lower, r2.Lower), Math.Max(r1.Upper, r2.Upper));
         }
         /// <summary>
@@ -203,17 +205,17 @@ namespace MoNo {
         /// Returns conversion to Range
         /// </summary>
         public static implicit operator Range(Rangei r) {
-            // Both values go through the params constructor, which sorts them, so a null Rangei
-            // becomes a non-null Range.
-            return new Range(r.Lower, r.Upper);
+            // Both values go through the params constructor, which sorts them, so null is kept
+            // apart.
+            return r.IsNull ? Range.Null : new Range(r.Lower, r.Upper);
         }
         /// <summary>
         /// Returns conversion to Rangef
         /// </summary>
         public static implicit operator Rangef(Rangei r) {
-            // Converts through params, so a null interval gets reordered into a non-null range;
-            // large ints lose precision as float.
-            return new Rangef(r.Lower, r.Upper);
+            // Converts through params, which sorts the bounds, so null is kept apart; large ints
+            // lose precision as float.
+            return r.IsNull ? Rangef.Null : new Rangef(r.Lower, r.Upper);
         }
 
         #endregion
