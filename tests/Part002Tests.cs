@@ -89,6 +89,13 @@ namespace MoNo.Tests
             fitted.Fit(sphere);
             var camera = CameraFactory.NewInstance(sphere, Screen);
             new CameraData(fitted).ApplyTo(camera);
+            // A copy starts where its source is and then moves alone.
+            var copy = CameraFactory.NewInstance(camera);
+            Assert.Equal(camera.ViewingPos, copy.ViewingPos);
+            copy.Rotate(new Vector3d(0, 1, 0), 0.5);
+            copy.ViewingScale *= 2;
+            Assert.Equal(fitted.ViewingPos, camera.ViewingPos);
+            Assert.Equal(fitted.ViewingScale, camera.ViewingScale);
 
             Assert.Equal(new Point2i(400, 300), camera.WorldToScreen(sphere.Center));
             var pos = camera.ViewingPos;

@@ -127,15 +127,15 @@ namespace MoNo.Graphics {
 
 		/// <summary>指定したカメラをコピーして、インスタンスを初期化します。</summary>
 		public Camera(Camera src) {
-			// The copy shares the same Breath instances, so changing one camera's state also
-			// changes the source camera.
+			// The copy shares the world and the screen, but takes the camera state into Breaths of
+			// its own, so moving one camera leaves the other where it is.
 			_WorldBoundary = src._WorldBoundary;
 			_ScreenSize = src._ScreenSize;
-			_ViewingPos = src._ViewingPos;
-			_ViewingCenter = src._ViewingCenter;
-			_ViewingScale = src._ViewingScale;
-			_ViewingAngle = src._ViewingAngle;
-			_Perspective = src._Perspective;
+			_ViewingPos.Value = src._ViewingPos.Value;
+			_ViewingCenter.Value = src._ViewingCenter.Value;
+			_ViewingScale.Value = src._ViewingScale.Value;
+			_ViewingAngle.Value = src._ViewingAngle.Value;
+			_Perspective.Value = src._Perspective.Value;
 		}
 
 		/// <summary>
