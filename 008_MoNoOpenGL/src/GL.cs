@@ -731,7 +731,7 @@ namespace MoNo.OpenGL
         [System.Security.SuppressUnmanagedCodeSecurity]
         public delegate void PFNGLBEGINTRANSFORMFEEDBACKPROC(UInt32 primitiveMode);
 
-        public unsafe delegate void PFNGLBINDATTRIBLOCATIONPROC(UInt32 program, UInt32 index, Char* name);
+        public unsafe delegate void PFNGLBINDATTRIBLOCATIONPROC(UInt32 program, UInt32 index, Byte* name);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         public delegate void PFNGLBINDBUFFERBASEPROC(UInt32 target, UInt32 index, UInt32 buffer);

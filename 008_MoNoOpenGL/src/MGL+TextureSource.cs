@@ -56,7 +56,10 @@ namespace MoNo.OpenGL
 
             using (var bind = tex.Bind(true, GLTextureUnit.Texture0))
             {
+                // The image's rows are packed, so they are read at the pixel size's alignment.
+                GL.glPixelStorei(GL_UNPACK_ALIGNMENT, GetAlignment(type));
                 bind.AssignTexImage(type, size, image);
+                GL.glPixelStorei(GL_UNPACK_ALIGNMENT, 4);
                 bind.SetTexFilterParams(GLTextureFilter.Nearest, GLTextureFilter.Nearest);
                 bind.SetTexWrapParams(GLTextureWrap.Clamp, GLTextureWrap.Clamp);
             }
@@ -89,9 +92,10 @@ namespace MoNo.OpenGL
         #region AssignTexImage
 
         public static unsafe void DeleteTexture(uint id) { GL.glDeleteTextures(1, &id); }
+        private const uint GL_UNPACK_ALIGNMENT = 0x0CF5;
         /// <summary>
-        /// The unpack alignment is not set here, so rows whose byte width is not a multiple of 4
-        /// can go wrong.
+        /// The unpack alignment is not set here: rows are read at its current value (4 unless a
+        /// caller sets it), as a bitmap's padded rows are.
         /// </summary>
         public static void AssignTexImage(GLTextureTarget target, GLTextureType type, Size2i size, IntPtr image) { GL.glTexImage2D((uint)target, 0, (int)GetInternalFormat(type), size.X, size.Y, 0, GetTextureFormat(type), GetComponentType(type), image); }
 

@@ -88,8 +88,8 @@ namespace MoNo.OpenGL
                 for (int j = yr.Lower; j < yr.Upper; j++)
                 {
                     // Example: with viewport height 480, j = 0 reads GL row 479 into bitmap row 0.
-                    // The destination offset uses j directly, so r must start at row 0.
-                    ReadPixels(new Box2i(xr, new Rangei(new[] { (s_y - j - 1), (s_y - j) })), (uint)GLPixelFormat.BGR, numptr + j * data.Stride);
+                    // The destination row counts from r's first row.
+                    ReadPixels(new Box2i(xr, new Rangei(new[] { (s_y - j - 1), (s_y - j) })), (uint)GLPixelFormat.BGR, numptr + (j - yr.Lower) * data.Stride);
                 }
             }
 

@@ -41,16 +41,19 @@ namespace MoNo.OpenGL.Impl
 		public void Dispose()
 		{
 			GC.SuppressFinalize(this);
-			// Each per-context state is disposed first and then the shared action runs. The
-			// finalizer takes this same path.
+			// Each per-context state is disposed first and then the shared action runs.
 			foreach (MGL.IContextual e in _contextuals.Values) if (e != null) e.Dispose();
 			_contextuals.Clear();
 			_disposeAction();
 		}
 
+		/// <summary>
+		/// Runs only the shared action: each per-context state has a finalizer of its own that
+		/// hands its cleanup to its context.
+		/// </summary>
 		~GLObject()
 		{
-			Dispose();
+			_disposeAction();
 		}
 	}
 }
