@@ -305,7 +305,8 @@ namespace MoNo {
         /// </summary>
         public static explicit operator Rangef(Range r) {
             // Double values outside float range become infinities, and nearby bounds can round to
-            // the same float. The params constructor sorts its values, so null stays Null apart.
+            // the same float. The params constructor sorts its values, so a null range maps to Null
+            // before it.
             return r.IsNull ? Rangef.Null : new Rangef((Single) r.Lower, (Single) r.Upper);
         }
 

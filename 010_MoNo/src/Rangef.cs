@@ -202,8 +202,8 @@ namespace MoNo {
         /// Double precision by zoning up the information in the interval
         /// </summary>
         public static implicit operator Range(Rangef r) {
-            // Goes through the params constructor, so the bounds are re-sorted and null is kept
-            // apart; widening float to double is exact.
+            // Goes through the params constructor, which re-sorts the bounds, so a null range maps
+            // to Null before it; widening float to double is exact.
             return r.IsNull ? Range.Null : new Range((Double) r.Lower, (Double) r.Upper);
         }
 

@@ -205,16 +205,16 @@ namespace MoNo {
         /// Returns conversion to Range
         /// </summary>
         public static implicit operator Range(Rangei r) {
-            // Both values go through the params constructor, which sorts them, so null is kept
-            // apart.
+            // Both values go through the params constructor, which sorts them, so a null range
+            // maps to Null before it.
             return r.IsNull ? Range.Null : new Range(r.Lower, r.Upper);
         }
         /// <summary>
         /// Returns conversion to Rangef
         /// </summary>
         public static implicit operator Rangef(Rangei r) {
-            // Converts through params, which sorts the bounds, so null is kept apart; large ints
-            // lose precision as float.
+            // Converts through params, which sorts the bounds, so a null range maps to Null
+            // before it; large ints lose precision as float.
             return r.IsNull ? Rangef.Null : new Rangef(r.Lower, r.Upper);
         }
 
